@@ -1,0 +1,6 @@
+/// <summary>
+/// Single event kind for boasting changes.
+/// </summary>
+public enum BoastingEventType {
+	BoastingChanged
+}

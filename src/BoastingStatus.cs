@@ -1,0 +1,9 @@
+/// <summary>
+/// Status values for a boast, including NotEnabled.
+/// </summary>
+public enum BoastingStatus {
+	InProgress,
+	Success,
+	Failed,
+	NotEnabled
+}

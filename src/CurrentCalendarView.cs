@@ -1,0 +1,8 @@
+/// <summary>
+/// Which page the calendar screen shows.
+/// </summary>
+public enum CurrentCalendarView {
+	AdvLog,
+	Calendar,
+	Glossary
+}

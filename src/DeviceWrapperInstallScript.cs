@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[AddComponentMenu("General/Input Wrapper")]
+public class DeviceWrapperInstallScript : MonoBehaviour
+{
+}

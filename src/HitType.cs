@@ -1,0 +1,9 @@
+/// <summary>
+/// Input kinds for a hit; None when there is none.
+/// </summary>
+public enum HitType {
+	None,
+	Swipe,
+	Tap,
+	TapNHold
+}

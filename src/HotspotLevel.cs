@@ -1,0 +1,9 @@
+/// <summary>
+/// Hotspot grade; None, being first, is the default value.
+/// </summary>
+public enum HotspotLevel {
+	None,
+	Good,
+	Critical,
+	Bad
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Listener for StatEvent; implementers also provide Init.
+/// </summary>
+public interface IStatsHandler {
+	void Init();
+	bool HandleStatEvent(StatEvent e);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Event kinds for IMazeCharacterHandler listeners.
+/// </summary>
+public enum MazeCharacterEventType {
+	PuzzleItemQtyChanged,
+	CombatEnded
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[AddComponentMenu ("Region Map/Path Endpoint")]
+public class PathEndpoint : MonoBehaviour 
+{
+}
