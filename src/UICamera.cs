@@ -1,7 +1,5 @@
-using Splits;
 
 using UnityEngine;
-using UnityExtensions;
 
 [AddComponentMenu("Combat/UI/UI Camera")]
 [RequireComponent(typeof(Camera))]

@@ -1,5 +1,3 @@
-using ValriTra;
-using ValriTraTJ;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
