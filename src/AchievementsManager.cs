@@ -47,7 +47,7 @@ public class AchievementsManager : MonoBehaviour, IStatsHandler
 	/// </summary>
 	public bool HandleStatEvent(StatEvent e)
 	{
-		if (e.GetEventType() == StatEventType.gotStar)
+		if (e.GetEventType() == StatEventType.dungeonsCompletedChanged)
 		{
 			// The target is compared as a maze name here, while goldChanged below casts the same
 			// target to int. Each event type has its own payload shape.

@@ -70,7 +70,7 @@ public class AdventurersLogManager : MonoBehaviour, ICharacterHandler, IStatsHan
 	public bool HandleStatEvent(StatEvent e) {
 		StatEventType type = e.GetEventType();
 		switch(type) {
-		case StatEventType.MasterSD_RegionBossBeat:
+		case StatEventType.dungeonsCompletedChanged:
 			string regionName = (string)e.GetSource();
 			bool landmarkBeat = (bool)e.GetObject();
 			//Beat a region boss! add regardless of other events

@@ -73,7 +73,7 @@ public class BoastingHUDController : MonoBehaviour, IBoastingHandler
 		
 		switch(eventType)
 		{
-		case BoastingEventType.ReachedThreshold: 
+		case BoastingEventType.BoastingChanged: 
 			Boasting b = (Boasting)e.GetObject();
 			foreach(BoastingHUDDisplay curr in _displays)
 			{

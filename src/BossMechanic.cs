@@ -383,7 +383,7 @@ public class BossMechanic : CombatMechanic, ICombatHandler, ICutsceneHandler, IG
             newController.Init();
 
             InputManager.GetInstance().GetInput().AddListener(newController);
-            ((IHandler)newController).AddListener(this);
+            newController.AddListener(this);
 
             if (condition)
             {
@@ -617,7 +617,7 @@ public class BossMechanic : CombatMechanic, ICombatHandler, ICutsceneHandler, IG
                     CombatDecals.CreateShieldIcon();
                 }
 
-                float level = ((Character)_currentAttacker.GetCharacterData()).GetLevel();
+                float level = ((CharacterData)_currentAttacker.GetCharacterData()).GetLevel();
                 float nonWeaponDamageModifier = 0f;
                 float weaponRating = 0f;
                 float armorRating = 0f;

@@ -105,7 +105,7 @@ public class CustomizationSlider : SlidingPane, IGestureHandler, IUIHandler
         }
        
         
-        InitializeSlider(new Vector2(1.5f, .55f), new Vector2(.67f, .55f));
+        InitializeSlider(new Vector2(1.5f, .55f), new Vector2(.67f, .55f), 0.5f, 0, 0.10f, false);
     }
 
     protected override void DoShow()

@@ -164,7 +164,7 @@ public class EnemyPanelList : MonoBehaviour, ICharacterHandler, ICombatHandler
 				
 				// Only Regular, Tutorial, MulticomponentIndividual and Swarm get a panel; any
 				// other type leaves enemyPanel null and the next line throws.
-				if(enemy._characterType == CombatType.Regular || enemy._characterType == CombatType.Tutorial)
+				if(enemy._characterType == CombatType.Individual || enemy._characterType == CombatType.Tutorial)
 				{
 					enemyPanel = EnemyPanel.CreateInstance();
 				}

@@ -96,7 +96,7 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 			}
 		}// else do nothing.
 		// bg
-		UI3DIcon bg = UI3DIcon.Create3DIcon(ChildItemsFactory.DefaultTexturePath + "Customization_UI/UI/Customization_UI_slide");
+		UI3DIcon bg = UI3DIcon.Create3DIcon("UITextures/Customization_UI/UI/Customization_UI_slide");
 		bg.SetPixelDimensions(1024, 1024);
 		bg.SetRelativeScreenPosition(new Vector2(0.5f, 0.55f), 0.6f);
 		bg.transform.parent = transform;
@@ -107,8 +107,8 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 
 		// things
 		_cancelButton = ButtonUIElement.CreateButton(
-			ChildItemsFactory.DefaultTexturePath + "LandmarkPanel/X_button",
-			ChildItemsFactory.DefaultTexturePath + "LandmarkPanel/X_button_down", null);
+			"UITextures/LandmarkPanel/X_button",
+			"UITextures/LandmarkPanel/X_button_down", null);
 		_cancelButton.SetPixelDimensions(128,128);
 		_cancelButton.SetRelativeScreenPosition(new Vector2(0.3f, 0.88f), 0.3f);
 		_cancelButton.AddListener(this);
@@ -116,7 +116,7 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 		
 		// The swipe listener is registered here and removed in DoDestroy. Leaving out either step
 		// leaves the manager holding a destroyed dialog.
-		GestureManager.GetInstance().AddGestureListener(GestureEvent.SwipeEventString, this);
+		GestureManager.GetInstance().AddGestureListener("Swipe", this);
 		
 		_icon = UI3DIcon.Create3DIcon(_item.getIcon());
 		_icon.SetPixelDimensions(256,256);
@@ -143,8 +143,8 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 		
 		//texts
 		// name
-		_name = UITextElement.CreateText(_item.GetComponent<MountableData>()._itemName, FontManager.GRFFontName, 72);
-		_flavorText = UITextElement.CreateText(_item.GetComponent<MountableData>()._flavorText, FontManager.GRFFontName, 40);
+		_name = UITextElement.CreateText(_item.GetComponent<MountableData>()._itemName, "GRF", 72);
+		_flavorText = UITextElement.CreateText(_item.GetComponent<MountableData>()._flavorText, "GRF", 40);
 		_flavorText.SetMaxCharactersPerLine(40);
 		_name.SetColor(Color.black);
 		_flavorText.SetColor(Color.black);
@@ -153,12 +153,12 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 		_name.transform.parent = transform;
 		_flavorText.transform.parent = transform;
 		// buttons
-		_equipText = UITextElement.CreateText("Equip!", FontManager.GRFFontName, 42);
-		_upgradeText = UITextElement.CreateText("Upgrade!", FontManager.GRFFontName, 42);
+		_equipText = UITextElement.CreateText("Equip!", "GRF", 42);
+		_upgradeText = UITextElement.CreateText("Upgrade!", "GRF", 42);
 		// The equip button carries the "Buy Now!" and "Repair!" labels at the same spot as
 		// "Equip!". DoShow hides all but one, according to the item's state.
-		_identifyText = UITextElement.CreateText("Buy Now!", FontManager.GRFFontName, 42);
-		_repairText = UITextElement.CreateText("Repair!", FontManager.GRFFontName, 42);
+		_identifyText = UITextElement.CreateText("Buy Now!", "GRF", 42);
+		_repairText = UITextElement.CreateText("Repair!", "GRF", 42);
 		
 		_equipText.SetColor(Color.white);
 		_upgradeText.SetColor(Color.white);
@@ -181,10 +181,10 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 		_repairText.transform.parent = transform;
 		
 		// tier
-		_teirText = UITextElement.CreateText(_item.GetComponent<MountableData>()._teirText, FontManager.GRFFontName, 42);
+		_teirText = UITextElement.CreateText(_item.GetComponent<MountableData>()._teirText, "GRF", 42);
 		// gold / crystal cost
-		_goldPriceText = UITextElement.CreateText(""+goldCost, FontManager.GRFFontName, 42);
-		_crystalPriceText = UITextElement.CreateText(""+crystalCost, FontManager.GRFFontName, 42);
+		_goldPriceText = UITextElement.CreateText(""+goldCost, "GRF", 42);
+		_crystalPriceText = UITextElement.CreateText(""+crystalCost, "GRF", 42);
 		
 		_teirText.SetColor(Color.black);
 		_goldPriceText.SetColor(Color.black);
@@ -203,8 +203,8 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 		_crystalPriceText.transform.parent = transform;
 		
 		// currency icons
-		_goldIcon = UI3DIcon.Create3DIcon(ChildItemsFactory.DefaultTexturePath + "BoastingSelectPanel/BoastingCoin");
-		_crystalIcon = UI3DIcon.Create3DIcon(ChildItemsFactory.DefaultTexturePath + "Customization_UI/UI/CrystalIcon");
+		_goldIcon = UI3DIcon.Create3DIcon("UITextures/BoastingSelectPanel/BoastingCoin");
+		_crystalIcon = UI3DIcon.Create3DIcon("UITextures/Customization_UI/UI/CrystalIcon");
 		
 		_goldIcon.SetPixelDimensions(128,128);
 		_crystalIcon.SetPixelDimensions(128,128);
@@ -219,7 +219,7 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 		if(_item.GetComponent<MountableData>()._itemType == MountType.Weapon) {
 			WeaponData wd = _item.GetComponent<WeaponData>();
 			CharacterClass type = wd.GetCharacterClass();
-			UITextElement typeText = UITextElement.CreateText("Type", FontManager.GRFFontName, 42);
+			UITextElement typeText = UITextElement.CreateText("Type", "GRF", 42);
 			typeText.SetColor(Color.black);
 			typeText.SetRelativeScreenPosition(new Vector2(0.75f, 0.525f), 0.3f);
 			typeText.SetAlignment(TextAnchor.MiddleRight, TextAlignment.Right);
@@ -270,7 +270,7 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 		VerticalScroll statScroller = VerticalScroll.CreateScroller(0.01f, 0.3f, true);
 		statScroller.transform.parent = transform;
 		foreach(string s in _item.GetComponent<MountableData>()._stats) {
-			UITextElement stat = UITextElement.CreateText(s, FontManager.GRFFontName, 42);
+			UITextElement stat = UITextElement.CreateText(s, "GRF", 42);
 			stat.SetAlignment(TextAnchor.LowerLeft, TextAlignment.Left);
 			stat.SetColor(Color.black);
 			statScroller.AddElement(stat);
@@ -286,7 +286,7 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 	
 	public override void DoDestroy() {
 		if(GestureManager.Exists()) {
-			GestureManager.GetInstance().RemoveGestureListener(GestureEvent.SwipeEventString, this);
+			GestureManager.GetInstance().RemoveGestureListener("Swipe", this);
 		}
 		base.DoDestroy();
 	}

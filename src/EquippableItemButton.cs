@@ -17,18 +17,18 @@ public class EquippableItemButton : UIContainer {
 		// art is always set 1.
 		int r = Random.Range(1,1);
 		_button = ButtonUIElement.CreateButton(
-			ChildItemsFactory.DefaultTexturePath + "Customization_UI/UI/buttons/button_" + r + "_up",
-			ChildItemsFactory.DefaultTexturePath + "Customization_UI/UI/buttons/button_" + r + "_down", null);
+			"UITextures/Customization_UI/UI/buttons/button_" + r + "_up",
+			"UITextures/Customization_UI/UI/buttons/button_" + r + "_down", null);
 		_button.SetDataToPassAlong(_item);
 		// Narrows the clickable area of the button to the given relative size.
 		_button.SetCustomRelativeCollisionBoundary(new Vector2(0.13f, 0.17f), true);
-		_lockedOverlay = UI3DIcon.Create3DIcon(ChildItemsFactory.DefaultTexturePath + "Customization_UI/UI/buttons/button_" + r + "_overlay");
+		_lockedOverlay = UI3DIcon.Create3DIcon("UITextures/Customization_UI/UI/buttons/button_" + r + "_overlay");
 		_lockedOverlay.SetCanBeHit(false);
 		_icon = UI3DIcon.Create3DIcon(_item.getIcon());
 		_icon.SetCanBeHit(false);
-		_goldIcon = UI3DIcon.Create3DIcon(ChildItemsFactory.DefaultTexturePath + "Customization_UI/UI/buttons/button_loot");
-		_crystalIcon = UI3DIcon.Create3DIcon(ChildItemsFactory.DefaultTexturePath + "Customization_UI/UI/buttons/button_crystals");
-		_equippedIcon = UI3DIcon.Create3DIcon(ChildItemsFactory.DefaultTexturePath + "Customization_UI/UI/buttons/button_equip");
+		_goldIcon = UI3DIcon.Create3DIcon("UITextures/Customization_UI/UI/buttons/button_loot");
+		_crystalIcon = UI3DIcon.Create3DIcon("UITextures/Customization_UI/UI/buttons/button_crystals");
+		_equippedIcon = UI3DIcon.Create3DIcon("UITextures/Customization_UI/UI/buttons/button_equip");
 		_goldIcon.SetCanBeHit(false);
 		_crystalIcon.SetCanBeHit(false);
 		_equippedIcon.SetCanBeHit(false);

@@ -48,25 +48,25 @@ public class FarmableTicker : UIContainer, ICharacterHandler {
 				switch((ItemType)(int)e.GetObject()) {
 					case ItemType.Gold:
 						int goldDif = (int)e.GetTarget();
-						addTick(goldDif, ChildItemsFactory.DefaultTexturePath + "BoastingSelectPanel/LootGold");
+						addTick(goldDif, "UITextures/BoastingSelectPanel/LootGold");
 						break;
 					case ItemType.Potion:
 						int potDif = (int)e.GetTarget();
-						addTick(potDif, ChildItemsFactory.DefaultTexturePath + "HUD/Player/PotionButton");
+						addTick(potDif, "UITextures/HUD/Player/PotionButton");
 						break;
 					case ItemType.Upgrade:
 						int upgradeDif = (int)e.GetTarget();
-						addTick(upgradeDif, ChildItemsFactory.DefaultTexturePath + "Customization_UI/UI/UpgradeTokenIcon");
+						addTick(upgradeDif, "UITextures/Customization_UI/UI/UpgradeTokenIcon");
 						break;
 				}
 				break;
 			case CharacterEventType.XPChanged:
 				int xpDif = (int)e.GetTarget();
-				addTick(xpDif, ChildItemsFactory.DefaultTexturePath + "BoastingSelectPanel/LootXP");
+				addTick(xpDif, "UITextures/BoastingSelectPanel/LootXP");
 				break;
 			case CharacterEventType.LevelChangedByXP:
 				// A level gain always shows as +1, whatever the size of the XP change.
-				addTick(1, ChildItemsFactory.DefaultTexturePath + "Monetization/LevelUpIcon");
+				addTick(1, "UITextures/Monetization/LevelUpIcon");
 				break;
 		}
 		// Returning false leaves the event unconsumed, so other character listeners still receive

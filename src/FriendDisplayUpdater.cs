@@ -104,7 +104,7 @@ public class FriendDisplayUpdater : MonoBehaviour, ISocialUserEventHandler, IUIH
 	/// <param name="e">The propagating event.</param>
 	/// <returns>Whether or not this object handled the event.</returns>
 	public bool HandleUIEvent (UIEvent e) {
-		if (e.GetEventType() == UIEventType.NGUI_Click ){
+		if (e.GetEventType() == UIEventType.ButtonClicked ){
 			// Any click on the panel removes this updater together with its object.
 			Destroy(gameObject);
 		}

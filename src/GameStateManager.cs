@@ -312,7 +312,7 @@ public class GameStateManager : GameStateEventSubject, IUIHandler
 		MazeInfo _maze = ScriptableObject.CreateInstance<MazeInfo>();
 		// Fixed debug entry into one specific maze. It needs a loaded player, because
 		// SetCurrentMaze writes to it.
-		_maze.Initialize("Egypt", "The \"Great\" Sphinx", "Scarabed Knees", false, false, 0, boastingList, 1, 181);
+		_maze.Initialize("Egypt", "The \"Great\" Sphinx", "Scarabed Knees", false, false, 0, boastingList, 1, 181, false);
 		GameManager.GetInstance().SetCurrentMaze(_maze);
 		
 		StartMaze("Egypt_02_01");

@@ -82,10 +82,10 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
         SetCanBeHit(false);
 
         _buttonContainer = SlidingPane.CreateSlidingPane();
-        _buttonContainer.InitializeSlider(new Vector2(0, .157f), .5f, 0, 0.2f);
+        _buttonContainer.InitializeSlider(new Vector2(0, .157f), .5f, 0, 0.2f, false);
 
         _boastingsPane = SlidingPane.CreateSlidingPane();
-        _boastingsPane.InitializeSlider(new Vector2(0.38f, 0), .5f, 0, 2f);
+        _boastingsPane.InitializeSlider(new Vector2(0.38f, 0), .5f, 0, 2f, false);
 
         UI3DIcon boastingPanelBackground = UI3DIcon.Create3DIcon("UITextures/PausePanel/PausePanelBackground");
         boastingPanelBackground.SetPixelDimensions(512, 512);
@@ -188,7 +188,7 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
         _buttonContainer.Hide();
 
         _partyPane = SlidingPane.CreateSlidingPane();
-        _partyPane.InitializeSlider(new Vector2(0.95f, 0), .5f, 0, 2f);
+        _partyPane.InitializeSlider(new Vector2(0.95f, 0), .5f, 0, 2f, false);
         UI3DIcon background = UI3DIcon.Create3DIcon("UITextures/Social/Social Pause Background");
         background.SetPixelDimensions(1024, 256);
         background.SetRelativeScreenPosition(new Vector2(-.6f, .77f), 2f);
@@ -244,7 +244,7 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
 
         //Passive Abilities
         _abilitiesPane = SlidingPane.CreateSlidingPane();
-        _abilitiesPane.InitializeSlider(new Vector2(-.39f, 0), .5f, 0, .1f);
+        _abilitiesPane.InitializeSlider(new Vector2(-.39f, 0), .5f, 0, .1f, false);
 
         UI3DIcon panelBackground = UI3DIcon.Create3DIcon("UITextures/PausePanel/PassiveAbilitiesPanelBackground");
         panelBackground.SetPixelDimensions(512, 620);

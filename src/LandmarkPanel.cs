@@ -256,7 +256,7 @@ public class LandmarkPanel : UIContainer, IGestureHandler, IUIHandler {
 	public bool HandleUIEvent(UIEvent e) {
 		// The panel hides while the boastings panel is open and reappears when that popup is
 		// accepted.
-		if (e.GetEventType() == UIEventType.PopupAccepted && e.GetSource() == _boastingPanel)
+		if (e.GetEventType() == UIEventType.ElementClosing && e.GetSource() == _boastingPanel)
 		{
 			this.Show();
 			return true;

@@ -53,7 +53,7 @@ public class MinimapController : MonoBehaviour, IInputHandler, IGestureHandler, 
 		UIEventType eventType = e.GetEventType();		
 		switch(eventType)
 		{
-		case UIEventType.Closed:
+		case UIEventType.ElementClosing:
 			_iconContainer = null;
 			RemoveMinimap();
 			return true;

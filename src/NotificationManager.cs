@@ -92,7 +92,7 @@ public class NotificationManager : MonoBehaviour , IUIHandler
 		
 		switch( type )
 		{
-			case UIEventType.UI_EraseElement:
+			case UIEventType.ElementClosing:
 			{
 				_notificationShowing = false;
 				_currentPanel = null;

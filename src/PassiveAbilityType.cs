@@ -25,5 +25,6 @@ public enum PassiveAbilityType
     TapNHoldDamagePercChange,
     SurpriseAttackChance,
     LowAlphaFog,
-    SkeletonKey
+    SkeletonKey,
+    WeaponAttackPercDecreaseForPlayer
 }

@@ -677,7 +677,7 @@ public class PlayerData : CharacterData, IUIHandler
 			IHotspotHitController ctrlr = act.gameObject.GetComponent<IHotspotHitController>();
 			// The first hit type whose tutorial is not yet marked used in PlayerPrefs is chosen.
 			// Used types are cleared so the loop continues.
-			if(ctrlr.GetHitType()!=HotspotHitType.None){
+			if(ctrlr.GetHitType()!=HitType.None){
 				hitString = ctrlr.GetHitType().ToString();
 				
 				if(PlayerPrefs.GetInt(hitString+"_used",0)==1){

@@ -154,7 +154,7 @@ public class ShapeBuilder : MonoBehaviour, ICombatHandler
             _testingSpree = 5;
         }
 
-        if ( _testingHitType == HitType.Undefined )
+        if ( _testingHitType == HitType.None )
         {
             _testingHitType = HitType.Swipe;
         }

@@ -117,7 +117,7 @@ public class SwarmHotspotShape : IHotspotShape
 
         // A level set on the prefab is kept; the requested level applies only when the prefab
         // leaves it Unknown.
-        if (spot._level == HotspotLevel.Unknown)
+        if (spot._level == HotspotLevel.None)
         {
             spot._level = level;
         }

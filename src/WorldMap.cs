@@ -315,9 +315,9 @@ public class WorldMap : UIContainer, IGameStateHandler, IUIHandler
         switch (eventType)
         {
             case GameStateEventType.StateChanged:
-                GameState state = (GameState)e.GetObject();
+                GameStateManager.GameState state = (GameStateManager.GameState)e.GetObject();
                 // Pending notifications are shown once the game reaches the regions state.
-                if (state == GameState.SCENE_REGIONS) //scene regions
+                if (state == GameStateManager.GameState.worldMapMode) //scene regions
                 {
                     NotificationManager.GetInstance().ShowNextNotification();
                 }

@@ -152,7 +152,7 @@ public class PreBattleScreen : UIContainer, IUIHandler
         _enemyStats.transform.parent = transform;
 
         //enemy weakness display
-        if (enemyController._characterType == CharacterType.Enemy)
+        if (enemyController._characterType == CombatType.Individual)
         {
             EnemyCombatController enemyCombat = (EnemyCombatController)enemyController;
             float currentYOffset = 0;
