@@ -204,13 +204,11 @@ public partial class GamePlayerCommands
 			{
 				text = button.GetLabel().GetText();
 			}
-			Vector2 centre = element.GetRelativeScreenPosition();
-			Vector2 size = element.GetRelativeScreenDimensions();
 			items.Add(new ScreenItem
 			{
 				Name = element.gameObject.name,
 				Text = text ?? string.Empty,
-				Rect = new Rect((centre.x - size.x / 2) * Screen.width, (centre.y - size.y / 2) * Screen.height, size.x * Screen.width, size.y * Screen.height),
+				Rect = ScreenRect(element),
 				Enabled = element.CanBeHit(),
 			});
 		}
@@ -226,6 +224,27 @@ public partial class GamePlayerCommands
 			});
 		}
 		return items;
+	}
+
+	/// <summary>
+	/// Where the element stands on the screen: its renderer's bounds seen through the UI camera,
+	/// or, for an element with no renderer, the rectangle the game hit-tests.
+	/// </summary>
+	private static Rect ScreenRect(UIElement element)
+	{
+		Renderer renderer = element.renderer;
+		UICamera uiCamera = (UICamera)UnityEngine.Object.FindObjectOfType(typeof(UICamera));
+		if (renderer != null && uiCamera != null)
+		{
+			Camera camera = uiCamera.camera;
+			Bounds b = renderer.bounds;
+			Vector3 min = camera.WorldToScreenPoint(b.min);
+			Vector3 max = camera.WorldToScreenPoint(b.max);
+			return new Rect(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y), Mathf.Abs(max.x - min.x), Mathf.Abs(max.y - min.y));
+		}
+		Vector2 centre = element.GetRelativeScreenPosition();
+		Vector2 size = element.GetRelativeScreenDimensions();
+		return new Rect((centre.x - size.x / 2) * Screen.width, (centre.y - size.y / 2) * Screen.height, size.x * Screen.width, size.y * Screen.height);
 	}
 
 	/// <summary>

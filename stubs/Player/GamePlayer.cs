@@ -15,15 +15,16 @@ public class GamePlayer : IDisposable
 	public const string FIRST_SCENE = "LogoScene";
 
 	/// <summary>
-	/// The boot scenes and the game script each carries (the engine's scenes are not written:
-	/// this table is the host's part). Any other scene is read from the scene folder.
+	/// The boot scenes and what each carries: its game script, with the engine components that
+	/// script uses from its own object (the engine's scenes are not written: this table is the
+	/// host's part). Any other scene is read from the scene folder.
 	/// </summary>
 	public static readonly Dictionary<string, string[]> BootScenes = new Dictionary<string, string[]>
 	{
 		{ FIRST_SCENE, new[] { "LogoMovie" } },
 		{ "IntroMovieScene", new[] { "OpeningMovie" } },
 		{ "AssetLoadingScene", new[] { "AssetLoadingScreen" } },
-		{ "MainMenuScene", new[] { "MainMenu" } },
+		{ "MainMenuScene", new[] { "MainMenu", "AudioSource" } },
 		{ "WorldMapScene", new[] { "WorldMap" } },
 		{ "RegionMapScene", new[] { "MapSystem" } },
 		{ "EmptyScene", new string[0] },
@@ -107,6 +108,8 @@ public class GamePlayer : IDisposable
 		Screen.SetResolution(Options.Width, Options.Height, true);
 		Application.platform = Options.Platform;
 		PlayerPrefs.filePath = Path.GetFullPath(Options.PrefsFile);
+		// The bundle cache is kept on the device like the prefs: beside them.
+		Caching.RecordFile = PlayerPrefs.filePath + ".cache";
 		if (Options.SceneFolder != null) Application.sceneFolder = Path.GetFullPath(Options.SceneFolder);
 		if (Options.ResourcesFolder != null) Resources.root = Path.GetFullPath(Options.ResourcesFolder);
 		if (Options.FriendsFile != null) Environment.SetEnvironmentVariable("OPENFEINT_FRIENDS_FILE", Path.GetFullPath(Options.FriendsFile));
@@ -187,11 +190,13 @@ public class GamePlayer : IDisposable
 		{
 			return false;
 		}
-		foreach (string script in scripts)
+		if (scripts.Length > 0)
 		{
-			Type type = typeof(GameManager).Assembly.GetType(script);
-			GameObject go = new GameObject(script);
-			go.AddComponent(type);
+			GameObject go = new GameObject(scripts[0]);
+			foreach (string script in scripts)
+			{
+				go.AddComponent(typeof(GameManager).Assembly.GetType(script) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + script));
+			}
 		}
 		return true;
 	}

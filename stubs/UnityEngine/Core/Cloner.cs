@@ -194,6 +194,49 @@ namespace UnityEngine
 			return result;
 		}
 
+		/// <summary>
+		/// What the engine's serializer gives a new game script or ScriptableObject: serialized
+		/// fields left null become an empty string, an empty list or array, or a new instance of
+		/// their [Serializable] class (whose own fields get the same).
+		/// </summary>
+		internal static void ApplySerializedDefaults(object target, int depth = 0)
+		{
+			if (target == null || depth > 3 || IsEngineType(target.GetType()))
+			{
+				return;
+			}
+			foreach (FieldInfo f in CopiedFields(target.GetType()))
+			{
+				if (f.GetValue(target) != null)
+				{
+					continue;
+				}
+				Type t = f.FieldType;
+				object value = null;
+				if (t == typeof(string))
+				{
+					value = string.Empty;
+				}
+				else if (t.IsArray)
+				{
+					value = Array.CreateInstance(t.GetElementType(), 0);
+				}
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					value = Activator.CreateInstance(t);
+				}
+				else if (t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsSerializable && t.GetConstructor(Type.EmptyTypes) != null)
+				{
+					value = Activator.CreateInstance(t);
+					ApplySerializedDefaults(value, depth + 1);
+				}
+				if (value != null)
+				{
+					f.SetValue(target, value);
+				}
+			}
+		}
+
 		internal static bool IsSerializedField(FieldInfo f)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)

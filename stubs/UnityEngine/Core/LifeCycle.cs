@@ -105,7 +105,9 @@ namespace UnityEngine
 		{
 			try
 			{
-				return (Component)Activator.CreateInstance(type, true);
+				Component comp = (Component)Activator.CreateInstance(type, true);
+				Cloner.ApplySerializedDefaults(comp);
+				return comp;
 			}
 			catch (TargetInvocationException e)
 			{

@@ -211,7 +211,8 @@ namespace UnityEngine
 			Object o;
 			try
 			{
-				o = (Object)Activator.CreateInstance(type, true);
+				// A texture asked for as Texture is still an image (a Texture2D), as the engine's are.
+				o = (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type, true);
 			}
 			catch (Exception e)
 			{

@@ -267,6 +267,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Cloner.ApplySerializedDefaults(so);
 			so.name = "";
 			Messages.Invoke(so, "Awake", null, false);
 			Messages.Invoke(so, "OnEnable", null, false);

@@ -43,7 +43,8 @@ namespace UnityEngine
 			_url = url ?? "";
 			_cacheVersion = cacheVersion;
 			string target = MapHost(_url);   // the Player's host table (WWW.Hosts.cs)
-			Task.Run(() => Fetch(target, postData, contentType));
+			_startFrame = Time.frameCount;
+			_task = Task.Run(() => Fetch(target, postData, contentType));
 		}
 
 		/// <summary>A finished request that never went out (a bundle taken from the cache).</summary>
@@ -118,7 +119,25 @@ namespace UnityEngine
 
 		public string url { get { return _url; } }
 
-		public bool isDone { get { return _done; } }
+		Task _task;
+		int _startFrame;
+
+		/// <summary>
+		/// Frames here take no wall-clock time, so a request is never done in the frame it starts and,
+		/// from the next frame on, the frame waits for the answer (as if the frame lasted as long as the
+		/// network took): runs stay the same from one try to the next.
+		/// </summary>
+		public bool isDone
+		{
+			get
+			{
+				if (!_done && _task != null && Time.frameCount > _startFrame)
+				{
+					try { _task.Wait(TimeSpan.FromSeconds(70)); } catch (Exception) { }
+				}
+				return _done;
+			}
+		}
 
 		public float progress
 		{
@@ -130,7 +149,7 @@ namespace UnityEngine
 			}
 		}
 
-		public string error { get { return _done ? _error : null; } }
+		public string error { get { return isDone ? _error : null; } }
 
 		public byte[] bytes { get { return _done ? _bytes : new byte[0]; } }
 
