@@ -43,12 +43,19 @@ public sealed class GameHarness : IDisposable
 
 	public static string RepoRoot()
 	{
-		DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
-		while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+		foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
 		{
-			dir = dir.Parent;
+			DirectoryInfo dir = new DirectoryInfo(start);
+			while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+			{
+				dir = dir.Parent;
+			}
+			if (dir != null)
+			{
+				return dir.FullName;
+			}
 		}
-		return dir.FullName;
+		throw new InvalidOperationException("run the tests from inside the repository");
 	}
 
 	/// <summary>The test data folder (tests/Data/...).</summary>

@@ -13,7 +13,8 @@ public partial class GamePlayerCommands
 {
 	public const string HELP =
 		"wait N | click X Y | click NAME | hold X Y N | drag X1 Y1 X2 Y2 [N] | pinch X Y FROM TO [N] |\n" +
-		"key NAME | tilt X Y Z | type TEXT | screen | objects | prefs | help | quit";
+		"key NAME | tilt X Y Z | type TEXT | screen | objects | prefs | help | quit |\n" +
+		"set OBJECT/PATH Component.field VALUE (an inspector edit; VALUE as in prefab data: true, 3, [1,0,2], LaGrange, {\"resource\":\"P\"}, {\"child\":\"A/B\"})";
 
 	private readonly GamePlayer _player;
 	private readonly TextWriter _out;
@@ -98,6 +99,9 @@ public partial class GamePlayerCommands
 				break;
 			case "prefs":
 				PrintPrefs();
+				break;
+			case "set":
+				SetField(a.Length > 0 ? a[0] : "", a.Length > 1 ? a[1] : "", a.Length > 2 ? rest.Substring(rest.IndexOf(a[2], rest.IndexOf(a[1]) + a[1].Length)) : "");
 				break;
 			case "help":
 				_out.WriteLine(HELP);
@@ -290,6 +294,32 @@ public partial class GamePlayerCommands
 		foreach (Transform child in t)
 		{
 			PrintObject(child, indent + "  ");
+		}
+	}
+
+	/// <summary>The `set` command: an inspector edit of one field of a component of a scene object.</summary>
+	private void SetField(string objectPath, string member, string value)
+	{
+		GameObject go = GameObject.Find(objectPath);
+		int dot = member.IndexOf('.');
+		Component component = go == null || dot < 0 ? null : go.GetComponent(member.Substring(0, dot));
+		if (component == null)
+		{
+			_out.WriteLine("no " + (go == null ? "object " + objectPath : "component " + member) + " to set");
+		}
+		else
+		{
+			try
+			{
+				if (!PrefabData.SetFromText(component, member.Substring(dot + 1), value))
+				{
+					_out.WriteLine(component.GetType().Name + " has no field " + member.Substring(dot + 1));
+				}
+			}
+			catch (Exception e)
+			{
+				_out.WriteLine("cannot set " + member + " to " + value + ": " + (e.InnerException ?? e).Message);
+			}
 		}
 	}
 

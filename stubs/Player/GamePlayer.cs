@@ -52,6 +52,10 @@ public class GamePlayer : IDisposable
 		public string Hosts = null;
 		public bool DebugBuild = false;
 		public string FriendsFile = null;
+		/// <summary>--scene=NAME: the first scene (a boot scene or one from the scene folder) instead of the boot chain.</summary>
+		public string Scene = null;
+		/// <summary>--edit-mode=true: the scene runs as in the engine's editor (Application.isPlaying false: only ExecuteInEditMode scripts run).</summary>
+		public bool EditMode = false;
 
 		public static Settings Read(string[] args)
 		{
@@ -86,6 +90,8 @@ public class GamePlayer : IDisposable
 			if (values.TryGetValue("hosts", out v)) s.Hosts = v;
 			if (values.TryGetValue("debug_build", out v)) s.DebugBuild = v == "1" || v.ToLowerInvariant() == "true";
 			if (values.TryGetValue("friends", out v) || values.TryGetValue("OPENFEINT_FRIENDS_FILE", out v)) s.FriendsFile = v;
+			if (values.TryGetValue("scene", out v)) s.Scene = v;
+			if (values.TryGetValue("edit_mode", out v)) s.EditMode = v == "1" || v.ToLowerInvariant() == "true";
 			return s;
 		}
 	}
@@ -105,6 +111,8 @@ public class GamePlayer : IDisposable
 	public void Boot(string firstScene = FIRST_SCENE)
 	{
 		PlayerLoop.Reset();
+		Application.isPlaying = !Options.EditMode;
+		firstScene = Options.Scene ?? firstScene;
 		Screen.SetResolution(Options.Width, Options.Height, true);
 		Application.platform = Options.Platform;
 		PlayerPrefs.filePath = Path.GetFullPath(Options.PrefsFile);

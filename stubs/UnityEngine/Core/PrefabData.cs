@@ -297,6 +297,33 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// The host's inspector edit (`set` command): one field or settable property from a value written as in a data
+		/// file (bare text is a string); {"child":"A/B"} paths start at a top-level object of the scene.
+		/// </summary>
+		internal static bool SetFromText(object target, string name, string text)
+		{
+			string json = text;
+			try
+			{
+				using (JsonDocument.Parse(text, _options)) { }
+			}
+			catch (JsonException)
+			{
+				json = JsonSerializer.Serialize(text);
+			}
+			using (JsonDocument doc = JsonDocument.Parse(json, _options))
+			{
+				Context ctx = new Context();
+				ctx.source = "set";
+				foreach (GameObject go in Scene.Objects())
+				{
+					if (go._transform._parent == null) ctx.roots.Add(go);
+				}
+				return SetMember(target, name, doc.RootElement, ctx, null);
+			}
+		}
+
 		private static bool SetMember(object target, string name, JsonElement value, Context ctx, GameObject root)
 		{
 			const BindingFlags pub = BindingFlags.Instance | BindingFlags.Public;
@@ -415,7 +442,7 @@ namespace UnityEngine
 			}
 			if (t == typeof(Quaternion) && v.ValueKind == JsonValueKind.Array && v.GetArrayLength() == 3)
 			{
-				return CoreMath.Euler(new Vector3(F(v[0]), F(v[1]), F(v[2])));
+				return Quaternion.Euler(new Vector3(F(v[0]), F(v[1]), F(v[2])));
 			}
 			if (v.ValueKind == JsonValueKind.Array)
 			{

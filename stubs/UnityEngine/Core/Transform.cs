@@ -7,10 +7,16 @@ namespace UnityEngine
 {
 	public partial class Transform : Component, IEnumerable
 	{
+		/// <summary>a / b per axis, 0 where b is 0 (a scale divided by a parent's).</summary>
+		private static Vector3 DivScale(Vector3 a, Vector3 b)
+		{
+			return new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
+		}
+
 		internal Transform _parent;
 		internal readonly List<Transform> _children = new List<Transform>();
 		private Vector3 _localPosition = new Vector3(0, 0, 0);
-		private Quaternion _localRotation = CoreMath.Identity;
+		private Quaternion _localRotation = Quaternion.identity;
 		private Vector3 _localScale = new Vector3(1, 1, 1);
 
 		// ---- hierarchy ----
@@ -33,7 +39,7 @@ namespace UnityEngine
 			SetParentRaw(value);
 			position = pos;
 			rotation = rot;
-			localScale = _parent == null ? scale : CoreMath.DivScale(scale, _parent.lossyScale);
+			localScale = _parent == null ? scale : DivScale(scale, _parent.lossyScale);
 			Scene.RefreshActive(gameObject);
 		}
 
@@ -165,7 +171,7 @@ namespace UnityEngine
 		public Quaternion localRotation
 		{
 			get { return _localRotation; }
-			set { _localRotation = CoreMath.Normalize(value); }
+			set { _localRotation = Quaternion.Normalized(value); }
 		}
 
 		public Vector3 localScale
@@ -176,8 +182,8 @@ namespace UnityEngine
 
 		public Vector3 localEulerAngles
 		{
-			get { return CoreMath.ToEuler(_localRotation); }
-			set { _localRotation = CoreMath.Euler(value); }
+			get { return _localRotation.eulerAngles; }
+			set { _localRotation = Quaternion.Euler(value); }
 		}
 
 		// ---- world values ----
@@ -190,46 +196,46 @@ namespace UnityEngine
 
 		public Quaternion rotation
 		{
-			get { return _parent == null ? _localRotation : CoreMath.Normalize(CoreMath.Mul(_parent.rotation, _localRotation)); }
+			get { return _parent == null ? _localRotation : Quaternion.Normalized(_parent.rotation * _localRotation); }
 			set
 			{
-				Quaternion v = CoreMath.Normalize(value);
-				_localRotation = _parent == null ? v : CoreMath.Normalize(CoreMath.Mul(CoreMath.Inverse(_parent.rotation), v));
+				Quaternion v = Quaternion.Normalized(value);
+				_localRotation = _parent == null ? v : Quaternion.Normalized(Quaternion.Inverse(_parent.rotation) * v);
 			}
 		}
 
 		public Vector3 eulerAngles
 		{
-			get { return CoreMath.ToEuler(rotation); }
-			set { rotation = CoreMath.Euler(value); }
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
 		}
 
 		internal Vector3 lossyScale
 		{
-			get { return _parent == null ? _localScale : CoreMath.Scale(_parent.lossyScale, _localScale); }
+			get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
 		}
 
 		public Vector3 forward
 		{
-			get { return CoreMath.Rotate(rotation, CoreMath.V(0, 0, 1)); }
-			set { rotation = CoreMath.LookRotation(value, CoreMath.V(0, 1, 0)); }
+			get { return rotation * Vector3.forward; }
+			set { rotation = Quaternion.LookRotation(value, Vector3.up); }
 		}
 
 		public Vector3 right
 		{
-			get { return CoreMath.Rotate(rotation, CoreMath.V(1, 0, 0)); }
+			get { return rotation * Vector3.right; }
 		}
 
 		public Vector3 up
 		{
-			get { return CoreMath.Rotate(rotation, CoreMath.V(0, 1, 0)); }
+			get { return rotation * Vector3.up; }
 		}
 
 		// ---- conversions ----
 
 		public Vector3 TransformPoint(Vector3 position)
 		{
-			Vector3 p = CoreMath.Add(CoreMath.Rotate(_localRotation, CoreMath.Scale(_localScale, position)), _localPosition);
+			Vector3 p = _localRotation * Vector3.Scale(_localScale, position) + _localPosition;
 			return _parent == null ? p : _parent.TransformPoint(p);
 		}
 
@@ -241,18 +247,18 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			Vector3 p = _parent == null ? position : _parent.InverseTransformPoint(position);
-			p = CoreMath.Rotate(CoreMath.Inverse(_localRotation), CoreMath.Sub(p, _localPosition));
-			return CoreMath.DivScale(p, _localScale);
+			p = Quaternion.Inverse(_localRotation) * (p - _localPosition);
+			return DivScale(p, _localScale);
 		}
 
 		internal Vector3 TransformDirection(Vector3 direction)
 		{
-			return CoreMath.Rotate(rotation, direction);
+			return rotation * direction;
 		}
 
 		internal Vector3 InverseTransformDirection(Vector3 direction)
 		{
-			return CoreMath.Rotate(CoreMath.Inverse(rotation), direction);
+			return Quaternion.Inverse(rotation) * direction;
 		}
 
 		// ---- movement ----
@@ -266,11 +272,11 @@ namespace UnityEngine
 		{
 			if (relativeTo == Space.World)
 			{
-				position = CoreMath.Add(position, translation);
+				position = position + translation;
 			}
 			else
 			{
-				position = CoreMath.Add(position, TransformDirection(translation));
+				position = position + TransformDirection(translation);
 			}
 		}
 
@@ -288,11 +294,11 @@ namespace UnityEngine
 		{
 			if (relativeTo != null)
 			{
-				position = CoreMath.Add(position, relativeTo.TransformDirection(translation));
+				position = position + relativeTo.TransformDirection(translation);
 			}
 			else
 			{
-				position = CoreMath.Add(position, translation);
+				position = position + translation;
 			}
 		}
 
@@ -303,14 +309,14 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
 		{
-			Quaternion e = CoreMath.Euler(eulerAngles);
+			Quaternion e = Quaternion.Euler(eulerAngles);
 			if (relativeTo == Space.Self)
 			{
-				localRotation = CoreMath.Mul(_localRotation, e);
+				localRotation = _localRotation * e;
 			}
 			else
 			{
-				rotation = CoreMath.Mul(e, rotation);
+				rotation = e * rotation;
 			}
 		}
 
@@ -331,30 +337,30 @@ namespace UnityEngine
 
 		internal void Rotate(Vector3 axis, float angle, Space relativeTo)
 		{
-			Quaternion q = CoreMath.AngleAxis(angle, axis);
+			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			if (relativeTo == Space.Self)
 			{
-				localRotation = CoreMath.Mul(_localRotation, q);
+				localRotation = _localRotation * q;
 			}
 			else
 			{
-				rotation = CoreMath.Mul(q, rotation);
+				rotation = q * rotation;
 			}
 		}
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
-			Quaternion q = CoreMath.AngleAxis(angle, axis);
-			Vector3 offset = CoreMath.Sub(position, point);
-			position = CoreMath.Add(point, CoreMath.Rotate(q, offset));
-			rotation = CoreMath.Mul(q, rotation);
+			Quaternion q = Quaternion.AngleAxis(angle, axis);
+			Vector3 offset = position - point;
+			position = point + q * offset;
+			rotation = q * rotation;
 		}
 
 		public void LookAt(Transform target)
 		{
 			if (target != null)
 			{
-				LookAt(target.position, CoreMath.V(0, 1, 0));
+				LookAt(target.position, Vector3.up);
 			}
 		}
 
@@ -368,17 +374,17 @@ namespace UnityEngine
 
 		public void LookAt(Vector3 worldPosition)
 		{
-			LookAt(worldPosition, CoreMath.V(0, 1, 0));
+			LookAt(worldPosition, Vector3.up);
 		}
 
 		internal void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
-			Vector3 dir = CoreMath.Sub(worldPosition, position);
-			if (CoreMath.Length(dir) < 1e-6f)
+			Vector3 dir = worldPosition - position;
+			if (dir.magnitude < 1e-6f)
 			{
 				return;
 			}
-			rotation = CoreMath.LookRotation(dir, worldUp);
+			rotation = Quaternion.LookRotation(dir, worldUp);
 		}
 	}
 }
