@@ -173,15 +173,15 @@ public class AchievementsManager : MonoBehaviour, IStatsHandler
 		}
 		else if (e.GetEventType() == StatEventType.upgradeItem)
 		{
-			// Only one branch runs per upgrade event. When the first armor and first weapon
-			// upgrade both stand at 1, only ArmorSmithy is reported on this event.
+			// The event does not say which kind was upgraded, so both first-upgrade counts are
+			// checked; one that is already unlocked is reported again.
 			if (StatsTracker.GetInstance()._armorUpgraded == 1)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["ArmorSmithy"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["ArmorSmithy"]);
 				ReportingManager.GetInstance().SendUnlockAchievmentMessage("ArmorSmithy");
 			}
-			else if (StatsTracker.GetInstance()._weaponsUpgraded == 1)
+			if (StatsTracker.GetInstance()._weaponsUpgraded == 1)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["WeaponSmithy"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["WeaponSmithy"]);

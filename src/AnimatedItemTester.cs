@@ -14,6 +14,7 @@ public class AnimatedItemTester : MonoBehaviour
 		_elementToTest.Initialize();
 		_elementToTest.SetRelativeScreenPosition(new Vector2(0.5f, 0.5f), -1);
 		_elementToTest.SetPixelDimensions(UIManager.EXPECTED_WIDTH, UIManager.EXPECTED_HEIGHT);
+		_elementToTest.Show();
 	}
 	
 	// Update is called once per frame

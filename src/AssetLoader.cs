@@ -129,8 +129,8 @@ public class AssetLoader : MonoBehaviour
         AssetLoader loader = GetInstance();
         if (loader == null)
         {
-            // Returns null before CreateInstance has run, even for assets that are in Resources.
-            return null;
+            // Before CreateInstance has run (editor tools, test scenes) assets come from Resources.
+            return Resources.Load(resourceName, tp);
         }
         // Bundles are searched by file name alone, so two resources in different folders with the
         // same name map to the same bundle entry.

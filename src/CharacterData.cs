@@ -49,6 +49,9 @@ public abstract class CharacterData : CharacterEventSubject
         foreach (ItemType item in System.Enum.GetValues(typeof(ItemType)))
             _items[item] = 0;
 
+        // The subject exists from the start, so listeners (BoastingManager, the combat panels) can
+        // join a character that never went through a load.
+        InitializeSubject();
         // Runs after the lists and bag exist, so overrides may read items and abilities.
         InitializeCharacter();
     }

@@ -54,9 +54,10 @@ public class CombatSystem : CombatEventSubject
 		return MAX_SPREES;	
 	}
 
-	// Use this for initialization
+	// The subject exists from the start: listeners (BoastingManager) join before ResetCombat runs.
 	void Awake ()
-	{			
+	{
+		InitializeSubject();
 	}
 
 	// Use this for initialization

@@ -45,7 +45,7 @@ public class CustomizationMenu : UIContainer, IGestureHandler, IUIHandler
     protected override void InitializeElement()
     {
         UI3DIcon menuBG = UI3DIcon.Create3DIcon("UITextures/Customization_UI/UI/Customization_UI_BG");
-        menuBG.SetToFullScreen();
+        menuBG.SetToFullScreen(7.4f);
         menuBG.transform.parent = this.transform;
 
         PlayerData player = GameManager.GetCurrentPlayer();

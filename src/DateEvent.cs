@@ -60,7 +60,7 @@ public class DateEvent : ScriptableObject {
 			return -1; //not displayed yet
 		}
 		int lines = (UITextElement.CalculateTextLines(AdventurersLogManager.MAX_CHARS_PER_LINE, GetTitleString()));
-		return 1 + (GetRecordID() + lines - 1) / (AdventurersLogManager.EVENTS_PER_PAGE + 1); //1 index
+		return 1 + (GetRecordID() + lines - 1) / AdventurersLogManager.EVENTS_PER_PAGE; //1 index
 	}
 	
 	public int GetRecordsOnEndPage() {

@@ -29,7 +29,7 @@ public class FreeSpaceDemo : MonoBehaviour {
 		GUILayout.Label(prompt, GUILayout.ExpandWidth(true));
 	
 		GUILayout.BeginHorizontal();
-		path = GUILayout.TextField("/mnt/sdcard/", GUILayout.Width(Screen.width / 5 * 4));
+		path = GUILayout.TextField(path ?? "/mnt/sdcard/", GUILayout.Width(Screen.width / 5 * 4));
 		if(GUILayout.Button("Check Free Space", GUILayout.Width(Screen.width/5))){
 			message = CheckDriveSpace.getAvailableSpaceInBytes(path).ToString();
 		}

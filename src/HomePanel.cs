@@ -616,6 +616,7 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
                     else if (e.GetSource() == _cheatController)
                     {
                         _cheatController.SetCheckForCheats(false);
+                        CheatConsole.GetInstance().Show();
                     }
                     else
                     {

@@ -136,11 +136,11 @@ public class MapSystem : MapEventSubject, ICharacterHandler, IInputHandler, IMap
 
 		string _regionToLoad = gm.GetRecentRegion();
 
-		// An empty name is only logged; it is still passed to LoadRegion, which then fails to find
-		// the asset and returns false.
+		// With no recent region saved, Egypt is loaded.
 		if (_regionToLoad == string.Empty)
 		{
 			Debug.Log("MapSystem: No previous region saved to load. Using Egypt.");
+			_regionToLoad = "Egypt";
 		}
 
 		// initialize player

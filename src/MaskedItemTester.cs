@@ -23,6 +23,8 @@ public class MaskedItemTester : MonoBehaviour
 		_elementToTest.Initialize();
 		_elementToTest.SetRelativeScreenPosition(_startPosition, -1);
 		_elementToTest.SetPixelDimensions(_startDimension.x, _startDimension.y);
+		_elementToTest.Setup();
+		_elementToTest.Show();
 	}
 	
 	// Update is called once per frame

@@ -343,6 +343,7 @@ public class NewMazeSummaryPanel : UIContainer, IUIHandler {
         {
             if(_rolling)
             {
+                bool allReached = true;
                 for(int i = 0; i < _rollingElements.Count; i++)
                 {
                     // Lerp by deltaTime*2 eases toward the target and slows near it; CeilToInt
@@ -352,13 +353,13 @@ public class NewMazeSummaryPanel : UIContainer, IUIHandler {
                     _rollingValues[i] = newValue;
                     _rollingElements[i].SetText("" + Mathf.CeilToInt(newValue));
                     
-                    // Any one element getting within 0.5 of its target ends rolling for all of
-                    // them, so others can stop short of their targets.
-                    if(_rollingTargets[i] - newValue <= 0.5f)
+                    // Rolling ends once every element is within 0.5 of its target.
+                    if(_rollingTargets[i] - newValue > 0.5f)
                     {
-                        _rolling = false;   
+                        allReached = false;
                     }
                 }
+                _rolling = !allReached;
             }
             else
             {

@@ -368,6 +368,7 @@ public class ShapeBuilder : MonoBehaviour, ICombatHandler
 			// Each hotspot is saved as an instantiated proxy copy, with the move controllers from
 			// the hotspot object re-added by type name and their settings copied across.
 			HotspotProxy proto = (HotspotProxy)GameObject.Instantiate( proxy.gameObject.GetComponent<HotspotProxy>() );
+			proto.name = "HotspotProxy";
 			
 			if ( moveComps != null )
 			{

@@ -199,6 +199,12 @@ public class TapControl : MonoBehaviour, IInputHandler
 
 		if (!InMaze())
 		{
+			// A pause (a message box, the pre-battle screen, a camera pan) ends the walk, so the
+			// player is not drawn back to where it was going when play resumes.
+			if (_walking)
+			{
+				ResetNavigationState();
+			}
 			_queue.Clear();
 			return;
 		}
@@ -589,20 +595,18 @@ public class TapControl : MonoBehaviour, IInputHandler
 		}
 
 		// The object walked to is released as soon as it is within reach (it may stand on the last
-		// tile and block it); once only, so a refusal does not repeat every frame.
+		// tile and block it), and the walk ends there whether it acted or refused (a locked door).
 		if (_pendingTarget != null && !_triedPendingTarget
 			&& FlatDistance(transform.position, _pendingTarget.transform.position) <= tileWidth * 1.4f)
 		{
 			_triedPendingTarget = true;
-			if (_pendingTarget.onRelease(gameObject))
+			_pendingTarget.onRelease(gameObject);
+			ResetNavigationState();
+			if (_mover.moving)
 			{
-				ResetNavigationState();
-				if (_mover.moving)
-				{
-					_mover.stopMovement();
-				}
-				return;
+				_mover.stopMovement();
 			}
+			return;
 		}
 
 		PathNode node = _path[_pathIndex];

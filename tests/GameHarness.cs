@@ -43,19 +43,12 @@ public sealed class GameHarness : IDisposable
 
 	public static string RepoRoot()
 	{
-		foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
-		{
-			DirectoryInfo dir = new DirectoryInfo(start);
-			while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.sln")))
-			{
-				dir = dir.Parent;
-			}
-			if (dir != null)
-			{
-				return dir.FullName;
-			}
-		}
-		throw new InvalidOperationException("run the tests from inside the repository");
+		return Path.GetDirectoryName(Path.GetDirectoryName(SourceFile()));
+	}
+
+	private static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string path = "")
+	{
+		return path;
 	}
 
 	/// <summary>The test data folder (tests/Data/...).</summary>

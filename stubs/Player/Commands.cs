@@ -13,8 +13,11 @@ public partial class GamePlayerCommands
 {
 	public const string HELP =
 		"wait N | click X Y | click NAME | hold X Y N | drag X1 Y1 X2 Y2 [N] | pinch X Y FROM TO [N] |\n" +
-		"key NAME | tilt X Y Z | type TEXT | screen | objects | prefs | help | quit |\n" +
-		"set OBJECT/PATH Component.field VALUE (an inspector edit; VALUE as in prefab data: true, 3, [1,0,2], LaGrange, {\"resource\":\"P\"}, {\"child\":\"A/B\"})";
+		"key NAME | tilt X Y Z | type TEXT (\\n ends, \\b erases one) | screen | objects | prefs | help | quit |\n" +
+		"swipe X1 Y1 X2 Y2 [X3 Y3 ...] (one finger along the points) | hotspots (the fight's hotspots: centre and radius in pixels) |\n" +
+		"set OBJECT/PATH Component.field VALUE (an inspector edit; VALUE as in prefab data: true, 3, [1,0,2], LaGrange, {\"resource\":\"P\"}, {\"child\":\"A/B\"}) |\n" +
+		"get OBJECT/PATH Component.field (prints an inspector value) | load SCENE (loads a scene over the running game, as the editor's Play on an open scene) |\n" +
+		"tap OBJECT/PATH | tap X Y Z (a finger down and up where Camera.main sees a scene object or a world point)";
 
 	private readonly GamePlayer _player;
 	private readonly TextWriter _out;
@@ -70,8 +73,38 @@ public partial class GamePlayerCommands
 				}
 				Tap(point, 1);
 				break;
+			case "tap":
+				Vector3 world;
+				if (a.Length == 3 && IsNumber(a[0]) && IsNumber(a[1]) && IsNumber(a[2]))
+				{
+					world = new Vector3(F(a[0]), F(a[1]), F(a[2]));
+				}
+				else if (GameObject.Find(rest) != null)
+				{
+					world = GameObject.Find(rest).transform.position;
+				}
+				else
+				{
+					_out.WriteLine("no object " + rest + " to tap");
+					break;
+				}
+				if (Camera.main == null)
+				{
+					_out.WriteLine("no main camera to tap through");
+					break;
+				}
+				Vector3 seen = Camera.main.WorldToScreenPoint(world);
+				_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "tap at ({0:0},{1:0})", seen.x, seen.y));
+				Tap(new Vector2(seen.x, seen.y), 1);
+				break;
 			case "hold":
 				Tap(new Vector2(F(a[0]), F(a[1])), a.Length > 2 ? int.Parse(a[2]) : 30);
+				break;
+			case "swipe":
+				SwipeCommand(a);
+				break;
+			case "hotspots":
+				PrintHotspots();
 				break;
 			case "drag":
 				Drag(new Vector2(F(a[0]), F(a[1])), new Vector2(F(a[2]), F(a[3])), a.Length > 4 ? int.Parse(a[4]) : 10);
@@ -88,7 +121,7 @@ public partial class GamePlayerCommands
 				_player.Frames(1);
 				break;
 			case "type":
-				Input.TypeText(rest.Replace("\\n", "\n"));
+				Input.TypeText(rest.Replace("\\n", "\n").Replace("\\b", "\b"));
 				_player.Frames(1);
 				break;
 			case "screen":
@@ -99,6 +132,13 @@ public partial class GamePlayerCommands
 				break;
 			case "prefs":
 				PrintPrefs();
+				break;
+			case "load":
+				Application.LoadLevel(rest);
+				_player.Frames(1);
+				break;
+			case "get":
+				GetField(a.Length > 0 ? a[0] : "", a.Length > 1 ? a[1] : "");
 				break;
 			case "set":
 				SetField(a.Length > 0 ? a[0] : "", a.Length > 1 ? a[1] : "", a.Length > 2 ? rest.Substring(rest.IndexOf(a[2], rest.IndexOf(a[1]) + a[1].Length)) : "");
@@ -231,8 +271,8 @@ public partial class GamePlayerCommands
 	}
 
 	/// <summary>
-	/// Where the element stands on the screen: its renderer's bounds seen through the UI camera,
-	/// or, for an element with no renderer, the rectangle the game hit-tests.
+	/// Where the element stands on the screen: its renderer's bounds seen through the UI camera
+	/// (or the main camera when only that one sees it), or, for an element with no renderer, the rectangle the game hit-tests.
 	/// </summary>
 	private static Rect ScreenRect(UIElement element)
 	{
@@ -242,6 +282,11 @@ public partial class GamePlayerCommands
 		{
 			Camera camera = uiCamera.camera;
 			Bounds b = renderer.bounds;
+			// UI placed in the game world (icons and text over a map's landmarks) is seen by the main camera.
+			if (!camera.CanSee(b) && Camera.main != null && Camera.main.CanSee(b))
+			{
+				camera = Camera.main;
+			}
 			Vector3 min = camera.WorldToScreenPoint(b.min);
 			Vector3 max = camera.WorldToScreenPoint(b.max);
 			return new Rect(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y), Mathf.Abs(max.x - min.x), Mathf.Abs(max.y - min.y));
@@ -295,6 +340,40 @@ public partial class GamePlayerCommands
 		{
 			PrintObject(child, indent + "  ");
 		}
+	}
+
+	/// <summary>The `get` command: prints one field or property of a component of a scene object.</summary>
+	private void GetField(string objectPath, string member)
+	{
+		GameObject go = GameObject.Find(objectPath);
+		int dot = member.IndexOf('.');
+		Component component = go == null || dot < 0 ? null : go.GetComponent(member.Substring(0, dot));
+		const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+		string name = member.Substring(dot + 1);
+		for (Type t = component == null ? null : component.GetType(); t != null; t = t.BaseType)
+		{
+			System.Reflection.FieldInfo f = t.GetField(name, all | System.Reflection.BindingFlags.DeclaredOnly);
+			System.Reflection.PropertyInfo p = f == null ? t.GetProperty(name, all | System.Reflection.BindingFlags.DeclaredOnly) : null;
+			if (f != null || (p != null && p.GetIndexParameters().Length == 0))
+			{
+				_out.WriteLine("  " + objectPath + " " + member + " = " + Show(f != null ? f.GetValue(component) : p.GetValue(component)));
+				return;
+			}
+		}
+		_out.WriteLine("no " + (go == null ? "object " + objectPath : component == null ? "component " + member : "field " + member));
+	}
+
+	private static string Show(object value)
+	{
+		if (value is UnityEngine.Object || value is string || !(value is System.Collections.IEnumerable))
+		{
+			string text = value is UnityEngine.Object && !(UnityEngine.Object)value ? "null" : Convert.ToString(value, CultureInfo.InvariantCulture) ?? "null";
+			// a plain [Serializable] class shows its public fields, as the inspector does
+			return value != null && text == value.GetType().FullName
+				? "{" + string.Join(", ", value.GetType().GetFields().Select(f => f.Name + "=" + Convert.ToString(f.GetValue(value), CultureInfo.InvariantCulture))) + "}"
+				: text;
+		}
+		return "[" + string.Join(", ", ((System.Collections.IEnumerable)value).Cast<object>().Select(Show)) + "]";
 	}
 
 	/// <summary>The `set` command: an inspector edit of one field of a component of a scene object.</summary>

@@ -26,7 +26,7 @@ public class GamePlayer : IDisposable
 		{ "AssetLoadingScene", new[] { "AssetLoadingScreen" } },
 		{ "MainMenuScene", new[] { "MainMenu", "AudioSource" } },
 		{ "WorldMapScene", new[] { "WorldMap" } },
-		{ "RegionMapScene", new[] { "MapSystem" } },
+		{ "RegionMapScene", new[] { "@RegionMap/RegionCamera", "@RegionMap/MapSystem" } },
 		{ "EmptyScene", new string[0] },
 	};
 
@@ -190,7 +190,10 @@ public class GamePlayer : IDisposable
 		return Directory.GetCurrentDirectory();
 	}
 
-	/// <summary>Builds a boot scene: one object carrying the scene's game script.</summary>
+	/// <summary>
+	/// Builds a boot scene: one object carrying the scene's game script, or, for entries written
+	/// "@Path", the scene's objects as Resources prefabs (named after the path's last part, in order).
+	/// </summary>
 	private bool BuildBootScene(string scene)
 	{
 		string[] scripts;
@@ -198,7 +201,15 @@ public class GamePlayer : IDisposable
 		{
 			return false;
 		}
-		if (scripts.Length > 0)
+		if (scripts.Length > 0 && scripts[0].StartsWith("@"))
+		{
+			foreach (string path in scripts)
+			{
+				GameObject placed = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path.Substring(1), typeof(GameObject)));
+				placed.name = path.Substring(path.LastIndexOf('/') + 1);
+			}
+		}
+		else if (scripts.Length > 0)
 		{
 			GameObject go = new GameObject(scripts[0]);
 			foreach (string script in scripts)

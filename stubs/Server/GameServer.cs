@@ -1,7 +1,10 @@
 // Stand-in for the game's download, time, events and report servers (not those servers): one small
 // HTTP server on 127.0.0.1 that the Player starts. It serves the asset bundles (blank files), the
 // time request (the current time), files from its www folder (the events XML, pictures) and logs
-// the reports it is sent.
+// the reports it is sent. A static events file can't hold a moving date: in served .xml files
+// "{today}", "{today+N}" and "{today-N}" become that day's date (yyyy-MM-dd). The time answer is the
+// machine's clock moved by ClockOffset (environment SERVER_CLOCK_OFFSET_HOURS), to try a device
+// clock out of sync with the server's.
 using System;
 using System.IO;
 using System.Net;
@@ -15,6 +18,9 @@ public class GameServer : IDisposable
 	private string _root;
 
 	public int Port { get; private set; }
+
+	/// <summary>How far the server's clock is from this machine's (the time request answers Now + this).</summary>
+	public TimeSpan ClockOffset = TimeSpan.FromHours(ReadOffsetHours());
 
 	/// <summary>Folder the server serves files from (events XML, pictures).</summary>
 	public string Root { get { return _root; } }
@@ -51,6 +57,23 @@ public class GameServer : IDisposable
 		_thread = new Thread(Serve);
 		_thread.IsBackground = true;
 		_thread.Start();
+	}
+
+	private static double ReadOffsetHours()
+	{
+		string v = Environment.GetEnvironmentVariable("SERVER_CLOCK_OFFSET_HOURS");
+		return string.IsNullOrEmpty(v) ? 0 : double.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>Replaces {today}, {today+N} and {today-N} with the date N days from today.</summary>
+	private static string FillDates(string text)
+	{
+		return System.Text.RegularExpressions.Regex.Replace(text, @"\{today(?:([+-])(\d+))?\}", m =>
+		{
+			int days = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0;
+			if (m.Groups[1].Value == "-") days = -days;
+			return DateTime.Today.AddDays(days).ToString("yyyy-MM-dd");
+		});
 	}
 
 	private static int FreePort()
@@ -98,7 +121,7 @@ public class GameServer : IDisposable
 		}
 		else if (path.EndsWith(".php"))
 		{
-			body = Encoding.UTF8.GetBytes(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+			body = Encoding.UTF8.GetBytes(DateTime.Now.Add(ClockOffset).ToString("yyyy-MM-dd HH:mm:ss"));
 		}
 		else if (path.StartsWith("/report/"))
 		{
@@ -115,7 +138,7 @@ public class GameServer : IDisposable
 			string file = Path.GetFullPath(Path.Combine(_root, path.TrimStart('/')));
 			if (file.StartsWith(Path.GetFullPath(_root)) && File.Exists(file))
 			{
-				body = File.ReadAllBytes(file);
+				body = file.EndsWith(".xml") ? Encoding.UTF8.GetBytes(FillDates(File.ReadAllText(file))) : File.ReadAllBytes(file);
 			}
 			else
 			{

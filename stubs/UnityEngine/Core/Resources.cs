@@ -83,7 +83,8 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			if (path == null)
+			// An empty path names no asset (the game relies on null there, e.g. an equipment list's trailing ':').
+			if (string.IsNullOrEmpty(path))
 			{
 				return null;
 			}

@@ -1,0 +1,74 @@
+// J26 designer tools in edit mode, J27 test scenes: scenes from tests/Data/Editor, run through the Player.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class EditorTests
+{
+	private static GameHarness Scene(string scene, bool editMode = false)
+	{
+		return new GameHarness(null, scene, "--server=off", "--edit-mode=" + editMode, "--scenes=" + GameHarness.Data("Editor"));
+	}
+
+	[Fact]
+	public void RegionToolsAddLandmarkPathJunctionAndLevelInEditMode()
+	{
+		using (GameHarness game = Scene("RegionEditor", true))
+		{
+			game.Wait(2);
+			Assert.NotNull(GameObject.Find("Region/Paths/Junctions"));
+			Assert.NotNull(GameObject.Find("Region/Objects"));
+			game.Run("set Region/Landmarks LandmarksEditor._addLandmark true",
+				"set Region/Paths PathsEditor._curveType LaGrange",
+				"set Region/Paths PathsEditor._addPath true",
+				"set Region/Paths/Junctions JunctionsEditor._addJunction true",
+				"wait 2",
+				"set Region/Landmarks/BlankLandmark Landmark._landmarkName Pyramid",
+				"wait 1",
+				"set Region/Landmarks/Pyramid_entrance Transform.position [1,0,-2]",
+				"set Region/Paths/Junctions/JunctionObject(Clone) Transform.position [6,3,0]",
+				"set Region/Paths/LandmarkPath(Clone) LandmarkPath._startPoint {\"child\":\"Region/Landmarks/Pyramid\"}",
+				"set Region/Paths/LandmarkPath(Clone) LandmarkPath._endPoint {\"child\":\"Region/Paths/Junctions/JunctionObject(Clone)\"}",
+				"set Region/Paths/LandmarkPath(Clone) DebugLineCurveRenderer._rebuildManually true",
+				"set Region/Landmarks/Pyramid LevelEditor._addLevel true",
+				"wait 1");
+			Assert.Equal(new Vector3(1, 0, -2), GameObject.Find("Region/Landmarks/Pyramid").GetComponent<Landmark>()._entrancePos);
+			Assert.Equal(Region.OBJECT_HEIGHT, GameObject.Find("Region/Paths/Junctions/JunctionObject(Clone)").transform.position.y);
+			Assert.NotNull(GameObject.Find("Region/Landmarks/Pyramid/MazeLevel(Clone)"));
+			PathCurve curve = GameObject.Find("Region/Paths/LandmarkPath(Clone)").GetComponent<LaGrangeCurve>();
+			Assert.Equal(2, GameObject.Find("LandmarkPath(Clone)_controlPoints").transform.childCount);
+			float before = curve.GetPosition(1).z;
+			game.Run("set LandmarkPath(Clone)_controlPoints/ControlPoint(Clone) Transform.position [2,0,3]", "wait 2");
+			Assert.Equal(new Vector3(2, Region.OBJECT_HEIGHT, 3), GameObject.Find("Region/Paths/LandmarkPath(Clone)").GetComponent<LandmarkPath>()._controlPoints[0]);
+			Assert.NotEqual(before, curve.GetPosition(1).z);
+			game.Run("set Region/Landmarks/Pyramid/MazeLevel(Clone) MazeLevel._boastings [{\"_boastingType\":\"TakeNoDamage\"}]",
+				"set Region/Landmarks/Pyramid/MazeLevel(Clone) BoastingEditor._updateBoastings true", "wait 1");
+			Boasting boasting = GameObject.Find("Region/Landmarks/Pyramid/MazeLevel(Clone)").GetComponent<MazeLevel>()._boastings[0];
+			Assert.Equal(BoastingStatus.InProgress, boasting.GetStatus());
+			Assert.Equal(0, game.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void ShapeBuilderSavesHotspotsByLevelLoadsThemBackAndPreviewsInPlay()
+	{
+		using (GameHarness game = Scene("ShapeBuilder", true))
+		{
+			game.Run("wait 2", "set ShapeBuilder ShapeBuilder._addHotspot true", "wait 1", "set ShapeBuilder ShapeBuilder._addHotspot true", "wait 1",
+				"set ShapeBuilder/HotspotContainer/Hotspot/HotspotProxy ShapeEditorController._spreeLevel 2",
+				"set ShapeBuilder ShapeBuilder._buildShape true", "wait 1");
+			BuiltShape shape = GameObject.Find("BuiltShape").GetComponent<BuiltShape>();
+			Assert.Equal(new[] { 0, 2 }, shape._spreeLevels);
+			game.Run("set ShapeBuilder ShapeBuilder._loadShape {\"child\":\"BuiltShape\"}", "wait 1");
+			Assert.Equal(2, GameObject.Find("ShapeBuilder/HotspotContainer/Hotspot1/HotspotProxy").GetComponent<ShapeEditorController>()._spreeLevel);
+			Assert.Equal(0, game.Exceptions);
+		}
+		using (GameHarness game = Scene("ShapePreview"))
+		{
+			game.Wait(3);
+			Assert.False(GameObject.Find("ShapeBuilder/HotspotContainer"));
+			Assert.Contains(Object.FindObjectsOfType(typeof(Hotspot)).Cast<Hotspot>(), h => h.name == "HotspotGoodBlue(Clone)" && h.gameObject.activeInHierarchy);
+			Assert.Equal(0, game.Exceptions);
+		}
+	}
+}

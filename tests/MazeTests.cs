@@ -1,0 +1,162 @@
+// J6 maze run, J7 interactables, J8 enemies and pre-battle, J13 boastings: the small maze in tests/Data/Maze.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+public class MazeTests
+{
+	private readonly ITestOutputHelper _out;
+
+	public MazeTests(ITestOutputHelper output)
+	{
+		_out = output;
+	}
+
+	private static GameHarness NewGame()
+	{
+		return new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Maze"));
+	}
+
+	/// <summary>
+	/// Starts a session, then enters the test maze the way the maze card's Go does: the current
+	/// MazeInfo (with the wagers given) and GameStateManager.StartMaze.
+	/// </summary>
+	private static void EnterMaze(GameHarness game, params BoastingType[] wagers)
+	{
+		game.StartSession();
+		List<Boasting> boastings = new List<Boasting>();
+		foreach (BoastingType type in wagers)
+		{
+			Boasting b = new Boasting();
+			b._boastingType = type;
+			BoastingSetup.SetupBoasting(b);
+			boastings.Add(b);
+		}
+		MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
+		maze.Initialize("Egypt", "Test Landmark", "Egypt_01_01", false, false, 0, boastings, 1, 600, false);
+		GameManager.GetInstance().SetCurrentMaze(maze);
+		GameStateManager.GetInstance().StartMaze("Egypt_01_01");
+		Assert.True(game.WaitFor(() => Application.loadedLevelName == "Egypt_01_01"
+			&& GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode, 900), "maze not started");
+		game.Wait(10);
+	}
+
+	private static Vector3 At(string path)
+	{
+		return GameObject.Find(path).transform.position;
+	}
+
+	private static float Flat(Vector3 a, Vector3 b)
+	{
+		return new Vector2(a.x - b.x, a.z - b.z).magnitude;
+	}
+
+	private static PlayerData Player
+	{
+		get { return GameManager.GetCurrentPlayer(); }
+	}
+
+	/// <summary>Taps a scene object or a world point and waits until the player stops walking.</summary>
+	private static void TapAndWalk(GameHarness game, string target)
+	{
+		game.Run("tap " + target);
+		game.WaitFor(() => !Player.GetComponent<CharacterMovement>().moving
+			|| GameStateManager.GetInstance().GetGameState() != GameStateManager.GameState.mazeMode, 400);
+		game.Wait(5);
+	}
+
+	[Fact]
+	public void J6_TapWalksAnAStarPathToTheExitAndTheSummaryReturnsToTheRegion()
+	{
+		using (GameHarness game = NewGame())
+		{
+			EnterMaze(game);
+			Assert.Equal(new Vector3(5, 0, 7), Player.transform.position);
+			Assert.True(game.Shows("0:00"));
+
+			game.Run("tap RoomA/ExitPlate");
+			Assert.True(GameObject.Find("NavigationFeet").transform.childCount > 1, "no footprints laid");
+			Assert.True(game.WaitFor(() => game.Shows("Would you like to leave?"), 300));
+			Assert.False(game.Shows("0:00"));
+			Vector3 onPlate = Player.transform.position;
+			game.Run("click No", "wait 5");
+			Assert.Equal(1f, Flat(onPlate, Player.transform.position), 2);
+			Assert.Equal(GameStateManager.GameState.mazeMode, GameStateManager.GetInstance().GetGameState());
+
+			game.Run("tap RoomA/ExitPlate");
+			Assert.True(game.WaitFor(() => game.Shows("Would you like to leave?"), 300));
+			game.Run("click Yes");
+			Assert.True(game.WaitFor(() => game.Shows("Success!") && game.Shows("100"), 300));
+			Assert.Equal(110, Player.GetItemCount(ItemType.Gold));
+			game.Run("click OK", "wait 30", "click OK");
+			Assert.True(game.WaitFor(() => Application.loadedLevelName == "RegionMapScene", 300));
+			Assert.Equal(1, PlayerPrefs.GetInt("Egypt_Test Landmark_Egypt_01_01_hasBeenPlayed", 0));
+			Assert.True(PlayerPrefs.GetInt("score:Egypt_01_01", 0) > 0);
+		}
+	}
+
+	[Fact]
+	public void J7_KeyDoorChestLeverAndHazard()
+	{
+		using (GameHarness game = NewGame())
+		{
+			EnterMaze(game);
+			LockedDoor door = GameObject.Find("RoomA/LockedDoor").GetComponent<LockedDoor>();
+			TapAndWalk(game, "RoomA/LockedDoor");
+			Assert.True(Flat(Player.transform.position, door.transform.position) < 3f);
+			Assert.False(door.isOpen);
+			Assert.True(door.transform.FindChild("door_anim").collider.enabled);
+
+			TapAndWalk(game, "RoomA/Key");
+			MazeController maze = Player.GetComponent<MazeController>();
+			Assert.Equal(1, maze.GetItemCount(PuzzleItemType.RedKey));
+			Assert.True(game.Shows("Key_Red"));
+			TapAndWalk(game, "RoomA/LockedDoor");
+			Assert.True(door.isOpen);
+			Assert.Equal(0, maze.GetItemCount(PuzzleItemType.RedKey));
+
+			TapAndWalk(game, "RoomB/Spikes");
+			Assert.Equal(90f, Player.GetHealth());
+
+			TapAndWalk(game, "RoomB/Chest");
+			Assert.True(GameObject.Find("RoomB/Chest").GetComponent<TreasureChest>().isOpen);
+			TapAndWalk(game, "RoomB/Coin");
+			Assert.True(Player.GetItemCount(ItemType.Gold) > 10);
+
+			TapAndWalk(game, "RoomB/Lever");
+			Assert.Equal(GameStateManager.GameState.paused, GameStateManager.GetInstance().GetGameState());
+			ToggleDoorListener toggle = GameObject.Find("RoomC/ToggleDoor").GetComponent<ToggleDoorListener>();
+			Assert.True(game.WaitFor(() => Flat(Camera.main.transform.position, toggle.transform.position) < 6f, 120), "camera did not pan");
+			Assert.True(game.WaitFor(() => toggle.isOpen, 120));
+			Assert.True(game.WaitFor(() => GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode, 300));
+		}
+	}
+
+	[Fact]
+	public void Probe()
+	{
+		using (GameHarness game = NewGame())
+		{
+			try
+			{
+				EnterMaze(game);
+				foreach (string t in new[] { "RoomA/LockedDoor", "RoomA/Key" })
+				{
+					_out.WriteLine(game.Run("tap " + t));
+					for (int k = 0; k < 12; k++)
+					{
+						game.Wait(10);
+						_out.WriteLine("player at " + Player.transform.position + " moving " + Player.GetComponent<CharacterMovement>().moving + " state " + GameStateManager.GetInstance().GetGameState());
+					}
+				}
+			}
+			finally
+			{
+				foreach (string l in game.Log) _out.WriteLine(l);
+				_out.WriteLine(game.Run("screen", "objects"));
+			}
+		}
+	}
+}
