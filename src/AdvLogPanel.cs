@@ -168,9 +168,9 @@ public class AdvLogPanel : UIContainer, IGestureHandler, IUIHandler
 			// from the previous page keeps only its last GetRecordsOnEndPage lines.
 			if (calStartPage == page) { //front on page
 				if (linesShownCount + numberOfLines > 12) {
-					int linesToRemove = linesShownCount + numberOfLines - 13;
+					int linesToRemove = linesShownCount + numberOfLines - 12;
 					text = text.DeleteLines( numberOfLines - linesToRemove, numberOfLines - 1);
-					numberOfLines += (numberOfLines - linesToRemove);
+					numberOfLines = (numberOfLines - linesToRemove);
 				}
 			}
 			else { //ends on page

@@ -35,9 +35,9 @@ public class AdvLogSaver : GameObjectSaver
             PlayerPrefs.SetInt(keyVal + "_type", (int)dEvent.GetEventType());
             PlayerPrefs.SetString(keyVal + "_date", dEvent.GetFullDate().ToString());
             PlayerPrefs.SetString(keyVal + "_value", dEvent.GetValue());
-            PlayerPrefs.SetString(keyVal + "_value2", dEvent.GetValue());
+            PlayerPrefs.SetString(keyVal + "_value2", dEvent.GetValue2());
             PlayerPrefs.SetString(keyVal + "_text", dEvent.GetText());
-            PlayerPrefs.SetString(keyVal + "_title", dEvent.GetText());
+            PlayerPrefs.SetString(keyVal + "_title", dEvent.GetTitleString());
 
             count++;
         }

@@ -124,9 +124,8 @@ public class BossCombatController : CharacterCombatController
 		if (_currentTransformation < _bossData.GetNumberTransformations())
 		{
 			_nextTransformLevel = _bossData._transformLevels[_currentTransformation];
-			// Reads the entry before the current one, so this index must be at least 1 at this
-			// point.
-			float prevTransformLevel = _bossData._transformLevels[_currentTransformation-1];			
+			// Before the first transformation level lies full health.
+			float prevTransformLevel = _currentTransformation > 0 ? _bossData._transformLevels[_currentTransformation-1] : _bossData.GetMaxHealth();
 			_bossData.SetHealth( _nextTransformLevel + (prevTransformLevel - _nextTransformLevel )*0.5f);
 		}
 	}

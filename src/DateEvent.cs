@@ -65,7 +65,7 @@ public class DateEvent : ScriptableObject {
 	
 	public int GetRecordsOnEndPage() {
 		int lines = (UITextElement.CalculateTextLines(AdventurersLogManager.MAX_CHARS_PER_LINE, GetTitleString()));
-		return Mathf.Max(GetRecordID() + lines - AdventurersLogManager.EVENTS_PER_PAGE, 0);
+		return Mathf.Max(GetRecordID() + lines - (GetRecordEndPage() - 1) * AdventurersLogManager.EVENTS_PER_PAGE, 0);
 	}
 	
 	public DateTime GetFullDate() {

@@ -50,7 +50,7 @@ public class GameStateManager : GameStateEventSubject, IUIHandler
 			}
 			else
 			{
-				AudioListener.volume = 100;
+				AudioListener.volume = 1;
 			}
 		}
 		get

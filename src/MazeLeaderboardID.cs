@@ -26,7 +26,7 @@ public class MazeLeaderboardID
 	/// <summary>
 	/// Landmark leaderboards, keyed by Landmark._landmarkName.
 	/// </summary>
-	private static string[] LANDMARK_NAMES = { "The \"Great\" Sphinx" };
+	private static string[] LANDMARK_NAMES = { "The \"Great\" Sphinx", "Pyramid of Giza", "Castle Keep", "Temple of the Sun", "The Great Wall" };
 	
 	#region Public Functions
 	public static void initDictionary () {

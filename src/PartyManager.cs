@@ -139,6 +139,7 @@ public class PartyManager : MonoBehaviour, ISocialUserEventHandler {
 			// added twice.
 			_slottedFriends.Add(user);
 		}
+		ResetPassiveAbility();
 	}
 	
 	public void UnSlotFriend (SocialUser user) {
@@ -150,6 +151,7 @@ public class PartyManager : MonoBehaviour, ISocialUserEventHandler {
 				break;
 			}
 		}
+		ResetPassiveAbility();
 	}
 	
 	public List<SocialUser> GetSlottedFriends () {

@@ -562,7 +562,10 @@ public class TapControl : MonoBehaviour, IInputHandler
 		_pendingTarget = target;
 
 		List<PathNode> steps = new List<PathNode>(path);
-		if (steps.Count > 0 && FlatDistance(steps[0].Position, transform.position) < tileWidth * 0.5f)
+		// The first node is left out when the player stands on it, or already between it and the
+		// next one (at a tile's edge the nearest node may lie behind).
+		if (steps.Count > 0 && (FlatDistance(steps[0].Position, transform.position) < tileWidth * 0.5f
+			|| (steps.Count > 1 && FlatDistance(steps[1].Position, transform.position) < FlatDistance(steps[1].Position, steps[0].Position))))
 		{
 			steps.RemoveAt(0);
 		}
@@ -595,18 +598,20 @@ public class TapControl : MonoBehaviour, IInputHandler
 		}
 
 		// The object walked to is released as soon as it is within reach (it may stand on the last
-		// tile and block it), and the walk ends there whether it acted or refused (a locked door).
+		// tile and block it); once only, so a refusal does not repeat every frame.
 		if (_pendingTarget != null && !_triedPendingTarget
 			&& FlatDistance(transform.position, _pendingTarget.transform.position) <= tileWidth * 1.4f)
 		{
 			_triedPendingTarget = true;
-			_pendingTarget.onRelease(gameObject);
-			ResetNavigationState();
-			if (_mover.moving)
+			if (_pendingTarget.onRelease(gameObject))
 			{
-				_mover.stopMovement();
+				ResetNavigationState();
+				if (_mover.moving)
+				{
+					_mover.stopMovement();
+				}
+				return;
 			}
-			return;
 		}
 
 		PathNode node = _path[_pathIndex];

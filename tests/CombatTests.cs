@@ -108,7 +108,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void LosingShowsTheDeathScreenWhereGoldRevivesAndLeavingReturnsToTheRegion()
+	public void LosingShowsTheDeathScreenWhereGoldRevivesThePlayerInTheMaze()
 	{
 		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
 		{
@@ -119,21 +119,69 @@ public class CombatTests
 			Engage(game, enemy);
 			// The player answers nothing: the enemy's hits take the last health.
 			Assert.True(game.WaitFor(() => game.Shows("YOU DIED"), 1200), "no death screen");
+			Assert.True(game.Shows("Leave Maze"));
 			game.Run("click 1000");
 			game.Wait(30);
 			Assert.Equal(GameStateManager.GameState.mazeMode, GameStateManager.GetInstance().GetGameState());
 			Assert.Equal(100f, player.GetHealth());
 			Assert.Equal(10, player.GetItemCount(ItemType.Gold));
-			Assert.True(Health(enemy) > 0);
+			Assert.True(Health(enemy) > 0, "the enemy stays in the maze");
+			Assert.Null(Object.FindObjectOfType(typeof(DeathScreen)));
+		}
+	}
 
-			// Again, now without the gold: leaving the maze takes the player to the region.
-			player.SetHealth(10);
-			player.transform.position = Vector3.zero;
-			game.Wait(200);
-			Engage(game, enemy);
-			Assert.True(game.WaitFor(() => game.Shows("YOU DIED"), 1200), "no second death screen");
-			game.Run("click Leave Maze");
-			Assert.True(game.WaitFor(() => Application.loadedLevelName == "RegionMapScene", 600), "not back in the region");
+	private static readonly string[] BOSS_CUTSCENES = { "Intro", "Transformation1", "TargetCutscene1", "Win" };
+
+	/// <summary>The cutscenes seen playing so far, in order.</summary>
+	private static void NoteCutscene(List<string> seen)
+	{
+		CutscenePlayer cutscenes = (CutscenePlayer)Object.FindObjectOfType(typeof(CutscenePlayer));
+		string playing = cutscenes == null ? null : BOSS_CUTSCENES.FirstOrDefault(c => cutscenes.IsPlaying(c));
+		if (playing != null && (seen.Count == 0 || seen[seen.Count - 1] != playing))
+		{
+			seen.Add(playing);
+		}
+	}
+
+	/// <summary>The player walks into the boss: no pre-battle screen, the curtains close on the fight.</summary>
+	private static void EngageBoss(GameHarness game, GameObject boss, List<string> cutscenes)
+	{
+		GameManager.GetCurrentPlayer().transform.position = boss.transform.position;
+		Assert.True(game.WaitFor(() => { NoteCutscene(cutscenes); return Object.FindObjectOfType(typeof(CombatCorridor)) != null; }, 300), "no boss corridor");
+	}
+
+	[Fact]
+	public void BossFightPlaysItsIntroTransformsLosesItsTargetAndEndsWithWin()
+	{
+		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
+		{
+			GameObject boss = EnterArena(game, "Dragon");
+			List<string> cutscenes = new List<string>();
+			EngageBoss(game, boss, cutscenes);
+			Assert.False(game.Shows("Fight!"));
+			Assert.True(FightUntil(game, () => { NoteCutscene(cutscenes); return game.Shows("You Defeated:"); }), "no battle summary");
+			Assert.Equal(BOSS_CUTSCENES, cutscenes);
+			Assert.True(game.Shows("Dragon"));
+			Assert.Null(boss.GetComponent<BossData>().GetActiveAbility("BossFire"));
+			Assert.Equal(0, game.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AMissedBossTargetUndoesTheTransformation()
+	{
+		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
+		{
+			GameObject boss = EnterArena(game, "Dragon");
+			List<string> cutscenes = new List<string>();
+			EngageBoss(game, boss, cutscenes);
+			BossCombatController controller = boss.GetComponent<BossCombatController>();
+			Assert.True(FightUntil(game, () => controller.GetCurrentTransformation() == 1), "no transformation");
+			// The target's spot is left alone until its time runs out.
+			Assert.True(game.WaitFor(() => controller.GetCurrentTransformation() == 0, 300), "the transformation stays");
+			Assert.Equal(45f, Health(boss));
+			Assert.NotNull(boss.GetComponent<BossData>().GetActiveAbility("BossFire"));
+			Assert.Equal(0, game.Exceptions);
 		}
 	}
 

@@ -71,4 +71,65 @@ public class EditorTests
 			Assert.Equal(0, game.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void TestScenesPlayCutscenesMaskAnimateMeasureSpaceReachGreeAndRunTheMaze()
+	{
+		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Editor")))
+		{
+			game.ToMainMenu();
+			game.Run("load CutsceneTester", "wait 3", "click Intro", "wait 20", "click Win", "wait 3");
+			Assert.True(game.Logged("[anim] Door: Play open"));
+			Assert.False(GameObject.Find("CutsceneTester/Cutscenes/Win/Banner").renderer.enabled);
+
+			game.Run("load MaskedItemTester", "wait 3", "set MaskedItemTester MaskedItemTester._advanceTexture true", "wait 1");
+			Assert.True(game.Shows("HealthBar"));
+			Assert.Equal(0.5f - 0.75f * 400 / 1280, GameObject.Find("HealthBar").GetComponent<MaskedTexture>().GetRelativeScreenPosition().x, 3);
+
+			game.Run("load AnimatedItemTester", "wait 3");
+			Assert.True(game.Shows("Sparkle"));
+			game.Wait(10);
+			Assert.False(game.Shows("Sparkle"));
+
+			game.Run("load FreeSpaceDemo", "wait 2", "click /mnt/sdcard/", "type \\b\\b\\b\\b\\b\\b\\b\\b\\b\\b\\bdev/shm\\n", "click Check Free Space");
+			Assert.Contains(game.Screen(), i => i.Name == "TextField" && i.Text == "/dev/shm");
+			Assert.True(game.Shows(CheckDriveSpace.getAvailableSpaceInBytes("/dev/shm").ToString()));
+
+			game.Run("load SocialSample", "wait 3", "click Login", "wait 2");
+			Assert.True(game.Logged("SocialSample - OnError"));
+
+			game.Run("load LevelRunner", "wait 3");
+			Assert.Equal(new Vector3(9, 0, 7), GameObject.Find("Player").transform.position);
+			Assert.Equal("CameraHook", GameObject.Find("Main Camera").transform.parent.name);
+			Assert.Null(GameObject.Find("LevelRunner").GetComponent<AStarGrid>().aStarGrid[6]);
+			Assert.Equal(0, game.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void WeaponMenuGivesThePurseSwitchesClassAndStartsTheWorldMapAndPinchTestScales()
+	{
+		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Editor")))
+		{
+			game.StartSession();
+			PlayerData player = GameManager.GetCurrentPlayer();
+			int gold = player.GetItemCount(ItemType.Gold);
+			game.Run("load PinchTest", "wait 3", "pinch 640 400 100 300");
+			Assert.True(game.Logged("Pinching grow: 290"));
+			Assert.Equal(290f, GameObject.Find("PinchBox").transform.localScale.x);
+
+			game.Run("load WeaponMenu", "wait 3");
+			Assert.Equal(gold + 500, player.GetItemCount(ItemType.Gold));
+			for (int i = 0; i < 5 && game.Shows("OK"); i++)
+			{
+				game.Run("click OK", "wait 3");
+			}
+			game.Run("click button_large_up", "wait 3");
+			Assert.True(game.Shows("Warrior"));
+			Assert.Contains(player.GetEquippedItems().Values, item => item is WeaponData && item._itemName == "Scepter");
+			game.Run("click button_green_large_up");
+			Assert.True(game.WaitFor(() => Application.loadedLevelName == "WorldMapScene", 300));
+			Assert.Equal(Vector3.one, player.transform.localScale);
+		}
+	}
 }

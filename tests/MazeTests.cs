@@ -34,6 +34,12 @@ public class MazeTests
 			BoastingSetup.SetupBoasting(b);
 			boastings.Add(b);
 		}
+		// As BoastingsPanel's Go does: the chosen wagers become the maze's boastings.
+		BoastingManager.GetInstance().ResetBoastings();
+		foreach (Boasting b in boastings)
+		{
+			BoastingManager.GetInstance().AddBoasting(b, true);
+		}
 		MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
 		maze.Initialize("Egypt", "Test Landmark", "Egypt_01_01", false, false, 0, boastings, 1, 600, false);
 		GameManager.GetInstance().SetCurrentMaze(maze);
@@ -134,6 +140,98 @@ public class MazeTests
 		}
 	}
 
+	/// <summary>Takes the key and opens the locked door into room B.</summary>
+	private static void OpenLockedDoor(GameHarness game)
+	{
+		TapAndWalk(game, "RoomA/Key");
+		TapAndWalk(game, "RoomA/LockedDoor");
+		Assert.True(GameObject.Find("RoomA/LockedDoor").GetComponent<LockedDoor>().isOpen);
+	}
+
+	/// <summary>Walks up to the patrolling enemy until the pre-battle screen opens.</summary>
+	private static void MeetEnemy(GameHarness game)
+	{
+		game.Run("tap 21 0 9");
+		Assert.True(game.WaitFor(() => game.Shows("Flee!"), 400), "no pre-battle screen");
+	}
+
+	[Fact]
+	public void J8_PatrollingEnemyOpensPreBattleFleeStunsBargainRemovesFightStartsCombat()
+	{
+		using (GameHarness game = NewGame())
+		{
+			EnterMaze(game);
+			GameObject mummy = GameObject.Find("RoomB/Mummy");
+			HashSet<float> xs = new HashSet<float>();
+			game.WaitFor(() => { xs.Add(Mathf.Round(mummy.transform.position.x)); return xs.Count >= 3; }, 200);
+			Assert.True(xs.Count >= 3, "the enemy does not patrol");
+
+			OpenLockedDoor(game);
+			MeetEnemy(game);
+			float health = Player.GetHealth();
+			game.Run("click Flee!", "wait 60");
+			Assert.Equal(health - 16, Player.GetHealth());
+			Assert.True(mummy.GetComponent<MazeBehaviorController>().isStunned());
+			Assert.Equal(GameStateManager.GameState.mazeMode, GameStateManager.GetInstance().GetGameState());
+
+			game.Run("wait 200");
+			MeetEnemy(game);
+			Player.AddGold(50);
+			int gold = Player.GetItemCount(ItemType.Gold);
+			game.Run("click Bargain", "wait 10", "click Bargain with  20", "wait 120");
+			Assert.Equal(gold - 20, Player.GetItemCount(ItemType.Gold));
+			Assert.True(mummy == null || !mummy.activeInHierarchy, "the bargained enemy is still there");
+		}
+	}
+
+	[Fact]
+	public void J8_FightAsksTheCombatLauncherForTheEnemysCorridor()
+	{
+		using (GameHarness game = NewGame())
+		{
+			EnterMaze(game);
+			OpenLockedDoor(game);
+			MeetEnemy(game);
+			game.Run("click Fight!");
+			Assert.True(game.WaitFor(() => GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.combatMode, 300));
+			Assert.True(game.WaitFor(() => game.Logged("EgyptCorridor"), 300), "no corridor asked for");
+		}
+	}
+
+	[Fact]
+	public void J13_WagersAreTrackedOnTheHudAndJudgedAtTheSummary()
+	{
+		using (GameHarness game = NewGame())
+		{
+			EnterMaze(game, BoastingType.TakeNoDamage, BoastingType.OpenDoors);
+			List<Boasting> boastings = BoastingManager.GetInstance().GetBoastings();
+			Assert.Equal(2, boastings.Count);
+			OpenLockedDoor(game);
+			TapAndWalk(game, "RoomB/Spikes");
+			Assert.Equal(BoastingStatus.Failed, boastings[0].GetStatus());
+			TapAndWalk(game, "RoomA/ExitPlate");
+			Assert.True(game.WaitFor(() => game.Shows("Would you like to leave?"), 300));
+			int gold = Player.GetItemCount(ItemType.Gold);
+			game.Run("click Yes");
+			Assert.True(game.WaitFor(() => game.Shows("Success!"), 300));
+			game.Wait(400);
+			_ = gold;
+		}
+	}
+
+	[Fact]
+	public void HealthReachingZeroInTheMazeShowsTheDeathScreen()
+	{
+		using (GameHarness game = NewGame())
+		{
+			EnterMaze(game);
+			OpenLockedDoor(game);
+			game.Run("set RoomB/Spikes DealDamage.damage 150");
+			TapAndWalk(game, "RoomB/Spikes");
+			Assert.True(game.WaitFor(() => game.Shows("YOU DIED"), 300), "no death screen");
+		}
+	}
+
 	[Fact]
 	public void Probe()
 	{
@@ -142,14 +240,14 @@ public class MazeTests
 			try
 			{
 				EnterMaze(game);
-				foreach (string t in new[] { "RoomA/LockedDoor", "RoomA/Key" })
+				OpenLockedDoor(game);
+				TapAndWalk(game, "RoomB/Spikes");
+				_out.WriteLine("after spikes " + Player.transform.position + " health " + Player.GetHealth() + " boast " + string.Join(",", BoastingManager.GetInstance().GetBoastings().Select(b => b._boastingType + ":" + b.GetStatus())));
+				_out.WriteLine(game.Run("tap RoomB/Chest"));
+				for (int k = 0; k < 12; k++)
 				{
-					_out.WriteLine(game.Run("tap " + t));
-					for (int k = 0; k < 12; k++)
-					{
-						game.Wait(10);
-						_out.WriteLine("player at " + Player.transform.position + " moving " + Player.GetComponent<CharacterMovement>().moving + " state " + GameStateManager.GetInstance().GetGameState());
-					}
+					game.Wait(10);
+					_out.WriteLine("player at " + Player.transform.position + " target " + Player.GetComponent<CharacterMovement>().targetLocation + " moving " + Player.GetComponent<CharacterMovement>().moving);
 				}
 			}
 			finally

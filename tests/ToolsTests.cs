@@ -29,6 +29,12 @@ public class ToolsTests
 		return game;
 	}
 
+	private static string FindCam(string name)
+	{
+		GameObject g = GameObject.Find(name);
+		return g == null ? "none" : g.camera.orthographicSize + " en " + g.camera.enabled;
+	}
+
 	[Fact]
 	public void Probe()
 	{
@@ -36,17 +42,17 @@ public class ToolsTests
 		try
 		{
 			game = EnterMaze();
-			PlayerData player = GameManager.GetCurrentPlayer();
-			game.Run("tap 5 0 10", "wait 60", "click Next", "wait 5", "click Next", "wait 5", "click Next", "wait 5");
-			_out.WriteLine("player at " + player.transform.position + " state " + GameStateManager.GetInstance().GetGameState());
-			_out.WriteLine(game.Run("tap 12 0 10"));
-			for (int i = 0; i < 12; i++)
-			{
-				game.Wait(10);
-				_out.WriteLine("player at " + player.transform.position + " mummy " + GameObject.Find("Mummy").transform.position + " state " + GameStateManager.GetInstance().GetGameState());
-			}
-			_out.WriteLine(game.Run("screen", "click Next", "wait 5", "screen", "click Next", "wait 30", "screen"));
-			_out.WriteLine("swipe used " + PlayerPrefs.GetInt("Swipe_used", 0) + " state " + GameStateManager.GetInstance().GetGameState());
+			game.Run("wait 30", "click PauseButton_Up", "wait 20");
+			for (int i = 0; i < 10; i++) game.Run("click 640 400");
+			_out.WriteLine(game.Run("wait 5", "screen"));
+			game.Run("click 640 216", "click 640 216", "click 640 216", "click 640 216", "wait 5");
+			_out.WriteLine("info after dddd: " + string.Join("|", game.Screen().Select(i => i.Text).Where(t => t.Contains("Cheat") || t.Contains("code"))));
+			game.Run("click 896 400", "click 896 400", "click 896 400", "click 896 400", "wait 5");
+			_out.WriteLine("info after rrrr: " + string.Join("|", game.Screen().Select(i => i.Text).Where(t => t.Contains("Cheat") || t.Contains("code"))));
+			game.Run("click 640 600", "click 640 600", "click 640 600", "click 640 600", "wait 5");
+			_out.WriteLine("info after uuuu: " + string.Join("|", game.Screen().Select(i => i.Text).Where(t => t.Contains("Cheat") || t.Contains("code"))));
+			game.Run("click 384 400", "click 384 400", "click 384 400", "click 384 400", "wait 5");
+			_out.WriteLine("info after llll: " + string.Join("|", game.Screen().Select(i => i.Text).Where(t => t.Contains("Cheat") || t.Contains("code"))));
 		}
 		finally
 		{

@@ -122,6 +122,7 @@ public class WorldTests
 			Assert.Equal("CrossroadsToPyramid", PlayerPrefs.GetString("Player1_Egypt_pathName"));
 			Assert.Equal(1f, PlayerPrefs.GetFloat("Egypt_CrossroadsToPyramid_maxPercentage"));
 			Assert.Equal(0, PlayerPrefs.GetInt("Egypt_The \"Great\" Sphinx_Scarabed Knees_isLocked", 1));
+			Assert.Equal(0, game.Exceptions);
 		}
 	}
 
@@ -164,6 +165,7 @@ public class WorldTests
 			Assert.Equal("Scarabed Knees", GameManager.GetCurrentMaze().GetMazeName());
 			Assert.True(game.Logged("Launching maze Egypt_02_01"));
 			Assert.True(game.Logged("Level 'Egypt_02_01'"), "the maze scene was not asked for");
+			Assert.Equal(0, game.Exceptions);
 		}
 	}
 

@@ -370,7 +370,9 @@ public partial class GamePlayerCommands
 			string text = value is UnityEngine.Object && !(UnityEngine.Object)value ? "null" : Convert.ToString(value, CultureInfo.InvariantCulture) ?? "null";
 			// a plain [Serializable] class shows its public fields, as the inspector does
 			return value != null && text == value.GetType().FullName
-				? "{" + string.Join(", ", value.GetType().GetFields().Select(f => f.Name + "=" + Convert.ToString(f.GetValue(value), CultureInfo.InvariantCulture))) + "}"
+				? "{" + string.Join(", ", value.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Select(f => f.Name + "=" + Convert.ToString(f.GetValue(value), CultureInfo.InvariantCulture))
+					.Concat(value.GetType().GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
+					.Select(p => p.Name + "=" + Convert.ToString(p.GetValue(value), CultureInfo.InvariantCulture)))) + "}"
 				: text;
 		}
 		return "[" + string.Join(", ", ((System.Collections.IEnumerable)value).Cast<object>().Select(Show)) + "]";
