@@ -172,8 +172,8 @@ public abstract class CharacterCombatController : BaseCharacterController
 	}
 	
 	/// <summary>
-	/// A hit always ends a stun, whether or not damage lands; DoTakeDamage may change the amount
-	/// before it is removed.
+	/// A hit always ends an earlier stun, whether or not damage lands, before DoTakeDamage (which
+	/// may stun anew, or change the amount before it is removed).
 	/// </summary>
 	public bool TakeDamage(float damage)
 	{
@@ -181,10 +181,9 @@ public abstract class CharacterCombatController : BaseCharacterController
 		if (characterData == null)
 			return false;
 
+		Unstun();
 		if (DoTakeDamage(ref damage))
 		{
-			Unstun();
-			
 			CharacterSounds sounds = gameObject.GetComponent<CharacterSounds>();
 			sounds.PlayRandomDamageSound();
 			
@@ -193,7 +192,6 @@ public abstract class CharacterCombatController : BaseCharacterController
 			return true;
 		}
 		
-		Unstun();
 		return false;
 	}
 	

@@ -137,8 +137,7 @@ public abstract class DebugPathCurveRenderer : MonoBehaviour
         }
         else if (_path._controlPoints.Count > _movablePoints.Count)
         {
-            // New handles get no position here. Only SetupControlPoints places handles on their
-            // control points.
+            // New handles are placed on their control points, as SetupControlPoints does.
             for (int i = _movablePoints.Count; i < _path._controlPoints.Count; i++)
             {
                 GameObject controlPoint = (GameObject)Instantiate(AssetLoader.Load("RegionMap/ControlPoint", typeof(GameObject)));
@@ -146,6 +145,7 @@ public abstract class DebugPathCurveRenderer : MonoBehaviour
                 script.SetupControlPoint(_path, i);
                 _movablePoints.Add(script);
                 controlPoint.transform.parent = controlPointHolder.transform;
+                controlPoint.transform.position = _path._controlPoints[i];
             }
         }
         else if (_movablePoints.Count > _path._controlPoints.Count)

@@ -60,12 +60,12 @@ public class SwarmCombatController : CharacterCombatController
 		}
 		
 		// Squared ramp used as a cumulative table: with 3 waves it is 0, 0.25, 1, so a random
-		// value lands in later waves far more often. Wave 0 only gets a value of exactly 0. With
-		// one wave the divisor is zero.
+		// value lands in later waves far more often. Wave 0 only gets a value of exactly 0. A
+		// single wave takes every enemy.
 		List<float> cdf = new List<float>();
 		for(int i = 0; i < GetNumberWaves(); i++)
 		{
-			float val = ((float)i / (float)(GetNumberWaves() - 1));
+			float val = GetNumberWaves() > 1 ? ((float)i / (float)(GetNumberWaves() - 1)) : 1f;
 			val *= val;
 			cdf.Add(val);
 		}

@@ -161,6 +161,7 @@ public class TweakerPanel : MonoBehaviour, IUIHandler
 		AddButton("Disable", "Disable Collectibles", DisableCollectibles);
 		AddButton("Disable", "Disable Evil Eyes", ToggleEvilEyes);
 		AddButton("Disable", "Disable Fire Pits", ToggleFirePits);
+		AddButton("Disable", "Memory Sizes", SizesInfo);
 		
 		AddButton("Disable 2", "Disable Interactables", ToggleInteractables);
 		AddButton("Disable 2", "Disable Walls and Floors", ToggleFloors);

@@ -46,13 +46,24 @@ public class CombatTests
 		Assert.True(game.WaitFor(() => Object.FindObjectOfType(typeof(CombatCorridor)) != null, 300), "no corridor");
 	}
 
-	/// <summary>Answers every good hotspot on the screen as a player would: a swipe across it, then a tap on it.</summary>
+	/// <summary>Every hotspot name seen while fighting.</summary>
+	private static readonly HashSet<string> SpotsSeen = new HashSet<string>();
+
+	/// <summary>
+	/// Answers every good hotspot on the screen as a player would: a swipe across it, and a finger
+	/// held on it when the swipe left it standing (tap and tap-and-hold spots).
+	/// </summary>
 	private static int HitGoodSpots(GameHarness game)
 	{
 		List<GamePlayerCommands.HotspotItem> spots = GamePlayerCommands.VisibleHotspots().Where(h => h.Level != HotspotLevel.Bad).ToList();
 		foreach (GamePlayerCommands.HotspotItem h in spots)
 		{
-			game.Run(Cmd("swipe {0} {1} {2} {3}", h.Centre.x - 60, h.Centre.y, h.Centre.x + 60, h.Centre.y), Cmd("click {0} {1}", h.Centre.x, h.Centre.y));
+			SpotsSeen.Add(h.Name);
+			game.Run(Cmd("swipe {0} {1} {2} {3}", h.Centre.x - 60, h.Centre.y, h.Centre.x + 60, h.Centre.y));
+			if (GamePlayerCommands.VisibleHotspots().Any(v => Vector2.Distance(v.Centre, h.Centre) < 1f))
+			{
+				game.Run(Cmd("hold {0} {1} 15", h.Centre.x, h.Centre.y));
+			}
 		}
 		return spots.Count;
 	}
@@ -93,6 +104,10 @@ public class CombatTests
 			// A swipe along the bottom edge, away from the spots, hits nothing.
 			game.Run("swipe 40 40 300 40");
 			Assert.Equal(30f, Health(enemy));
+			// Each hit takes over a tenth of the enemy's health, which stuns it.
+			HitGoodSpots(game);
+			Assert.True(Health(enemy) < 30f, "the spots were not hit");
+			Assert.True(enemy.GetComponent<EnemyCombatController>().IsStunned());
 			Assert.True(FightUntil(game, () => game.Shows("You Defeated:")), "no battle summary");
 			Assert.True(Health(enemy) <= 0);
 			Assert.True(game.Shows("Mummy"));
@@ -132,22 +147,38 @@ public class CombatTests
 
 	private static readonly string[] BOSS_CUTSCENES = { "Intro", "Transformation1", "TargetCutscene1", "Win" };
 
-	/// <summary>The cutscenes seen playing so far, in order.</summary>
-	private static void NoteCutscene(List<string> seen)
+	/// <summary>Notes the cutscenes the boss fight plays, in order.</summary>
+	private class CutsceneLog : ICutsceneHandler
 	{
-		CutscenePlayer cutscenes = (CutscenePlayer)Object.FindObjectOfType(typeof(CutscenePlayer));
-		string playing = cutscenes == null ? null : BOSS_CUTSCENES.FirstOrDefault(c => cutscenes.IsPlaying(c));
-		if (playing != null && (seen.Count == 0 || seen[seen.Count - 1] != playing))
+		public readonly List<string> Played = new List<string>();
+
+		public void Init()
 		{
-			seen.Add(playing);
+		}
+
+		public bool HandleCutsceneEvent(CutsceneEvent e)
+		{
+			if (e.GetEventType() == CutsceneEventType.CutscenePlayed || e.GetEventType() == CutsceneEventType.CutsceneResumed)
+			{
+				Played.Add((string)e.GetObject());
+			}
+			return false;
 		}
 	}
 
 	/// <summary>The player walks into the boss: no pre-battle screen, the curtains close on the fight.</summary>
-	private static void EngageBoss(GameHarness game, GameObject boss, List<string> cutscenes)
+	private static CutsceneLog EngageBoss(GameHarness game, GameObject boss)
 	{
 		GameManager.GetCurrentPlayer().transform.position = boss.transform.position;
-		Assert.True(game.WaitFor(() => { NoteCutscene(cutscenes); return Object.FindObjectOfType(typeof(CombatCorridor)) != null; }, 300), "no boss corridor");
+		Assert.True(game.WaitFor(() => Object.FindObjectOfType(typeof(CombatCorridor)) != null, 300), "no boss corridor");
+		CutscenePlayer cutscenes = (CutscenePlayer)Object.FindObjectOfType(typeof(CutscenePlayer));
+		CutsceneLog log = new CutsceneLog();
+		if (cutscenes.IsPlaying("Intro"))
+		{
+			log.Played.Add("Intro");
+		}
+		cutscenes.AddListenerImmediate(log);
+		return log;
 	}
 
 	[Fact]
@@ -156,11 +187,10 @@ public class CombatTests
 		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
 		{
 			GameObject boss = EnterArena(game, "Dragon");
-			List<string> cutscenes = new List<string>();
-			EngageBoss(game, boss, cutscenes);
+			CutsceneLog cutscenes = EngageBoss(game, boss);
 			Assert.False(game.Shows("Fight!"));
-			Assert.True(FightUntil(game, () => { NoteCutscene(cutscenes); return game.Shows("You Defeated:"); }), "no battle summary");
-			Assert.Equal(BOSS_CUTSCENES, cutscenes);
+			Assert.True(FightUntil(game, () => game.Shows("You Defeated:")), "no battle summary");
+			Assert.Equal(BOSS_CUTSCENES, cutscenes.Played);
 			Assert.True(game.Shows("Dragon"));
 			Assert.Null(boss.GetComponent<BossData>().GetActiveAbility("BossFire"));
 			Assert.Equal(0, game.Exceptions);
@@ -173,8 +203,7 @@ public class CombatTests
 		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
 		{
 			GameObject boss = EnterArena(game, "Dragon");
-			List<string> cutscenes = new List<string>();
-			EngageBoss(game, boss, cutscenes);
+			EngageBoss(game, boss);
 			BossCombatController controller = boss.GetComponent<BossCombatController>();
 			Assert.True(FightUntil(game, () => controller.GetCurrentTransformation() == 1), "no transformation");
 			// The target's spot is left alone until its time runs out.
@@ -186,10 +215,88 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void Explore()
+	public void SwarmFightRunsItsWavesUntilTheSwarmDies()
 	{
 		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
 		{
+			GameObject swarm = EnterArena(game, "Scarabs");
+			Engage(game, swarm);
+			SwarmData data = swarm.GetComponent<SwarmData>();
+			HashSet<int> wavesWithSpots = new HashSet<int>();
+			Assert.True(FightUntil(game, () =>
+			{
+				if (GamePlayerCommands.VisibleHotspots().Any(h => h.Name == "HotspotSwarm"))
+				{
+					wavesWithSpots.Add(data.GetCurrentWave());
+				}
+				return game.Shows("You Defeated:");
+			}), "no battle summary");
+			Assert.Equal(new[] { 0, 1 }, wavesWithSpots.OrderBy(w => w));
+			Assert.True(swarm.GetComponent<SwarmCombatController>().IsDead());
+			Assert.Equal(0f, Health(swarm));
+			Assert.Empty(Object.FindObjectsOfType(typeof(SwarmCharacterController)));
+			Assert.Equal(0, game.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void UnhitSwarmersBiteAndAOneWaveSwarmDiesWithItsWave()
+	{
+		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
+		{
+			GameObject swarm = EnterArena(game, "Scarabs");
+			game.Run("set Scarabs SwarmData._numWaves 1");
+			Engage(game, swarm);
+			PlayerData player = GameManager.GetCurrentPlayer();
+			Assert.True(game.WaitFor(() => game.Shows("You Defeated:") || game.Shows("YOU DIED"), 1200), "the fight does not end");
+			Assert.True(player.GetHealth() < 100f);
+			Assert.True(game.Shows("You Defeated:"));
+			Assert.Equal(0, game.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AfterAWinTheLootSpotsFlyToTheInventory()
+	{
+		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
+		{
+			GameObject enemy = EnterArena(game, "Mummy");
+			Engage(game, enemy);
+			PlayerData player = GameManager.GetCurrentPlayer();
+			int gold = player.GetItemCount(ItemType.Gold);
+			Assert.True(FightUntil(game, () => Health(enemy) <= 0), "the enemy does not die");
+			SpotsSeen.Clear();
+			Assert.True(FightUntil(game, () => game.Shows("You Defeated:")), "no battle summary");
+			Assert.Contains("LowCollectible", SpotsSeen);
+			Assert.True(player.GetItemCount(ItemType.Gold) > gold, "no gold collected");
+			// The summary counts the gold gained up in a second.
+			Assert.True(game.WaitFor(() => game.Shows((player.GetItemCount(ItemType.Gold) - gold).ToString()), 60), "the summary does not show the gold gained");
+		}
+	}
+
+	[Fact]
+	public void TheTapAndHoldTutorialFightsItsDummyPageByPage()
+	{
+		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
+		{
+			EnterArena(game, "Mummy");
+			// As the glossary replays it.
+			TutorialSystem.GetInstance().StartTutorial("TapNHoldTutorial", true);
+			Assert.True(game.WaitFor(() => game.Shows("Your weapon attacks with a tap and hold."), 300), "no first page");
+			Assert.Equal(GameStateManager.GameState.combatMode, GameStateManager.GetInstance().GetGameState());
+			Assert.True(game.Shows("Training Dummy"));
+			game.Run("click Next");
+			Assert.Contains(game.Screen(), i => i.Text.StartsWith("Hold your finger"));
+			game.Run("click Next");
+			// The page waits for the dummy's charge spots to be held full.
+			Assert.True(game.WaitFor(() => GamePlayerCommands.VisibleHotspots().Any(h => h.Name == "HotspotMagic"), 120), "no spots to hold");
+			Assert.False(game.Shows("Well done!"));
+			Assert.True(FightUntil(game, () => game.Shows("Well done!"), 300), "holding the spots does not finish the page");
+			game.Run("click Next");
+			game.Wait(30);
+			Assert.Equal(GameStateManager.GameState.mazeMode, GameStateManager.GetInstance().GetGameState());
+			Assert.Null(GameObject.Find("TrainingDummy(Clone)"));
+			Assert.Equal(0, game.Exceptions);
 		}
 	}
 }

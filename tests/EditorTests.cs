@@ -41,6 +41,10 @@ public class EditorTests
 			game.Run("set LandmarkPath(Clone)_controlPoints/ControlPoint(Clone) Transform.position [2,0,3]", "wait 2");
 			Assert.Equal(new Vector3(2, Region.OBJECT_HEIGHT, 3), GameObject.Find("Region/Paths/LandmarkPath(Clone)").GetComponent<LandmarkPath>()._controlPoints[0]);
 			Assert.NotEqual(before, curve.GetPosition(1).z);
+			// a control point added in the inspector gets a handle on its own place
+			game.Run("set Region/Paths/LandmarkPath(Clone) LandmarkPath._controlPoints [[2,0.5,3],[4,0.5,-1],[5,0.5,2]]", "wait 2");
+			Assert.Equal(3, GameObject.Find("LandmarkPath(Clone)_controlPoints").transform.childCount);
+			Assert.Equal(new Vector3(5, Region.OBJECT_HEIGHT, 2), GameObject.Find("Region/Paths/LandmarkPath(Clone)").GetComponent<LandmarkPath>()._controlPoints[2]);
 			game.Run("set Region/Landmarks/Pyramid/MazeLevel(Clone) MazeLevel._boastings [{\"_boastingType\":\"TakeNoDamage\"}]",
 				"set Region/Landmarks/Pyramid/MazeLevel(Clone) BoastingEditor._updateBoastings true", "wait 1");
 			Boasting boasting = GameObject.Find("Region/Landmarks/Pyramid/MazeLevel(Clone)").GetComponent<MazeLevel>()._boastings[0];

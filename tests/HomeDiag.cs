@@ -12,7 +12,8 @@ public class HomeDiag
 	[Fact]
 	public void Diag()
 	{
-		using (GameHarness game = new GameHarness())
+		if (!File.Exists("/tmp/homecmds.txt")) return;
+		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Maze")))
 		{
 			game.StartSession();
 			try
@@ -34,6 +35,15 @@ public class HomeDiag
 						_o.WriteLine("ui " + md.GetComponent<UnlockableItem>());
 						_o.WriteLine("nm " + md.GetComponent<UnlockableItem>().name);
 						_o.WriteLine("db " + ItemStoreDataBase.getInstance().getItemByItemName(md.GetComponent<UnlockableItem>().name));
+						continue; }
+					if (line.StartsWith("!maze")) {
+						System.Collections.Generic.List<Boasting> boastings = new System.Collections.Generic.List<Boasting>();
+						Boasting b = new Boasting(); b._boastingType = BoastingType.OpenDoors; BoastingSetup.SetupBoasting(b); boastings.Add(b);
+						BoastingManager.GetInstance().ResetBoastings(); BoastingManager.GetInstance().AddBoasting(b, true);
+						MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
+						maze.Initialize("Egypt", "Test Landmark", "Egypt_01_01", false, false, 0, boastings, 1, 600, false);
+						GameManager.GetInstance().SetCurrentMaze(maze);
+						GameStateManager.GetInstance().StartMaze("Egypt_01_01");
 						continue; }
 					if (line.StartsWith("!state")) { _o.WriteLine("STATE " + GameStateManager.GetInstance().GetGameState() + " muted " + GameStateManager.GetInstance().isMuted); continue; }
 					game.Run(line);

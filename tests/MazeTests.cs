@@ -68,9 +68,14 @@ public class MazeTests
 	private static void TapAndWalk(GameHarness game, string target)
 	{
 		game.Run("tap " + target);
-		game.WaitFor(() => !Player.GetComponent<CharacterMovement>().moving
-			|| GameStateManager.GetInstance().GetGameState() != GameStateManager.GameState.mazeMode, 400);
-		game.Wait(5);
+		int still = 0;
+		Vector3 last = Player.transform.position;
+		game.WaitFor(() =>
+		{
+			still = Player.transform.position == last ? still + 1 : 0;
+			last = Player.transform.position;
+			return still >= 10 || GameStateManager.GetInstance().GetGameState() != GameStateManager.GameState.mazeMode;
+		}, 400);
 	}
 
 	[Fact]
@@ -126,17 +131,19 @@ public class MazeTests
 			TapAndWalk(game, "RoomB/Spikes");
 			Assert.Equal(90f, Player.GetHealth());
 
-			TapAndWalk(game, "RoomB/Chest");
-			Assert.True(GameObject.Find("RoomB/Chest").GetComponent<TreasureChest>().isOpen);
-			TapAndWalk(game, "RoomB/Coin");
-			Assert.True(Player.GetItemCount(ItemType.Gold) > 10);
-
 			TapAndWalk(game, "RoomB/Lever");
+			Assert.True(GameObject.Find("RoomB/Lever").GetComponent<LeverSwitch>().isToggled);
 			Assert.Equal(GameStateManager.GameState.paused, GameStateManager.GetInstance().GetGameState());
 			ToggleDoorListener toggle = GameObject.Find("RoomC/ToggleDoor").GetComponent<ToggleDoorListener>();
 			Assert.True(game.WaitFor(() => Flat(Camera.main.transform.position, toggle.transform.position) < 6f, 120), "camera did not pan");
 			Assert.True(game.WaitFor(() => toggle.isOpen, 120));
 			Assert.True(game.WaitFor(() => GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode, 300));
+
+			int xp = Player.GetExperiencePoints();
+			TapAndWalk(game, "RoomB/Chest");
+			Assert.True(GameObject.Find("RoomB/Chest").GetComponent<TreasureChest>().isOpen);
+			Assert.True(Player.GetExperiencePoints() > xp);
+			Assert.Equal(GameObject.Find("RoomB/Chest").transform.position.y + 0.5f, At("RoomB/Coin").y);
 		}
 	}
 
@@ -151,7 +158,12 @@ public class MazeTests
 	/// <summary>Walks up to the patrolling enemy until the pre-battle screen opens.</summary>
 	private static void MeetEnemy(GameHarness game)
 	{
-		game.Run("tap 21 0 9");
+		// A player who has played the combat tutorials (J22 covers their first showing).
+		foreach (string hit in System.Enum.GetNames(typeof(HitType)).Concat(new[] { "Shield", "Dodge" }))
+		{
+			PlayerPrefs.SetInt(hit + "_used", 1);
+		}
+		game.Run("tap 21 0 11");
 		Assert.True(game.WaitFor(() => game.Shows("Flee!"), 400), "no pre-battle screen");
 	}
 
@@ -204,18 +216,26 @@ public class MazeTests
 		using (GameHarness game = NewGame())
 		{
 			EnterMaze(game, BoastingType.TakeNoDamage, BoastingType.OpenDoors);
+			BoastingManager.GetInstance().GetBoastings()[1]._condition._desiredValue = 1;
 			List<Boasting> boastings = BoastingManager.GetInstance().GetBoastings();
 			Assert.Equal(2, boastings.Count);
 			OpenLockedDoor(game);
+			Assert.Equal(BoastingStatus.Success, boastings[1].GetStatus());
+			Assert.Equal(BoastingStatus.InProgress, boastings[0].GetStatus());
 			TapAndWalk(game, "RoomB/Spikes");
 			Assert.Equal(BoastingStatus.Failed, boastings[0].GetStatus());
+			Assert.NotEmpty(Object.FindObjectsOfType(typeof(BoastingHUDDisplay)));
+
+			// At the summary the kept wager pays its share of the maze's gold budget, the lost one nothing.
+			int reward = boastings[1]._goldReward;
+			Assert.True(reward > 0);
+			TapAndWalk(game, "9 0 7");
 			TapAndWalk(game, "RoomA/ExitPlate");
 			Assert.True(game.WaitFor(() => game.Shows("Would you like to leave?"), 300));
 			int gold = Player.GetItemCount(ItemType.Gold);
 			game.Run("click Yes");
-			Assert.True(game.WaitFor(() => game.Shows("Success!"), 300));
-			game.Wait(400);
-			_ = gold;
+			int finish = MazeSystem.GetInstance().finishMazeReward;
+			Assert.True(game.WaitFor(() => Player.GetItemCount(ItemType.Gold) == gold + finish + reward, 900), "gold " + Player.GetItemCount(ItemType.Gold));
 		}
 	}
 
@@ -242,12 +262,11 @@ public class MazeTests
 				EnterMaze(game);
 				OpenLockedDoor(game);
 				TapAndWalk(game, "RoomB/Spikes");
-				_out.WriteLine("after spikes " + Player.transform.position + " health " + Player.GetHealth() + " boast " + string.Join(",", BoastingManager.GetInstance().GetBoastings().Select(b => b._boastingType + ":" + b.GetStatus())));
-				_out.WriteLine(game.Run("tap RoomB/Chest"));
-				for (int k = 0; k < 12; k++)
+				_out.WriteLine(game.Run("tap RoomA/ExitPlate"));
+				for (int k = 0; k < 20; k++)
 				{
 					game.Wait(10);
-					_out.WriteLine("player at " + Player.transform.position + " target " + Player.GetComponent<CharacterMovement>().targetLocation + " moving " + Player.GetComponent<CharacterMovement>().moving);
+					_out.WriteLine("player at " + Player.transform.position + " target " + Player.GetComponent<CharacterMovement>().targetLocation + " state " + GameStateManager.GetInstance().GetGameState() + " moving " + Player.GetComponent<CharacterMovement>().moving);
 				}
 			}
 			finally
