@@ -153,8 +153,10 @@ public class AStarGrid : MonoBehaviour {
 								}
 								if(spawmnNewVirtualNode){
 									virtualNode.Connections.Add(con);
-									conToBeAdded.Add(virtualNode);
 								}
+								// Every node whose link was cut reaches the door node, also when the
+								// door node already leads to the same neighbour.
+								conToBeAdded.Add(virtualNode);
 								
 								
 								// Nulls the direct link so it cannot be walked past the door.

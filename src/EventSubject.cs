@@ -81,7 +81,8 @@ public class EventSubject< T > : MonoBehaviour
 
 		if( _observers != null )
 		{
-			foreach (T observer in _observers )
+			// A copy: a listener may remove itself (or another) while it handles the event.
+			foreach (T observer in new List< T >( _observers ) )
 			{
 				DoNotify( observer, e );
 			}

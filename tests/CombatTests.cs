@@ -299,4 +299,41 @@ public class CombatTests
 			Assert.Equal(0, game.Exceptions);
 		}
 	}
+
+	/// <summary>Plays the player's turns until the enemy starts an attack the player must answer.</summary>
+	private static void UntilTheEnemyAttacks(GameHarness game)
+	{
+		Assert.True(FightUntil(game, () => GameObject.Find("dodge_arrows_l(Clone)") != null, 900), "the enemy does not attack");
+	}
+
+	[Fact]
+	public void AnEnemyLungeIsDodgedByAFlickAndStoppedByAPinchedShield()
+	{
+		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
+		{
+			GameObject enemy = EnterArena(game, "Jackal");
+			PlayerData player = GameManager.GetCurrentPlayer();
+			Engage(game, enemy);
+			// Unanswered, the lunge hurts.
+			UntilTheEnemyAttacks(game);
+			float health = player.GetHealth();
+			Assert.True(game.WaitFor(() => player.GetHealth() < health, 60), "an unanswered lunge does no harm");
+			// A flick of the device dodges it.
+			UntilTheEnemyAttacks(game);
+			health = player.GetHealth();
+			game.Run("tilt 0 -1 -1", "tilt 0 0 -1");
+			Assert.True(game.Logged("[anim] cameraModel: Play dodge_right"));
+			game.Wait(45);
+			Assert.Equal(health, player.GetHealth());
+
+			// With a shield on, pinching it open stops the lunge.
+			player.EquipItem(ItemStoreDataBase.getInstance().CreateItem("A3_BasicShieldObject"));
+			UntilTheEnemyAttacks(game);
+			health = player.GetHealth();
+			game.Run("pinch 640 400 100 400 5");
+			game.Wait(45);
+			Assert.Equal(health, player.GetHealth());
+			Assert.Equal(0, game.Exceptions);
+		}
+	}
 }

@@ -3,17 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class MazeTests
 {
-	private readonly ITestOutputHelper _out;
-
-	public MazeTests(ITestOutputHelper output)
-	{
-		_out = output;
-	}
-
 	private static GameHarness NewGame()
 	{
 		return new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Maze"));
@@ -41,10 +33,10 @@ public class MazeTests
 			BoastingManager.GetInstance().AddBoasting(b, true);
 		}
 		MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
-		maze.Initialize("Egypt", "Test Landmark", "Egypt_01_01", false, false, 0, boastings, 1, 600, false);
+		maze.Initialize("Egypt", "Test Landmark", "Egypt_02_01", false, false, 0, boastings, 1, 600, false);
 		GameManager.GetInstance().SetCurrentMaze(maze);
-		GameStateManager.GetInstance().StartMaze("Egypt_01_01");
-		Assert.True(game.WaitFor(() => Application.loadedLevelName == "Egypt_01_01"
+		GameStateManager.GetInstance().StartMaze("Egypt_02_01");
+		Assert.True(game.WaitFor(() => Application.loadedLevelName == "Egypt_02_01"
 			&& GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode, 900), "maze not started");
 		game.Wait(10);
 	}
@@ -103,8 +95,8 @@ public class MazeTests
 			Assert.Equal(110, Player.GetItemCount(ItemType.Gold));
 			game.Run("click OK", "wait 30", "click OK");
 			Assert.True(game.WaitFor(() => Application.loadedLevelName == "RegionMapScene", 300));
-			Assert.Equal(1, PlayerPrefs.GetInt("Egypt_Test Landmark_Egypt_01_01_hasBeenPlayed", 0));
-			Assert.True(PlayerPrefs.GetInt("score:Egypt_01_01", 0) > 0);
+			Assert.Equal(1, PlayerPrefs.GetInt("Egypt_Test Landmark_Egypt_02_01_hasBeenPlayed", 0));
+			Assert.True(PlayerPrefs.GetInt("score:Egypt_02_01", 0) > 0);
 		}
 	}
 
@@ -249,31 +241,6 @@ public class MazeTests
 			game.Run("set RoomB/Spikes DealDamage.damage 150");
 			TapAndWalk(game, "RoomB/Spikes");
 			Assert.True(game.WaitFor(() => game.Shows("YOU DIED"), 300), "no death screen");
-		}
-	}
-
-	[Fact]
-	public void Probe()
-	{
-		using (GameHarness game = NewGame())
-		{
-			try
-			{
-				EnterMaze(game);
-				OpenLockedDoor(game);
-				TapAndWalk(game, "RoomB/Spikes");
-				_out.WriteLine(game.Run("tap RoomA/ExitPlate"));
-				for (int k = 0; k < 20; k++)
-				{
-					game.Wait(10);
-					_out.WriteLine("player at " + Player.transform.position + " target " + Player.GetComponent<CharacterMovement>().targetLocation + " state " + GameStateManager.GetInstance().GetGameState() + " moving " + Player.GetComponent<CharacterMovement>().moving);
-				}
-			}
-			finally
-			{
-				foreach (string l in game.Log) _out.WriteLine(l);
-				_out.WriteLine(game.Run("screen", "objects"));
-			}
 		}
 	}
 }

@@ -311,13 +311,14 @@ public class SocialTests
 	[Fact]
 	public void J21_SpendingAFriendBargainsAnEnemyAndRevivesThePlayer()
 	{
-		Environment.SetEnvironmentVariable("OPENFEINT_USER", "1|Me");
+		//TMP
 		try
 		{
 			// The small maze of the maze tests: a key, a locked door, a patrolling mummy, spikes.
-			using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, Friends, "--scenes=" + GameHarness.Data("Maze")))
+			using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Maze")))
 			{
 				game.StartSession();
+				BoastingManager.GetInstance().ResetBoastings();
 				MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
 				maze.Initialize("Egypt", "Test Landmark", "Egypt_01_01", false, false, 0, new List<Boasting>(), 1, 600, false);
 				GameManager.GetInstance().SetCurrentMaze(maze);
@@ -330,9 +331,10 @@ public class SocialTests
 				{
 					PlayerPrefs.SetInt(hit + "_used", 1);
 				}
-				GameObject mummy = GameObject.Find("RoomB/Mummy");
+				Assert.True(GameObject.Find("RoomA/LockedDoor").GetComponent<LockedDoor>().isOpen);
 				game.Run("tap 21 0 9");
-				Assert.True(game.WaitFor(() => game.Shows("Flee!"), 400), "no pre-battle screen");
+				Assert.True(game.WaitFor(() => game.Shows("Flee!"), 400), "no pre-battle screen" + game.Run("screen") + string.Join("\n", game.Log.Skip(game.Log.Count - 40)));
+				GameObject mummy = GameObject.Find("RoomB/Mummy");
 				game.Run("click Bargain", "wait 10", "click Bargain with Friend");
 				SpendFirstFriend(game);
 				game.Wait(120);

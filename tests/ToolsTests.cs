@@ -168,6 +168,12 @@ public class ToolsTests
 			Code(game, "ulll");
 			Assert.True(game.Shows("Only Change Fog in Maze"));
 
+			Code(game, "udlr");
+			Assert.True(game.Shows("Unlocked all levels!"));
+			Assert.Equal(1, PlayerPrefs.GetInt("Europe_unlocked"));
+			Code(game, "ulul");
+			Assert.Equal(0, PlayerPrefs.GetInt("Europe_unlocked"));
+
 			Code(game, "lrlr");
 			Assert.True(game.Shows("Not a valid code"));
 			Assert.Equal(gold + 1000, player.GetItemCount(ItemType.Gold));
