@@ -275,9 +275,9 @@ public class HomeTests
 			// As the maze card's Go does: the current MazeInfo, then StartMaze.
 			List<Boasting> boastings = new List<Boasting>();
 			MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
-			maze.Initialize("Egypt", "Test Landmark", "Egypt_01_01", false, false, 0, boastings, 1, 600, false);
+			maze.Initialize("Egypt", "Test Landmark", "Egypt_02_01", false, false, 0, boastings, 1, 600, false);
 			GameManager.GetInstance().SetCurrentMaze(maze);
-			GameStateManager.GetInstance().StartMaze("Egypt_01_01");
+			GameStateManager.GetInstance().StartMaze("Egypt_02_01");
 			Assert.True(game.WaitFor(() => GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode
 				&& game.Shows("PauseButton_Up"), 900), "maze not started");
 
@@ -295,7 +295,7 @@ public class HomeTests
 			Assert.True(game.WaitFor(() => Application.loadedLevelName == "RegionMapScene"
 				&& GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.regionMode, 900), "region not reached");
 			Assert.True(game.Logged("reason=quit"));
-			Assert.True(game.Logged("Finished maze Egypt_01_01"));
+			Assert.True(game.Logged("Finished maze Egypt_02_01"));
 			Assert.Equal(0, game.Exceptions);
 		}
 	}

@@ -130,6 +130,9 @@ public class MazeTests
 			Assert.True(game.WaitFor(() => Flat(Camera.main.transform.position, toggle.transform.position) < 6f, 120), "camera did not pan");
 			Assert.True(game.WaitFor(() => toggle.isOpen, 120));
 			Assert.True(game.WaitFor(() => GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode, 300));
+			TapAndWalk(game, "19 0 7");
+			TapAndWalk(game, "29 0 7");
+			Assert.True(Player.transform.position.x > 27f, "the opened door still blocks: " + Player.transform.position);
 
 			int xp = Player.GetExperiencePoints();
 			TapAndWalk(game, "RoomB/Chest");

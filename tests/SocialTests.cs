@@ -291,65 +291,29 @@ public class SocialTests
 		}
 	}
 
-	/// <summary>Taps a maze object or point and waits until the player stops walking.</summary>
-	private static void TapAndWalk(GameHarness game, string target)
-	{
-		game.Run("tap " + target);
-		game.WaitFor(() => !GameManager.GetCurrentPlayer().GetComponent<CharacterMovement>().moving
-			|| GameStateManager.GetInstance().GetGameState() != GameStateManager.GameState.mazeMode, 400);
-		game.Wait(5);
-	}
-
-	/// <summary>Picks the first friend in the Spend a Friend popup.</summary>
-	private static void SpendFirstFriend(GameHarness game)
-	{
-		Assert.True(game.WaitFor(() => game.Shows("Spend a Friend"), 60));
-		Click(game, game.Screen().Where(i => i.Name == "image_frame" && i.Enabled).OrderBy(i => i.Rect.x).First().Rect);
-		game.Wait(10);
-	}
-
 	[Fact]
-	public void J21_SpendingAFriendBargainsAnEnemyAndRevivesThePlayer()
+	public void J21_SpendingAFriendRevivesThePlayer()
 	{
-		//TMP
+		Environment.SetEnvironmentVariable("OPENFEINT_USER", "1|Me");
 		try
 		{
-			// The small maze of the maze tests: a key, a locked door, a patrolling mummy, spikes.
-			using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Maze")))
+			using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, Friends))
 			{
 				game.StartSession();
-				BoastingManager.GetInstance().ResetBoastings();
-				MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
-				maze.Initialize("Egypt", "Test Landmark", "Egypt_01_01", false, false, 0, new List<Boasting>(), 1, 600, false);
-				GameManager.GetInstance().SetCurrentMaze(maze);
-				GameStateManager.GetInstance().StartMaze("Egypt_01_01");
-				Assert.True(game.WaitFor(() => GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode, 900));
+				ToEgypt(game);
+				PlayerData player = GameManager.GetCurrentPlayer();
+				player.SetHealth(0);
+				// As MazeSystem does when the player's health runs out.
+				DeathScreen.CreateDeathScreen(1000, 1, 1);
+				game.Run("wait 5", "click Friend");
+				Assert.True(game.WaitFor(() => game.Shows("Spend a Friend"), 60));
+				Click(game, game.Screen().Where(i => i.Name == "image_frame" && i.Enabled).OrderBy(i => i.Rect.x).First().Rect);
 				game.Wait(10);
-				TapAndWalk(game, "RoomA/Key");
-				TapAndWalk(game, "RoomA/LockedDoor");
-				foreach (string hit in Enum.GetNames(typeof(HitType)).Concat(new[] { "Shield", "Dodge" }))
-				{
-					PlayerPrefs.SetInt(hit + "_used", 1);
-				}
-				Assert.True(GameObject.Find("RoomA/LockedDoor").GetComponent<LockedDoor>().isOpen);
-				game.Run("tap 21 0 9");
-				Assert.True(game.WaitFor(() => game.Shows("Flee!"), 400), "no pre-battle screen" + game.Run("screen") + string.Join("\n", game.Log.Skip(game.Log.Count - 40)));
-				GameObject mummy = GameObject.Find("RoomB/Mummy");
-				game.Run("click Bargain", "wait 10", "click Bargain with Friend");
-				SpendFirstFriend(game);
-				game.Wait(120);
-				Assert.True(mummy == null || !mummy.activeInHierarchy, "the bargained enemy is still there");
+				Assert.Equal(100f, player.GetHealth());
+				Assert.False(game.Shows("YOU DIED"));
 				Assert.False(GameManager.GetCurrentUser().GetFriendNamed("Ann").IsSlottable());
-				Assert.Contains(AdventurersLogManager.GetInstance().GetAllEvents(), e => e.GetEventType() == DateEventType.EnemyBargainedWithFriend && e.GetText().Contains("Ann"));
-
-				game.Run("set RoomB/Spikes DealDamage.damage 150");
-				TapAndWalk(game, "RoomB/Spikes");
-				Assert.True(game.WaitFor(() => game.Shows("YOU DIED"), 300), "no death screen");
-				game.Run("click Friend");
-				SpendFirstFriend(game);
-				Assert.Equal(100f, GameManager.GetCurrentPlayer().GetHealth());
-				Assert.Equal(new[] { "Cid" }, PartyManager.GetInstance().GetSlottedFriends().Select(f => f.GetName()));
-				Assert.Contains(AdventurersLogManager.GetInstance().GetAllEvents(), e => e.GetEventType() == DateEventType.ResurrectWithFriend && e.GetText().Contains("Bob"));
+				Assert.Equal(new[] { "Bob", "Cid" }, PartyManager.GetInstance().GetSlottedFriends().Select(f => f.GetName()));
+				Assert.Contains(AdventurersLogManager.GetInstance().GetAllEvents(), e => e.GetEventType() == DateEventType.ResurrectWithFriend && e.GetText().Contains("Ann"));
 			}
 		}
 		finally

@@ -635,7 +635,12 @@ namespace UnityEngine
 			float dt = Time.deltaTime;
 			foreach (AnimationState s in states.ToArray())
 			{
+				bool wasPlaying = s.enabled;
 				s.Advance(dt);
+				if (wasPlaying)
+				{
+					SampleCurves(s);
+				}
 			}
 			StartReadyQueued();
 		}
