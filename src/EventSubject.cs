@@ -81,8 +81,7 @@ public class EventSubject< T > : MonoBehaviour
 
 		if( _observers != null )
 		{
-			// A copy: a listener may remove itself (or another) while it handles the event.
-			foreach (T observer in new List< T >( _observers ) )
+			foreach (T observer in _observers )
 			{
 				DoNotify( observer, e );
 			}

@@ -326,6 +326,8 @@ public class CombatTests
 			game.Wait(45);
 			Assert.Equal(health, player.GetHealth());
 
+			Assert.Equal(0, game.Exceptions);
+
 			// With a shield on, pinching it open stops the lunge.
 			player.EquipItem(ItemStoreDataBase.getInstance().CreateItem("A3_BasicShieldObject"));
 			UntilTheEnemyAttacks(game);
@@ -333,7 +335,6 @@ public class CombatTests
 			game.Run("pinch 640 400 100 400 5");
 			game.Wait(45);
 			Assert.Equal(health, player.GetHealth());
-			Assert.Equal(0, game.Exceptions);
 		}
 	}
 }

@@ -139,6 +139,10 @@ public class MazeTests
 			Assert.True(GameObject.Find("RoomB/Chest").GetComponent<TreasureChest>().isOpen);
 			Assert.True(Player.GetExperiencePoints() > xp);
 			Assert.Equal(GameObject.Find("RoomB/Chest").transform.position.y + 0.5f, At("RoomB/Coin").y);
+			int gold = Player.GetItemCount(ItemType.Gold);
+			TapAndWalk(game, "RoomB/Coin");
+			// The coin flies to the HUD's gold slot, then counts.
+			Assert.True(game.WaitFor(() => Player.GetItemCount(ItemType.Gold) > gold, 200), "the chest's coin was not collected");
 		}
 	}
 
