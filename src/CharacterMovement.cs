@@ -228,8 +228,8 @@ public class CharacterMovement : MonoBehaviour
             /** Make Sure The Y Velocity Stays At 0 **/
             _velocity.y = 0f;
 
-            /** If We're Close To Reaching The Destination **/
-            if (moveDistance < distanceToSnap || _velocity.magnitude < minimumMoveSpeed || moveDistance > (newPosition + _velocity).magnitude)
+            /** If We're Close To Reaching The Destination (or this frame's step would pass it) **/
+            if (moveDistance < distanceToSnap || _velocity.magnitude < minimumMoveSpeed || moveDistance < (_velocity * Time.deltaTime).magnitude)
             {
                 /* The Player Has Reached His Destination (Finalize) */
                 stopMovement();

@@ -1,33 +1,25 @@
 // J9 one-on-one combat, J10 boss, J11 swarm, J12 loot and the combat tutorial: fights started from
-// an enemy standing in a small arena scene (tests/Data/Combat), through the game's own combat entry.
+// the enemies of a one-room maze (tests/Data/Combat/CombatArena) through the game's own combat entry.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class CombatTests
 {
-	private readonly ITestOutputHelper _out;
-
-	public CombatTests(ITestOutputHelper output)
-	{
-		_out = output;
-	}
-
 	/// <summary>
-	/// A session, then the arena scene standing in for a maze (what LevelLoader does once a maze is
-	/// built: combat set up, maze mode, StartInMaze).
+	/// A session, then the arena: a one-room maze with its enemies, started as the maze card's Go
+	/// starts a maze (the current MazeInfo, then StartMaze).
 	/// </summary>
 	private static GameObject EnterArena(GameHarness game, string enemy)
 	{
 		game.StartSession();
-		Application.LoadLevel("CombatArena");
-		game.Wait(3);
-		GameStateManager.GetInstance().SetupForCombat();
-		GameStateManager.GetInstance().SetGameState(GameStateManager.GameState.mazeMode);
-		GameStateManager.GetInstance().StartInMaze();
-		game.Wait(30);
+		MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
+		maze.Initialize("Egypt", "Test Landmark", "CombatArena", false, false, 0, new List<Boasting>(), 1, 600, false);
+		GameManager.GetInstance().SetCurrentMaze(maze);
+		GameStateManager.GetInstance().StartMaze("CombatArena");
+		Assert.True(game.WaitFor(() => GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode
+			&& game.Shows("PauseButton_Up"), 900), "maze not started");
 		return GameObject.Find(enemy);
 	}
 
@@ -103,14 +95,17 @@ public class CombatTests
 			Assert.True(game.WaitFor(() => GamePlayerCommands.VisibleHotspots().Count > 0, 300), "no hotspots");
 			// A swipe along the bottom edge, away from the spots, hits nothing.
 			game.Run("swipe 40 40 300 40");
-			Assert.Equal(30f, Health(enemy));
-			// Each hit takes over a tenth of the enemy's health, which stuns it.
+			Assert.Equal(60f, Health(enemy));
+			// A hit of a tenth of the enemy's health or more stuns it.
 			HitGoodSpots(game);
-			Assert.True(Health(enemy) < 30f, "the spots were not hit");
+			Assert.True(Health(enemy) <= 54f, "the spots were not hit");
 			Assert.True(enemy.GetComponent<EnemyCombatController>().IsStunned());
 			Assert.True(FightUntil(game, () => game.Shows("You Defeated:")), "no battle summary");
 			Assert.True(Health(enemy) <= 0);
 			Assert.True(game.Shows("Mummy"));
+			// The enemy's attacks were answered on their spots: the player took no harm.
+			Assert.True(game.Logged("[anim] model: CrossFade attack1"), "the enemy never attacked");
+			Assert.Equal(100f, GameManager.GetCurrentPlayer().GetHealth());
 			game.Run("click OK");
 			game.Wait(10);
 			Assert.Equal(GameStateManager.GameState.mazeMode, GameStateManager.GetInstance().GetGameState());
@@ -123,7 +118,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void LosingShowsTheDeathScreenWhereGoldRevivesThePlayerInTheMaze()
+	public void LosingShowsTheDeathScreenWhereGoldRevivesAndLeavingReturnsToTheRegion()
 	{
 		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
 		{
@@ -142,6 +137,15 @@ public class CombatTests
 			Assert.Equal(10, player.GetItemCount(ItemType.Gold));
 			Assert.True(Health(enemy) > 0, "the enemy stays in the maze");
 			Assert.Null(Object.FindObjectOfType(typeof(DeathScreen)));
+
+			// Beaten again, without the gold now: leaving takes the player back to the region.
+			player.SetHealth(10);
+			player.transform.position = Vector3.zero;
+			game.Wait(200);
+			Engage(game, enemy);
+			Assert.True(game.WaitFor(() => game.Shows("YOU DIED"), 1200), "no second death screen");
+			game.Run("click Leave Maze");
+			Assert.True(game.WaitFor(() => Application.loadedLevelName == "RegionMapScene", 600), "not back in the region");
 		}
 	}
 

@@ -250,4 +250,18 @@ public class MazeTests
 			Assert.True(game.WaitFor(() => game.Shows("YOU DIED"), 300), "no death screen");
 		}
 	}
+
+	[Fact]
+	public void ALongStraightWalkNearTheMazeOriginReachesItsEnd()
+	{
+		using (GameHarness game = NewGame())
+		{
+			EnterMaze(game);
+			TapAndWalk(game, "3 0 7");
+			TapAndWalk(game, "3 0 3");
+			Assert.True(Flat(Player.transform.position, new Vector3(3, 0, 3)) < 0.2f);
+			TapAndWalk(game, "3 0 13");
+			Assert.True(Flat(Player.transform.position, new Vector3(3, 0, 13)) < 0.2f, "stopped at " + Player.transform.position);
+		}
+	}
 }

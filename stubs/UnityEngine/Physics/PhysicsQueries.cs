@@ -25,14 +25,31 @@ namespace UnityEngine
 
 		// ---- the colliders taking part ----
 
+		// Every collider on a scene object (active or not), in scene order; made again only when an Object
+		// was made or cloned or the scene list changed since (a grid of thousands of queries reuses it).
+		static List<Collider> s_sceneColliders;
+		static int s_sceneCollidersId;
+		static int s_sceneCollidersCount = -1;
+
 		internal static List<Collider> LiveColliders()
 		{
-			List<Collider> list = new List<Collider>();
-			Object[] all = Object.FindObjectsOfType(typeof(Collider));
-			if (all == null) { return list; }
-			foreach (Object o in all)
+			if (s_sceneColliders == null || s_sceneCollidersId != Object.LastInstanceId || s_sceneCollidersCount != Scene.Count)
 			{
-				Collider c = o as Collider;
+				s_sceneColliders = new List<Collider>();
+				foreach (GameObject go in Scene.Objects())
+				{
+					foreach (Component comp in go._components)
+					{
+						Collider c = comp as Collider;
+						if (c != null) { s_sceneColliders.Add(c); }
+					}
+				}
+				s_sceneCollidersId = Object.LastInstanceId;
+				s_sceneCollidersCount = Scene.Count;
+			}
+			List<Collider> list = new List<Collider>();
+			foreach (Collider c in s_sceneColliders)
+			{
 				if (c != null && c.IsLive) { list.Add(c); }
 			}
 			return list;
