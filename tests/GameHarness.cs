@@ -34,6 +34,10 @@ public sealed class GameHarness : IDisposable
 		{
 			args.Add("--resources=" + Path.Combine(RepoRoot(), "Resources"));
 		}
+		if (!args.Any(a => a.StartsWith("--server-root=")))
+		{
+			args.Add("--server-root=" + Path.Combine(RepoRoot(), "stubs", "Server", "www"));
+		}
 		SdkStandIns.TestOnlyResetAll();
 		Player = new GamePlayer(GamePlayer.Settings.Read(args.ToArray()), Output);
 		Commands = new GamePlayerCommands(Player, Output);
