@@ -126,6 +126,7 @@ public sealed class GameHarness : IDisposable
 	public void Dispose()
 	{
 		Debug.logListener = null;
+		Environment.SetEnvironmentVariable("OPENFEINT_FRIENDS_FILE", null);
 		Player.Dispose();
 		PlayerLoop.Reset();
 		if (_ownsPrefs)

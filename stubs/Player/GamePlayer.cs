@@ -118,7 +118,7 @@ public class GamePlayer : IDisposable
 		PlayerPrefs.filePath = Path.GetFullPath(Options.PrefsFile);
 		// The bundle cache is kept on the device like the prefs: beside them.
 		Caching.RecordFile = PlayerPrefs.filePath + ".cache";
-		if (Options.SceneFolder != null) Application.sceneFolder = Path.GetFullPath(Options.SceneFolder);
+		Application.sceneFolder = Options.SceneFolder == null ? null : Path.GetFullPath(Options.SceneFolder);
 		if (Options.ResourcesFolder != null) Resources.root = Path.GetFullPath(Options.ResourcesFolder);
 		if (Options.FriendsFile != null) Environment.SetEnvironmentVariable("OPENFEINT_FRIENDS_FILE", Path.GetFullPath(Options.FriendsFile));
 		GameManager.IS_DEBUG_BUILD = Options.DebugBuild;
