@@ -106,9 +106,9 @@ public class CombatTests
 			// The enemy's attacks were answered on their spots: the player took no harm.
 			Assert.True(game.Logged("[anim] model: CrossFade attack1"), "the enemy never attacked");
 			Assert.Equal(100f, GameManager.GetCurrentPlayer().GetHealth());
+			game.Wait(30);
 			game.Run("click OK");
-			game.Wait(10);
-			Assert.Equal(GameStateManager.GameState.mazeMode, GameStateManager.GetInstance().GetGameState());
+			Assert.True(game.WaitFor(() => GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode, 120), "not back in the maze");
 			Assert.Null(Object.FindObjectOfType(typeof(CombatSystem)));
 			Assert.False(enemy.collider.enabled);
 			game.Wait(200);

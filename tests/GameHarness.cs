@@ -42,6 +42,8 @@ public sealed class GameHarness : IDisposable
 		Player = new GamePlayer(GamePlayer.Settings.Read(args.ToArray()), Output);
 		Commands = new GamePlayerCommands(Player, Output);
 		Player.Boot(firstScene);
+		// The same throws of the dice on every run.
+		UnityEngine.Random.seed = 20261214;
 		Debug.logListener = (level, message) => { lock (Log) { Log.Add(message); } };
 	}
 
