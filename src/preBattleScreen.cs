@@ -686,7 +686,9 @@ public class PreBattleScreen : UIContainer, IUIHandler
             }
         }
         var slider = CustomizationSlider.CreateSlider(items);
-        slider.SetRelativeScreenPosition(new Vector2(1.5f, 0.5f), 1);
+        // The pane keeps its own level, as in CustomizationMenu: at level 1 its buttons were sorted
+        // behind the pane itself, which then took every tap.
+        slider.SetRelativeScreenPosition(new Vector2(1.5f, 0.5f));
         slider.Show();
 
         return slider;

@@ -1,0 +1,196 @@
+// J7 maze interactables beyond keys, chests and levers: small mazes in tests/Data/Interact.
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class InteractTests
+{
+	/// <summary>Starts a session and enters a test maze the way the maze card's Go does.</summary>
+	private static GameHarness EnterMaze(string scene)
+	{
+		GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Interact"));
+		game.StartSession();
+		BoastingManager.GetInstance().ResetBoastings();
+		MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
+		maze.Initialize("Egypt", "Test Landmark", scene, false, false, 0, new List<Boasting>(), 1, 600, false);
+		GameManager.GetInstance().SetCurrentMaze(maze);
+		GameStateManager.GetInstance().StartMaze(scene);
+		Assert.True(game.WaitFor(() => Application.loadedLevelName == scene
+			&& GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode, 900), "maze not started");
+		game.Wait(10);
+		return game;
+	}
+
+	private static PlayerData Player
+	{
+		get { return GameManager.GetCurrentPlayer(); }
+	}
+
+	private static T Find<T>(string path) where T : Component
+	{
+		return GameObject.Find(path).GetComponent<T>();
+	}
+
+	private static float Flat(Vector3 a, Vector3 b)
+	{
+		return new Vector2(a.x - b.x, a.z - b.z).magnitude;
+	}
+
+	private static bool InMaze
+	{
+		get { return GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode; }
+	}
+
+	/// <summary>Taps a scene object or a world point and waits until the player stops walking (and any camera pan ends).</summary>
+	private static void TapAndWalk(GameHarness game, string target)
+	{
+		game.Run("tap " + target);
+		int still = 0;
+		Vector3 last = Player.transform.position;
+		game.WaitFor(() =>
+		{
+			still = Player.transform.position == last && InMaze ? still + 1 : 0;
+			last = Player.transform.position;
+			return still >= 10;
+		}, 600);
+	}
+
+	[Fact]
+	public void PlatesTriggersSecretAreasAndTimersSwitchTheirLinkedDoors()
+	{
+		using (GameHarness game = EnterMaze("Switches"))
+		{
+			// The plate pauses the maze, the camera pans to its door and opens it; stepping off shuts it.
+			ToggleDoorListener plateDoor = Find<ToggleDoorListener>("Room/PlateDoor");
+			game.Run("tap 9 0 7");
+			Assert.True(game.WaitFor(() => !InMaze && Flat(Camera.main.transform.position, plateDoor.transform.position) < 6f, 200), "camera did not pan");
+			Assert.True(game.WaitFor(() => plateDoor.isOpen, 200), "the plate did not open its door");
+			Assert.True(game.WaitFor(() => InMaze, 300));
+			TapAndWalk(game, "5 0 7");
+			Assert.False(plateDoor.isOpen);
+
+			// The invisible trigger fires once only; the secret area toggles its door without a pan.
+			ToggleDoorListener triggerDoor = Find<ToggleDoorListener>("Room/TriggerDoor");
+			TapAndWalk(game, "5 0 11");
+			TapAndWalk(game, "9 0 11");
+			TapAndWalk(game, "9 0 7");
+			TapAndWalk(game, "13 0 7");
+			Assert.True(triggerDoor.isOpen);
+			TapAndWalk(game, "9 0 7");
+			TapAndWalk(game, "13 0 7");
+			Assert.True(triggerDoor.isOpen, "the trigger fired twice");
+			TapAndWalk(game, "17 0 7");
+			Assert.True(Find<ToggleDoorListener>("Room/SecretDoor").isOpen);
+
+			// The one-push plate lets its door go timeDelay (2 s) after the press and never presses again.
+			ToggleDoorListener pushDoor = Find<ToggleDoorListener>("Room/OnePushDoor");
+			game.Run("tap 21 0 7");
+			Assert.True(game.WaitFor(() => pushDoor.isOpen, 300), "the one-push plate did not open its door");
+			Assert.True(game.WaitFor(() => InMaze && !pushDoor.isOpen, 300), "the door was not let go");
+			TapAndWalk(game, "17 0 7");
+			TapAndWalk(game, "21 0 7");
+			Assert.False(pushDoor.isOpen);
+
+			// The timer flips its door every 2 s: three flips in 200 frames (6.7 s).
+			ToggleDoorListener timerDoor = Find<ToggleDoorListener>("Room/TimerDoor");
+			int flips = 0;
+			bool was = timerDoor.isOpen;
+			for (int i = 0; i < 200; i++)
+			{
+				game.Wait(1);
+				flips += timerDoor.isOpen != was ? 1 : 0;
+				was = timerDoor.isOpen;
+			}
+			Assert.Equal(3, flips);
+		}
+	}
+
+	[Fact]
+	public void BreakableDoorsTokensAndNonFarmables()
+	{
+		using (GameHarness game = EnterMaze("Switches"))
+		{
+			// hitsToOpen 2: the first hit only damages the door, the second breaks it open.
+			BreakableDoor door = Find<BreakableDoor>("Room/BreakDoor");
+			TapAndWalk(game, "Room/BreakDoor");
+			Assert.True(Vector3.Distance(Player.transform.position, door.transform.position) < 3f);
+			Assert.False(door.isOpen);
+			TapAndWalk(game, "Room/BreakDoor");
+			Assert.True(door.isOpen);
+
+			// The token flies to the HUD, counts as an upgrade token and is remembered for this maze.
+			int tokens = Player.GetItemCount(ItemType.Upgrade);
+			TapAndWalk(game, "13 0 3");
+			Assert.True(game.WaitFor(() => GameObject.Find("Room/Token") == null, 200), "the token was not collected");
+			Assert.Equal(tokens + 1, Player.GetItemCount(ItemType.Upgrade));
+			Assert.Equal(1, PlayerPrefs.GetInt("Token:Switches7"));
+
+			// The non-farmable artifact is recorded and shown at once; after OK it flies to the HUD.
+			TapAndWalk(game, "17 0 3");
+			Assert.True(game.Shows("FindItemPopup"));
+			Assert.Contains(MazeSystem.GetInstance()._foundItems, i => i.name == "A-1-Object");
+			game.Run("click button_red_smaller_up");
+			Assert.True(game.WaitFor(() => GameObject.Find("Room/Artifact") == null, 300), "the artifact did not reach the HUD");
+		}
+	}
+	/// <summary>Taps a point and waits until the player's health has dropped by the given damage.</summary>
+	private static void TapAndTakeDamage(GameHarness game, string target, float damage, string hazard)
+	{
+		Assert.True(game.WaitFor(() => InMaze, 300));
+		float health = Player.GetHealth();
+		game.Run("tap " + target);
+		Assert.True(game.WaitFor(() => Player.GetHealth() < health, 300), hazard + " did not hurt");
+		Assert.Equal(health - damage, Player.GetHealth());
+	}
+
+	[Fact]
+	public void HazardsHurtThePlayer()
+	{
+		using (GameHarness game = EnterMaze("Hazards"))
+		{
+			// The precipice: the player falls, then is put on the safe point with the damage.
+			TapAndWalk(game, "3 0 3");
+			TapAndTakeDamage(game, "7 0 3", 12, "the precipice");
+			Assert.Equal(new Vector3(3, 0, 3), Player.transform.position);
+			game.Run("tap 3 0 7");
+			TapAndWalk(game, "3 0 7");
+
+			TapAndTakeDamage(game, "5 0 11", 10, "the lit fire pit");
+			TapAndWalk(game, "5 0 7");
+			TapAndWalk(game, "9 0 7");
+			TapAndWalk(game, "9 0 9");
+			// The pot goes off 0.2 s after the tap and hurts all within its radius.
+			TapAndTakeDamage(game, "Room/Pot", 15, "the exploding pot");
+			Assert.True(Find<ExplodingPot>("Room/Pot").isBroken);
+
+			// Plates set off a dart, a box of fireworks and a rolling barrel at the player on them.
+			TapAndTakeDamage(game, "13 0 7", 5, "the dart");
+			TapAndTakeDamage(game, "19 0 7", 6, "the fireworks");
+			TapAndTakeDamage(game, "23 0 7", 8, "the barrel");
+			Assert.True(game.WaitFor(() => InMaze, 300));
+
+			// The evil eye's turning ray hits once each time it sweeps over the player.
+			TapAndTakeDamage(game, "27 0 9", 5, "the evil eye");
+			Assert.Equal(0, game.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void Explore()
+	{
+		using (GameHarness game = EnterMaze("Blocks"))
+		{
+			System.Action<string> step = t => { TapAndWalk(game, t); System.Console.WriteLine("STEP " + t + " at " + Player.transform.position + " ex " + game.Exceptions + " " + Player.GetComponent<TapControl>().movementConstraint); };
+			step("5 0 9");
+			step("25 0 9");
+			LightSensor sensor = Find<LightSensor>("Room/LightSensor");
+			for (int i = 0; i < 8; i++) { game.Wait(15); System.Console.WriteLine("light " + sensor._lit + " door " + Find<ToggleDoorListener>("Room/LightDoor").isOpen + " " + GameStateManager.GetInstance().GetGameState() + " cam " + Camera.main.transform.position); }
+			step("13 0 9");
+			step("13 0 5");
+			System.Console.WriteLine("light " + sensor._lit + " door " + Find<ToggleDoorListener>("Room/LightDoor").isOpen);
+			step("17 0 5");
+			for (int i = 0; i < 8; i++) { game.Wait(15); System.Console.WriteLine("light " + sensor._lit + " door " + Find<ToggleDoorListener>("Room/LightDoor").isOpen + " " + GameStateManager.GetInstance().GetGameState()); }
+			foreach (string l in game.Log) if (l.Contains("xception")) System.Console.WriteLine("LOG " + l);
+		}
+	}
+}
