@@ -176,21 +176,78 @@ public class InteractTests
 	}
 
 	[Fact]
-	public void Explore()
+	public void SlidingAndIceBlocksPlatformsAndTeleporters()
 	{
 		using (GameHarness game = EnterMaze("Blocks"))
 		{
-			System.Action<string> step = t => { TapAndWalk(game, t); System.Console.WriteLine("STEP " + t + " at " + Player.transform.position + " ex " + game.Exceptions + " " + Player.GetComponent<TapControl>().movementConstraint); };
-			step("5 0 9");
-			step("25 0 9");
+			// Tapping the block in line takes hold of it (moves along its axis only); walking
+			// pushes it onto the plate; a second tap lets go on the odd grid point.
+			TapControl tap = Player.GetComponent<TapControl>();
+			Transform block = GameObject.Find("slidebox").transform;
+			TapAndWalk(game, "5 0 7");
+			TapAndWalk(game, "slidebox");
+			Assert.Equal(TapControl.MovementConstraint.EAST | TapControl.MovementConstraint.WEST, tap.movementConstraint);
+			TapAndWalk(game, "9 0 7");
+			Assert.True(game.WaitFor(() => Find<ToggleDoorListener>("Room/BlockDoor").isOpen, 300), "the pushed block did not press the plate");
+			TapAndWalk(game, "slidebox");
+			Assert.Equal(TapControl.MovementConstraint.NONE, tap.movementConstraint);
+			Assert.Equal(new Vector3(11, 0, 7), block.position);
+			Assert.Equal(new Vector3(9, 0, 7), Player.transform.position);
+
+			// The trigger launches an ice block south over a plate; it melts after 4 s.
+			TapAndWalk(game, "9 0 3");
+			game.Run("tap 3 0 3");
+			Assert.True(game.WaitFor(() => GameObject.Find("IceBlock(Clone)") != null, 300), "no ice block");
+			Assert.True(game.WaitFor(() => Find<ToggleDoorListener>("Room/IceDoor").isOpen, 300), "the ice block did not press the plate");
+			Assert.True(game.WaitFor(() => GameObject.Find("IceBlock(Clone)") == null, 600), "the ice block did not melt");
+
+			// Standing on the platform when the trigger on it fires: the platform carries the player.
+			Transform mover = GameObject.Find("Room/Mover").transform;
+			TapAndWalk(game, "19 0 3");
+			TapAndWalk(game, "23 0 3");
+			Assert.True(game.WaitFor(() => mover.position == new Vector3(27, 0, 3), 300), "the platform did not move");
+			Assert.True(Player.transform.position.x > 26f, "the player was left behind at " + Player.transform.position);
+
+			// A second on the pad sends the player to the coupled pad.
+			TapAndWalk(game, "19 0 9");
+			TapAndWalk(game, "3 0 9");
+			game.Run("tap 3 0 11");
+			Assert.True(game.WaitFor(() => Flat(Player.transform.position, new Vector3(27, 0, 11)) < 0.1f, 300), "not teleported");
+
+			// The changing teleporter sends to its targets in turn, changing every 2 s.
+			ChangingTeleporter changing = Find<ChangingTeleporter>("Room/TeleSwitch");
+			int target = changing.currentTarget;
+			Assert.True(game.WaitFor(() => changing.currentTarget != target, 70));
+			TapAndWalk(game, "21 0 9");
+			TapAndWalk(game, "7 0 9");
+			game.Run("tap 7 0 11");
+			Assert.True(game.WaitFor(() => Player.transform.position.x > 20f, 300), "not teleported");
+			Assert.Equal(changing.targets[changing.currentTarget].transform.position, Player.transform.position);
+		}
+	}
+
+	[Fact]
+	public void ALightBeamOnItsSensorOpensTheLinkedDoorWithACameraPan()
+	{
+		using (GameHarness game = EnterMaze("Blocks"))
+		{
+			// The trigger turns the emitter on; its beam turns at the mirror and lights the sensor.
 			LightSensor sensor = Find<LightSensor>("Room/LightSensor");
-			for (int i = 0; i < 8; i++) { game.Wait(15); System.Console.WriteLine("light " + sensor._lit + " door " + Find<ToggleDoorListener>("Room/LightDoor").isOpen + " " + GameStateManager.GetInstance().GetGameState() + " cam " + Camera.main.transform.position); }
-			step("13 0 9");
-			step("13 0 5");
-			System.Console.WriteLine("light " + sensor._lit + " door " + Find<ToggleDoorListener>("Room/LightDoor").isOpen);
-			step("17 0 5");
-			for (int i = 0; i < 8; i++) { game.Wait(15); System.Console.WriteLine("light " + sensor._lit + " door " + Find<ToggleDoorListener>("Room/LightDoor").isOpen + " " + GameStateManager.GetInstance().GetGameState()); }
-			foreach (string l in game.Log) if (l.Contains("xception")) System.Console.WriteLine("LOG " + l);
+			ToggleDoorListener door = Find<ToggleDoorListener>("Room/LightDoor");
+			TapAndWalk(game, "5 0 9");
+			game.Run("tap 25 0 9");
+			Assert.True(game.WaitFor(() => !InMaze && Flat(Camera.main.transform.position, sensor.transform.position) < 6f, 300), "camera did not pan to the sensor");
+			Assert.True(sensor._lit);
+			Assert.True(game.WaitFor(() => door.isOpen, 300));
+			Assert.True(game.WaitFor(() => InMaze, 300));
+
+			// The player standing in the beam puts the sensor out and shuts the door; leaving it lights it again.
+			TapAndWalk(game, "13 0 9");
+			TapAndWalk(game, "13 0 5");
+			Assert.False(sensor._lit);
+			Assert.False(door.isOpen);
+			TapAndWalk(game, "17 0 5");
+			Assert.True(game.WaitFor(() => sensor._lit && door.isOpen, 300));
 		}
 	}
 }
