@@ -9,15 +9,23 @@ public class InteractTests
 	private static GameHarness EnterMaze(string scene)
 	{
 		GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Interact"));
-		game.StartSession();
-		BoastingManager.GetInstance().ResetBoastings();
-		MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
-		maze.Initialize("Egypt", "Test Landmark", scene, false, false, 0, new List<Boasting>(), 1, 600, false);
-		GameManager.GetInstance().SetCurrentMaze(maze);
-		GameStateManager.GetInstance().StartMaze(scene);
-		Assert.True(game.WaitFor(() => Application.loadedLevelName == scene
-			&& GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode, 900), "maze not started");
-		game.Wait(10);
+		try
+		{
+			game.StartSession();
+			BoastingManager.GetInstance().ResetBoastings();
+			MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
+			maze.Initialize("Egypt", "Test Landmark", scene, false, false, 0, new List<Boasting>(), 1, 600, false);
+			GameManager.GetInstance().SetCurrentMaze(maze);
+			GameStateManager.GetInstance().StartMaze(scene);
+			Assert.True(game.WaitFor(() => Application.loadedLevelName == scene
+				&& GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode, 900), "maze not started");
+			game.Wait(10);
+		}
+		catch
+		{
+			game.Dispose();
+			throw;
+		}
 		return game;
 	}
 
@@ -79,8 +87,10 @@ public class InteractTests
 			TapAndWalk(game, "9 0 7");
 			TapAndWalk(game, "13 0 7");
 			Assert.True(triggerDoor.isOpen, "the trigger fired twice");
+			GameObject wall = GameObject.Find("Room/ToggleWall");
 			TapAndWalk(game, "17 0 7");
 			Assert.True(Find<ToggleDoorListener>("Room/SecretDoor").isOpen);
+			Assert.False(wall.activeSelf, "the toggle wall is still up");
 
 			// The one-push plate lets its door go timeDelay (2 s) after the press and never presses again.
 			ToggleDoorListener pushDoor = Find<ToggleDoorListener>("Room/OnePushDoor");
@@ -90,18 +100,16 @@ public class InteractTests
 			TapAndWalk(game, "17 0 7");
 			TapAndWalk(game, "21 0 7");
 			Assert.False(pushDoor.isOpen);
+			TapAndWalk(game, "27 0 7");
+			Assert.True(Flat(Player.transform.position, new Vector3(27, 0, 7)) < 0.1f, "held at " + Player.transform.position);
 
-			// The timer flips its door every 2 s: three flips in 200 frames (6.7 s).
+			// The timer flips its door every 2 s (60 frames), timed from the frame that fired.
 			ToggleDoorListener timerDoor = Find<ToggleDoorListener>("Room/TimerDoor");
-			int flips = 0;
 			bool was = timerDoor.isOpen;
-			for (int i = 0; i < 200; i++)
-			{
-				game.Wait(1);
-				flips += timerDoor.isOpen != was ? 1 : 0;
-				was = timerDoor.isOpen;
-			}
-			Assert.Equal(3, flips);
+			Assert.True(game.WaitFor(() => timerDoor.isOpen != was, 70));
+			int frames = 0;
+			game.WaitFor(() => { frames++; return timerDoor.isOpen == was; }, 70);
+			Assert.InRange(frames, 60, 62);
 		}
 	}
 
@@ -110,13 +118,16 @@ public class InteractTests
 	{
 		using (GameHarness game = EnterMaze("Switches"))
 		{
-			// hitsToOpen 2: the first hit only damages the door, the second breaks it open.
+			// hitsToOpen 2: the first hit only damages the door (and gives XP), the second breaks it open.
 			BreakableDoor door = Find<BreakableDoor>("Room/BreakDoor");
+			int xp = Player.GetExperiencePoints();
 			TapAndWalk(game, "Room/BreakDoor");
 			Assert.True(Vector3.Distance(Player.transform.position, door.transform.position) < 3f);
 			Assert.False(door.isOpen);
+			Assert.True(Player.GetExperiencePoints() > xp);
 			TapAndWalk(game, "Room/BreakDoor");
 			Assert.True(door.isOpen);
+			Assert.False(door.collider.enabled, "the broken door still blocks");
 
 			// The token flies to the HUD, counts as an upgrade token and is remembered for this maze.
 			int tokens = Player.GetItemCount(ItemType.Upgrade);
@@ -133,6 +144,7 @@ public class InteractTests
 			Assert.True(game.WaitFor(() => GameObject.Find("Room/Artifact") == null, 300), "the artifact did not reach the HUD");
 		}
 	}
+
 	/// <summary>Taps a point and waits until the player's health has dropped by the given damage.</summary>
 	private static void TapAndTakeDamage(GameHarness game, string target, float damage, string hazard)
 	{
@@ -236,8 +248,8 @@ public class InteractTests
 			ToggleDoorListener door = Find<ToggleDoorListener>("Room/LightDoor");
 			TapAndWalk(game, "5 0 9");
 			game.Run("tap 25 0 9");
+			Assert.True(game.WaitFor(() => sensor._lit, 300), "the sensor was not lit");
 			Assert.True(game.WaitFor(() => !InMaze && Flat(Camera.main.transform.position, sensor.transform.position) < 6f, 300), "camera did not pan to the sensor");
-			Assert.True(sensor._lit);
 			Assert.True(game.WaitFor(() => door.isOpen, 300));
 			Assert.True(game.WaitFor(() => InMaze, 300));
 
