@@ -299,4 +299,38 @@ public class HomeTests
 			Assert.Equal(0, game.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void InAFightTheHomeButtonIsHiddenSoTheFightIsNotLeftThroughTheHomeMenu()
+	{
+		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
+		{
+			game.StartSession();
+			MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
+			maze.Initialize("Egypt", "Test Landmark", "CombatArena", false, false, 0, new List<Boasting>(), 1, 600, false);
+			GameManager.GetInstance().SetCurrentMaze(maze);
+			GameStateManager.GetInstance().StartMaze("CombatArena");
+			Assert.True(game.WaitFor(() => GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode
+				&& game.Shows("PauseButton_Up"), 900), "maze not started");
+			Vector2 home = game.Screen().Last(i => i.Name == "PauseButton_Up").Rect.center;
+			GameManager.GetCurrentPlayer().transform.position = GameObject.Find("Mummy").transform.position;
+			game.Wait(5);
+			for (int i = 0; i < 10 && game.Shows("Next"); i++)
+			{
+				game.Run("click Next", "wait 5");
+			}
+			game.Run("click Fight!");
+			Assert.True(game.WaitFor(() => Object.FindObjectOfType(typeof(CombatCorridor)) != null, 300), "no corridor");
+
+			// The combat launch hides the home panel for the whole fight: a tap where its button was
+			// neither pauses nor asks "return to the maze?"; a fight is left by winning, dying or fleeing.
+			game.Wait(20);
+			Assert.False(game.Shows("PauseButton_Up"));
+			game.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", home.x, home.y), "wait 10");
+			Assert.False(ShowsStart(game, "Do you want to return to "));
+			Assert.Equal(GameStateManager.GameState.combatMode, GameStateManager.GetInstance().GetGameState());
+			Assert.NotNull(Object.FindObjectOfType(typeof(CombatCorridor)));
+			Assert.Equal(0, game.Exceptions);
+		}
+	}
 }

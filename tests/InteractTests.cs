@@ -262,4 +262,44 @@ public class InteractTests
 			Assert.True(game.WaitFor(() => sensor._lit && door.isOpen, 300));
 		}
 	}
+
+	[Fact]
+	public void TimedFirePitAndDartSpawnerKeepTheirClocksAndAMovingWallPushesThePlayer()
+	{
+		using (GameHarness game = EnterMaze("Timed"))
+		{
+			// The timed pit flips its flames every second (30 frames); standing in it burns once per lighting.
+			FirePit pit = Find<FirePit>("Room/FirePit");
+			TapAndWalk(game, "5 0 11");
+			Assert.True(game.WaitFor(() => !pit.on, 40), "the flames do not go out");
+			float health = Player.GetHealth();
+			Assert.True(game.WaitFor(() => pit.on, 32), "the flames are not lit again");
+			game.Wait(25);
+			Assert.True(pit.on);
+			Assert.Equal(health - 10, Player.GetHealth());
+			Assert.True(game.WaitFor(() => !pit.on, 10));
+			Assert.True(game.WaitFor(() => pit.on, 32));
+			game.Wait(2);
+			Assert.Equal(health - 20, Player.GetHealth());
+
+			// The timed spawner shoots down its line every 2 s (60 frames) with no switch.
+			TapAndWalk(game, "13 0 7");
+			health = Player.GetHealth();
+			Assert.True(game.WaitFor(() => Player.GetHealth() < health, 70), "no dart");
+			Assert.Equal(health - 5, Player.GetHealth());
+			int frames = 0;
+			Assert.True(game.WaitFor(() => { frames++; return Player.GetHealth() < health - 5; }, 70), "no second dart");
+			Assert.InRange(frames, 59, 62);
+			Assert.Equal(health - 10, Player.GetHealth());
+
+			// The wall patrols row z=3; a player standing in its way is pushed ahead of it to its turning point.
+			Transform wall = GameObject.Find("Room/WallMover").transform;
+			TapAndWalk(game, "21 0 5");
+			Assert.True(game.WaitFor(() => wall.position.x < 17.5f && wall.forward.x > 0.5f, 300), "the wall does not come back");
+			game.Run("tap 21 0 3");
+			Assert.True(game.WaitFor(() => wall.forward.x < -0.5f, 200), "the wall does not turn");
+			Assert.True(Player.transform.position.x > 25.5f, "the player was not pushed: " + Player.transform.position);
+			Assert.Equal(0, game.Exceptions);
+		}
+	}
 }
