@@ -264,7 +264,7 @@ public partial class GamePlayerCommands
 				Name = control.kind,
 				Text = control.text ?? string.Empty,
 				Rect = new Rect(r.x, Screen.height - r.y - r.height, r.width, r.height),
-				Enabled = true,
+				Enabled = control.enabled,
 			});
 		}
 		return items;

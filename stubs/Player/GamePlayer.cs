@@ -142,7 +142,7 @@ public class GamePlayer : IDisposable
 		}
 		else
 		{
-			port = ClosedPort();
+			port = GameServer.FreePort();
 		}
 		string local = "127.0.0.1:" + port;
 		string[] hosts = (Options.Hosts ?? DefaultHosts()).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
@@ -164,15 +164,6 @@ public class GamePlayer : IDisposable
 		}
 		hosts.Add("reports.example:8090");
 		return string.Join(",", hosts);
-	}
-
-	private static int ClosedPort()
-	{
-		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
 	}
 
 	private static string FindServerRoot()

@@ -76,7 +76,8 @@ public class GameServer : IDisposable
 		});
 	}
 
-	private static int FreePort()
+	/// <summary>A port on 127.0.0.1 nothing listens on (free now; closed unless someone opens it).</summary>
+	internal static int FreePort()
 	{
 		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
