@@ -43,15 +43,25 @@ public class CombatTests
 
 	/// <summary>
 	/// Answers every good hotspot on the screen as a player would: a swipe across it, and a finger
-	/// held on it when the swipe left it standing (tap and tap-and-hold spots).
+	/// held on it when the swipe left it standing (tap and tap-and-hold spots). The finger keeps
+	/// off the HUD: a swipe that ends on a HUD element leaves it indirectly pressed, and the game
+	/// (UIManager) spends the next tap, wherever it lands, on releasing it.
 	/// </summary>
 	private static int HitGoodSpots(GameHarness game)
 	{
-		List<GamePlayerCommands.HotspotItem> spots = GamePlayerCommands.VisibleHotspots().Where(h => h.Level != HotspotLevel.Bad).ToList();
+		List<GamePlayerCommands.HotspotItem> all = GamePlayerCommands.VisibleHotspots();
+		List<GamePlayerCommands.HotspotItem> spots = all.Where(h => h.Level != HotspotLevel.Bad).ToList();
+		List<Rect> hud = game.Screen().Where(i => i.Enabled && !all.Any(h => h.Name == i.Name.Replace("(Clone)", ""))).Select(i => i.Rect).ToList();
 		foreach (GamePlayerCommands.HotspotItem h in spots)
 		{
+			Vector2 across = new[] { new Vector2(60, 0), new Vector2(-60, 0), new Vector2(0, -60), new Vector2(0, 60) }
+				.FirstOrDefault(d => !hud.Any(r => r.Contains(h.Centre + d)));
+			if (across == Vector2.zero || hud.Any(r => r.Contains(h.Centre)))
+			{
+				continue;
+			}
 			SpotsSeen.Add(h.Name);
-			game.Run(Cmd("swipe {0} {1} {2} {3}", h.Centre.x - 60, h.Centre.y, h.Centre.x + 60, h.Centre.y));
+			game.Run(Cmd("swipe {0} {1} {2} {3}", h.Centre.x - across.x, h.Centre.y - across.y, h.Centre.x + across.x, h.Centre.y + across.y));
 			if (GamePlayerCommands.VisibleHotspots().Any(v => Vector2.Distance(v.Centre, h.Centre) < 1f))
 			{
 				game.Run(Cmd("hold {0} {1} 15", h.Centre.x, h.Centre.y));

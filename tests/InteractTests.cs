@@ -247,6 +247,8 @@ public class InteractTests
 			LightSensor sensor = Find<LightSensor>("Room/LightSensor");
 			ToggleDoorListener door = Find<ToggleDoorListener>("Room/LightDoor");
 			TapAndWalk(game, "5 0 9");
+			// Nearer, so that the trigger is on the screen to tap.
+			TapAndWalk(game, "17 0 9");
 			game.Run("tap 25 0 9");
 			Assert.True(game.WaitFor(() => sensor._lit, 300), "the sensor was not lit");
 			Assert.True(game.WaitFor(() => !InMaze && Flat(Camera.main.transform.position, sensor.transform.position) < 6f, 300), "camera did not pan to the sensor");

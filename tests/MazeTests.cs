@@ -205,7 +205,7 @@ public class MazeTests
 			MeetEnemy(game);
 			game.Run("click Fight!");
 			Assert.True(game.WaitFor(() => GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.combatMode, 300));
-			Assert.True(game.WaitFor(() => game.Logged("EgyptCorridor"), 300), "no corridor asked for");
+			Assert.True(game.WaitFor(() => GameObject.Find("EgyptCorridor") != null, 300), "the enemy's corridor is not loaded");
 		}
 	}
 

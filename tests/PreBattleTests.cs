@@ -195,6 +195,8 @@ public class PreBattleTests
 			HashSet<float> xs = new HashSet<float>();
 			game.WaitFor(() => { xs.Add(Mathf.Round(patroller.transform.position.x)); return xs.Contains(15) && xs.Contains(21); }, 400);
 			Assert.True(xs.Contains(15) && xs.Contains(21), "the enemy does not patrol: " + string.Join(",", xs));
+			// South past the stunned Guard first, then to the patroller's row once it is in view.
+			WalkTo(game, "7 0 11");
 			WalkTo(game, "13 0 7");
 			Assert.True(game.WaitFor(() => game.Shows("Flee!"), 400), "the patroller did not engage");
 			Assert.Same(patroller.GetComponent<EngageEnemy>(), ((PreBattleScreen)Object.FindObjectOfType(typeof(PreBattleScreen)))._enemy);

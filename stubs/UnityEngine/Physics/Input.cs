@@ -7,7 +7,7 @@
 //   Mouse:   SetMousePosition(Vector3 screenPos)        pixels, origin bottom-left as in Unity
 //            SetMouseButton(int button, bool down)      0 left, 1 right, 2 middle
 //            SetMouse(Vector3 screenPos, bool button0Down)
-//   Touches: TouchBegin(int fingerId, Vector2 pos)      phase Began in the next frame
+//   Touches: TouchBegin(int fingerId, Vector2 pos)      phase Began in the next frame (points are kept on the screen)
 //            TouchMove(int fingerId, Vector2 pos)       Moved (Stationary in frames where it did not move)
 //            TouchEnd(int fingerId) / TouchCancel(int fingerId)   Ended / Canceled in the next frame, then gone
 //            A finger that begins and ends between two frames is still seen: Began, then Ended a frame later.
@@ -107,8 +107,15 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>A device reports touches only on its screen: a point past an edge is seen at that edge.</summary>
+		static Vector2 OnScreen(Vector2 position)
+		{
+			return new Vector2(Mathf.Clamp(position.x, 0f, Screen.width - 1), Mathf.Clamp(position.y, 0f, Screen.height - 1));
+		}
+
 		internal static void TouchBegin(int fingerId, Vector2 position)
 		{
+			position = OnScreen(position);
 			Finger old = FindFinger(fingerId);
 			if (old != null) { old.endRequested = true; }
 			s_fingers.Add(new Finger { id = fingerId, pos = position, prevPos = position, pendingBegin = true });
@@ -118,7 +125,7 @@ namespace UnityEngine
 		{
 			Finger f = FindFinger(fingerId);
 			if (f == null) { TouchBegin(fingerId, position); return; }
-			f.pos = position;
+			f.pos = OnScreen(position);
 		}
 
 		internal static void TouchEnd(int fingerId)
