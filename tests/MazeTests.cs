@@ -221,9 +221,12 @@ public class MazeTests
 			OpenLockedDoor(game);
 			Assert.Equal(BoastingStatus.Success, boastings[1].GetStatus());
 			Assert.Equal(BoastingStatus.InProgress, boastings[0].GetStatus());
+			// Each change slides in on the HUD with the wager's new status.
+			Assert.True(game.WaitFor(() => game.Shows("Success") && game.Shows("Doors Opened: 1/1"), 60), "no slide-in for the doors");
 			TapAndWalk(game, "RoomB/Spikes");
 			Assert.Equal(BoastingStatus.Failed, boastings[0].GetStatus());
-			Assert.NotEmpty(Object.FindObjectsOfType(typeof(BoastingHUDDisplay)));
+			Assert.True(game.WaitFor(() => game.Shows("Failed") && game.Shows("Don't Take Damage"), 60), "no slide-in for the damage");
+			Assert.Equal(0, game.Exceptions);
 
 			// At the summary the kept wager pays its share of the maze's gold budget, the lost one nothing.
 			int reward = boastings[1]._goldReward;
