@@ -209,6 +209,13 @@ public class ItemStoreDataBase : MonoBehaviour {
 		// bool.Parse throw.
 		_hasNewItem = bool.Parse(PlayerPrefs.GetString("I-new", "false"));
 		_hasNewArtifact = bool.Parse(PlayerPrefs.GetString("I-new-A", "false"));
+		// The sets hold the loaded items themselves: looking each up lays its saved state over it.
+		foreach(ArtifactSet set in _artifactSets){
+			foreach(UnlockableItem artifact in set._artifacts){
+				getItem(artifact.name);
+			}
+			getItem(set._itemReward.name);
+		}
 	}
 
 	/// <summary>

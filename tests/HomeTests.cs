@@ -9,7 +9,11 @@ public class HomeTests
 	/// <summary>Boots, starts a session and taps the one open region (Egypt) on the world map.</summary>
 	private static GameHarness InRegion(params string[] options)
 	{
-		GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, options);
+		return InRegion(new GameHarness(null, GamePlayer.FIRST_SCENE, options));
+	}
+
+	private static GameHarness InRegion(GameHarness game)
+	{
 		game.StartSession();
 		game.Wait(90);
 		game.Run("click 881 544");
@@ -238,7 +242,31 @@ public class HomeTests
 	[Fact]
 	public void ACompletedArtifactSetPaysItsRewardAndShowsCompleteInTheTreasureHoard()
 	{
-		using (GameHarness game = InRegion())
+		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-hoard-" + System.Guid.NewGuid().ToString("N") + ".txt");
+		try
+		{
+			CompleteASet(prefs);
+			// At the next start the hoard shows the set's artifacts found and the set complete.
+			using (GameHarness game = new GameHarness(prefs))
+			{
+				game.StartSession();
+				ArtifactSet set = ItemStoreDataBase.getInstance()._artifactSets[0];
+				Assert.True(set.IsComplete() && set._itemReward.isVisible);
+				game.Run("click SummaryButton_Up", "wait 30", "click PanelArrowRight", "wait 30");
+				Assert.True(set._artifacts.All(a => game.Shows(a.name)), "a found artifact shows as unknown");
+				Assert.Single(game.Screen().Where(i => i.Name == "CompleteOverlay"));
+			}
+		}
+		finally
+		{
+			System.IO.File.Delete(prefs);
+			System.IO.File.Delete(prefs + ".cache");
+		}
+	}
+
+	private static void CompleteASet(string prefs)
+	{
+		using (GameHarness game = InRegion(new GameHarness(prefs)))
 		{
 			PlayerData player = GameManager.GetCurrentPlayer();
 			ArtifactSet set = ItemStoreDataBase.getInstance()._artifactSets[0];
@@ -264,6 +292,7 @@ public class HomeTests
 			Assert.True(game.Shows(set._setName));
 			Assert.Single(game.Screen().Where(i => i.Name == "CompleteOverlay"));
 			Assert.Equal(0, game.Exceptions);
+			game.Player.Quit();
 		}
 	}
 
