@@ -616,6 +616,10 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
                     else if (e.GetSource() == _cheatController)
                     {
                         _cheatController.SetCheckForCheats(false);
+                        // Like a row button's sub-panel, the console opens with the side panes closed.
+                        _boastingsPane.FinishSlide(false);
+                        _abilitiesPane.FinishSlide(false);
+                        _partyPane.FinishSlide(false);
                         CheatConsole.GetInstance().Show();
                     }
                     else

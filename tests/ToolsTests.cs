@@ -199,7 +199,9 @@ public class ToolsTests
 			game.Wait(70);
 			TenTaps(game, 2);
 			Assert.False(game.Shows("Cheat Console"));
-			TenTaps(game, 8);
+			// Ten quick taps on the open home menu: its side panes make room for the console.
+			game.Run("click PauseButton_Up", "wait 70");
+			TenTaps(game);
 			Assert.True(game.Shows("Cheat Console"));
 
 			GameObject fog = GameObject.FindGameObjectWithTag("FOG");
