@@ -175,6 +175,12 @@ public class UI3DIcon : UIElement, System.IComparable<UI3DIcon> {
 	public override void SetPixelDimensions(float width, float height) {
 		// Y scale stays 1; width maps to x and height to z because of the rotation in Initialize.
 		gameObject.transform.localScale = new Vector3(GetScaledWidth(width), 1, GetScaledHeight(height));
+		if (GameManager.IS_DEBUG_BUILD && gameObject.renderer != null && gameObject.renderer.material.mainTexture != null) {
+			// Debug builds note each icon's texture against the size set and its size on the device (DebugInfo).
+			Texture texture = gameObject.renderer.material.mainTexture;
+			Vector2 onDevice = GetScreenDimensions();
+			DebugInfo.GetInstance().AddTexureInfo(texture.name, texture.width, texture.height, (int)width, (int)height, (int)onDevice.x, (int)onDevice.y);
+		}
 	}
 	
 	public override Vector2 GetScreenDimensions () {

@@ -64,6 +64,8 @@ public class BootTests
 			Assert.Equal(10, player.GetItemCount(ItemType.Gold));
 			Assert.Equal(1, PlayerPrefs.GetInt("initialUnlock", 0));
 			Assert.NotNull(player.GetEquippedItem(MountLocation.Weapons));
+			// Only a debug build keeps the texture report.
+			Assert.Null(Object.FindObjectOfType(typeof(DebugInfo)));
 		}
 	}
 

@@ -249,6 +249,13 @@ public class ToolsTests
 			Assert.Equal("AssetLoadingScene", Application.loadedLevelName);
 			game.ToMainMenu();
 			Assert.True(game.Shows("Hide"));
+
+			// At quit the icons' textures seen are reported where the editor's project keeps them.
+			string folder = System.IO.Path.Combine("Assets", "Resources", "DebugFiles");
+			System.IO.Directory.CreateDirectory(folder);
+			game.Player.Quit();
+			string report = System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "TextureInformation" + PlayerPrefs.GetInt("DebugInfo_id") + ".txt"));
+			Assert.Contains("-------------MainMenuSplash-------------", report);
 		}
 	}
 }
