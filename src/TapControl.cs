@@ -125,6 +125,11 @@ public class TapControl : MonoBehaviour, IInputHandler
 		{
 			tileWidth = _astar.tileWidth;
 		}
+		// A level that LevelRunner plays on its own is walked as a maze is.
+		if (_astar != null && _astar.GetComponent<LevelRunner>() != null && GameStateManager.Exists())
+		{
+			GameStateManager.GetInstance().SetGameState(GameStateManager.GameState.mazeMode);
+		}
 
 		Vector3 pos = (spawn != null) ? spawn.transform.position : transform.position;
 		pos.y = 0f;

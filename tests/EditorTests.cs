@@ -81,7 +81,7 @@ public class EditorTests
 	{
 		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Editor")))
 		{
-			game.ToMainMenu();
+			game.StartSession();
 			game.Run("load CutsceneTester", "wait 3", "click Intro", "wait 20", "click Win", "wait 3");
 			Assert.True(game.Logged("[anim] Door: Play open"));
 			Assert.False(GameObject.Find("CutsceneTester/Cutscenes/Win/Banner").renderer.enabled);
@@ -106,6 +106,12 @@ public class EditorTests
 			Assert.Equal(new Vector3(9, 0, 7), GameObject.Find("Player").transform.position);
 			Assert.Equal("CameraHook", GameObject.Find("Main Camera").transform.parent.name);
 			Assert.Null(GameObject.Find("LevelRunner").GetComponent<AStarGrid>().aStarGrid[6]);
+			// The spawned player walks the grid to an open tile, and not onto the wall's.
+			Transform player = GameObject.Find("Player").transform;
+			game.Run("tap 3 0 7");
+			Assert.True(game.WaitFor(() => Vector3.Distance(player.position, new Vector3(3, 0, 7)) < 0.1f, 120), "the player does not walk");
+			game.Run("tap 7 0 5", "wait 60");
+			Assert.True(Vector3.Distance(player.position, new Vector3(3, 0, 7)) < 0.1f, "the player entered the wall");
 			Assert.Equal(0, game.Exceptions);
 		}
 	}
