@@ -27,7 +27,7 @@ public sealed class GameHarness : IDisposable
 	public GameHarness(string prefsFile = null, string firstScene = GamePlayer.FIRST_SCENE, params string[] options)
 	{
 		_ownsPrefs = prefsFile == null;
-		PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+		PrefsFile = prefsFile ?? NewPrefsFile();
 		List<string> args = new List<string>(options);
 		args.Add("--prefs=" + PrefsFile);
 		if (!args.Any(a => a.StartsWith("--resources=")))
@@ -45,6 +45,34 @@ public sealed class GameHarness : IDisposable
 		// The same throws of the dice on every run.
 		UnityEngine.Random.seed = 20261214;
 		Debug.logListener = (level, message) => { lock (Log) { Log.Add(message); } };
+	}
+
+	private static string NewPrefsFile()
+	{
+		return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+	}
+
+	private static void DeletePrefs(string prefsFile)
+	{
+		File.Delete(prefsFile);
+		File.Delete(prefsFile + ".cache");
+	}
+
+	/// <summary>
+	/// A save file of its own for the games the body starts one after another (quit, start again),
+	/// as a device keeps it between runs; deleted afterwards.
+	/// </summary>
+	public static void WithSave(Action<string> body)
+	{
+		string prefsFile = NewPrefsFile();
+		try
+		{
+			body(prefsFile);
+		}
+		finally
+		{
+			DeletePrefs(prefsFile);
+		}
 	}
 
 	public static string RepoRoot()
@@ -133,8 +161,7 @@ public sealed class GameHarness : IDisposable
 		PlayerLoop.Reset();
 		if (_ownsPrefs)
 		{
-			File.Delete(PrefsFile);
-			File.Delete(PrefsFile + ".cache");
+			DeletePrefs(PrefsFile);
 		}
 	}
 }

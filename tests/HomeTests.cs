@@ -242,8 +242,7 @@ public class HomeTests
 	[Fact]
 	public void ACompletedArtifactSetPaysItsRewardAndShowsCompleteInTheTreasureHoard()
 	{
-		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-hoard-" + System.Guid.NewGuid().ToString("N") + ".txt");
-		try
+		GameHarness.WithSave(prefs =>
 		{
 			CompleteASet(prefs);
 			// At the next start the hoard shows the set's artifacts found and the set complete.
@@ -256,12 +255,7 @@ public class HomeTests
 				Assert.True(set._artifacts.All(a => game.Shows(a.name)), "a found artifact shows as unknown");
 				Assert.Single(game.Screen().Where(i => i.Name == "CompleteOverlay"));
 			}
-		}
-		finally
-		{
-			System.IO.File.Delete(prefs);
-			System.IO.File.Delete(prefs + ".cache");
-		}
+		});
 	}
 
 	private static void CompleteASet(string prefs)

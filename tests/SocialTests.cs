@@ -156,10 +156,9 @@ public class SocialTests
 	[Fact]
 	public void J20_CalendarTabsShowTheLogTheMonthsAndTheGlossaryReplaysATutorial()
 	{
-		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
-		File.WriteAllText(prefs, "int\ttut_MovementTutorial_played\t1\n");
-		try
+		GameHarness.WithSave(prefs =>
 		{
+			File.WriteAllText(prefs, "int\ttut_MovementTutorial_played\t1\n");
 			using (GameHarness game = new GameHarness(prefs, GamePlayer.FIRST_SCENE, TodaysEvents))
 			{
 				game.StartSession();
@@ -190,19 +189,13 @@ public class SocialTests
 				Assert.True(game.Shows("Tap the floor to walk there."), game.Run("screen"));
 				Assert.False(game.Shows("Tutorials"));
 			}
-		}
-		finally
-		{
-			File.Delete(prefs);
-			File.Delete(prefs + ".cache");
-		}
+		});
 	}
 
 	[Fact]
 	public void J20_LongLogSplitsIntoTwelveLinePagesAndKeepsItsTitlesOverARestart()
 	{
-		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
-		try
+		GameHarness.WithSave(prefs =>
 		{
 			using (GameHarness game = new GameHarness(prefs, GamePlayer.FIRST_SCENE, TodaysEvents))
 			{
@@ -235,12 +228,7 @@ public class SocialTests
 				Assert.Contains(log, e => e.GetEventType() == DateEventType.FutureDoubleFriendsDay && e.GetTitleString() == "Friends Day");
 				Assert.Contains(log, e => e.GetTitleString() == "Reached level 20");
 			}
-		}
-		finally
-		{
-			File.Delete(prefs);
-			File.Delete(prefs + ".cache");
-		}
+		});
 	}
 
 	[Fact]

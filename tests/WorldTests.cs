@@ -1,5 +1,4 @@
 // J3 world map, J4 region map, J5 maze choice and wagers, J17 save and load (Egypt's region data in Resources/Regions).
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -172,8 +171,7 @@ public class WorldTests
 	[Fact]
 	public void QuitAndStartAgainBringsBackThePlayerAndTheRegion()
 	{
-		string prefs = Path.Combine(Path.GetTempPath(), "prefs-world-" + System.Guid.NewGuid().ToString("N") + ".txt");
-		try
+		GameHarness.WithSave(prefs =>
 		{
 			using (GameHarness game = new GameHarness(prefs))
 			{
@@ -209,12 +207,7 @@ public class WorldTests
 				Assert.True(sphinx.GetLevelByOrder(0).HasBeenPlayed());
 				Assert.True(sphinx.GetLevelByOrder(1).CanEnterMaze(sphinx), "the maze after a played one stays locked");
 			}
-		}
-		finally
-		{
-			File.Delete(prefs);
-			File.Delete(prefs + ".cache");
-		}
+		});
 	}
 
 	[Fact]
