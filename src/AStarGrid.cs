@@ -336,7 +336,10 @@ public class AStarGrid : MonoBehaviour {
 			float segDistance = (pointA-pointB).magnitude;
 			RaycastHit hit;		
 			if (Physics.Raycast(pointB, dir, out hit, segDistance, interactiveLayers) && pointB != pointC) {
-				pt.Insert(1, findNode(pointC));		// inserted node will not display a NavigationFoot, but will direct path
+				PathNode nodeC = findNode(pointC);
+				if (nodeC != null) {
+					pt.Insert(1, nodeC);		// inserted node will not display a NavigationFoot, but will direct path
+				}
 			}
 		}
 
