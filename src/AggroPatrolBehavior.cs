@@ -44,7 +44,7 @@ public class AggroPatrolBehavior : IMazeBehavior
         {
             // The leash is measured from the waypoint it was heading to, so the limit moves along
             // the patrol route.
-            if ((waypoints[currentWayPoint].position - transform.position).magnitude > _chaseDistance * aStarGrid.tileWidth || (_player.position - transform.position).magnitude > _deAggroRange * aStarGrid.tileWidth)
+            if ((waypoints.Count > 0 && (waypoints[currentWayPoint].position - transform.position).magnitude > _chaseDistance * aStarGrid.tileWidth) || (_player.position - transform.position).magnitude > _deAggroRange * aStarGrid.tileWidth)
             {
                 deAggro();
             }
@@ -251,7 +251,14 @@ public class AggroPatrolBehavior : IMazeBehavior
     {
         _aggro = false;
         // Returns to the waypoint it was heading for, not to where the chase began.
-        CalculateAStarPath(waypoints[currentWayPoint].position);
+        if (waypoints.Count > 0)
+        {
+            CalculateAStarPath(waypoints[currentWayPoint].position);
+        }
+        else
+        {
+            _moving = false;
+        }
 
         Renderer[] renderers = GetComponentsInChildren<Renderer>();
         foreach (Renderer r in renderers)
