@@ -18,6 +18,7 @@ public class AnimatedUIElement : UI3DIcon {
 	private List<Material> _materialsForTexture;
 	private float _currentTime;
 	private int _currentTexture;
+	private bool _finishedNotified;
 	
 	/// <summary>
 	/// The materials are instances made in InitializeElement and are destroyed here to free them.
@@ -47,6 +48,7 @@ public class AnimatedUIElement : UI3DIcon {
 	}
 	
 	public void Reset() {
+		_finishedNotified = false;
 		// Reversed play starts at the last texture; with an empty list this is -1 and the
 		// animation counts as finished.
 		if (_playReversed && _textureList != null) {
@@ -97,10 +99,13 @@ public class AnimatedUIElement : UI3DIcon {
 						}
 					}
 					// Sent only for non-looping animations, once per run.
-					UIEvent eventToSend = UIManager.GetInstance().GetNextUIEvent();
-					eventToSend.Init(UIEventType.AnimationFinished);
-					eventToSend.SetSource(this);
-					NotifyListeners(eventToSend, true);
+					if (!_finishedNotified) {
+						_finishedNotified = true;
+						UIEvent eventToSend = UIManager.GetInstance().GetNextUIEvent();
+						eventToSend.Init(UIEventType.AnimationFinished);
+						eventToSend.SetSource(this);
+						NotifyListeners(eventToSend, true);
+					}
 					
 				}
 			}
@@ -111,8 +116,21 @@ public class AnimatedUIElement : UI3DIcon {
 	
 	public void ChangeTextureList(List<Texture> newList) {
 		_textureList = newList;
-		// The materials were made for the old list, so a longer new list is only shown up to the
-		// old material count.
+		// The materials are rebuilt for the new list and the old ones are destroyed.
+		if (_materialsForTexture != null) {
+			foreach (Material oldMaterial in _materialsForTexture) {
+				Destroy(oldMaterial);
+			}
+		}
+		_materialsForTexture = new List<Material>();
+		if (_textureList != null) {
+			for (int i = 0; i < _textureList.Count; i++) {
+				Material material = (Material)Instantiate(AssetLoader.Load("Materials/UI3DIconMaterial",
+					typeof(Material)) as Material);
+				material.mainTexture = _textureList[i];
+				_materialsForTexture.Add(material);
+			}
+		}
 		ChangeTexture(0);
 	}
 	
@@ -123,7 +141,7 @@ public class AnimatedUIElement : UI3DIcon {
 		if (_textureList == null || textureIndex >= _textureList.Count) {
 			return;
 		}
-		// Uses the prebuilt material for that index, not the list passed to ChangeTextureList.
+		// Uses the prebuilt material for that index.
 		gameObject.renderer.material = _materialsForTexture[textureIndex];
 	}
 }
