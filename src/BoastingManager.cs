@@ -72,10 +72,11 @@ public class BoastingManager: BoastingEventSubject, ICharacterHandler, ICombatHa
 	}
 	
 	/// <summary>
-	/// _isActive is not cleared here, so adding the same Boasting again makes Dictionary.Add throw.
+	/// _isActive is cleared here too, so the same Boasting can be added again for a later level.
 	/// </summary>
 	public void ResetBoastings() {
 		_levelBoastings.Clear();
+		_isActive.Clear();
 	}
 	
 	/// <summary>
