@@ -398,7 +398,7 @@ public class BossMechanic : CombatMechanic, ICombatHandler, ICutsceneHandler, IG
             _player.CanDefend())
         {
             bool hasDodge = _player.GetCharacterData().HasAbilityOfType(PassiveAbilityType.Dodge);
-            if (_currentAttack._mustDodge ||
+            if (playingAbility._mustDodge ||
                 (hasDodge))
             {
                 GestureManager.GetInstance().AddGestureListener("Flick", this);
