@@ -171,7 +171,7 @@ public class CalendarView : UIContainer, IGestureHandler, IUIHandler
 	
 	protected override void DoHide()
 	{
-		GestureManager.GetInstance().AddGestureListener("Swipe", this);
+		GestureManager.GetInstance().RemoveGestureListener("Swipe", this);
 	}
 	
 	/// <summary>
@@ -181,6 +181,10 @@ public class CalendarView : UIContainer, IGestureHandler, IUIHandler
 	public void InitializeByDate(DateTime date)
 	{
 		//Drop the previewer panel
+		if (_previewer != null)
+		{
+			_previewer.DestroyElement();
+		}
 		_previewer= null;
 		
 		_currentDate = date;
