@@ -436,16 +436,16 @@ public abstract class CharacterData : CharacterEventSubject
             }
 			StatsTracker.GetInstance().addRemoveGold(quantity + extraGold);
         }
-        else if (item == ItemType.Crystal)
-        {
-            // A crystal change saves the game before the count is updated, so the saved count may
-            // be one change behind.
-            GameManager.GetInstance().SaveGame();
-        }
 
         // Throws if the key is missing, for example if the bag was built before a new ItemType
         // value was added.
         _items[item] += (quantity + extraGold);
+
+        if (item == ItemType.Crystal)
+        {
+            // A crystal change saves the game after the count is updated.
+            GameManager.GetInstance().SaveGame();
+        }
 
         CharacterEvent characterEvent = ScriptableObject.CreateInstance<CharacterEvent>();
         characterEvent.Init(CharacterEventType.ItemQtyChanged);
