@@ -85,6 +85,11 @@ public class CharacterSounds : MonoBehaviour {
 
     public AudioClip PlayRandomUnstunSound()
     {
+        if (audio.loop)
+        {
+            audio.loop = false;
+            audio.Stop();
+        }
         if (_unstunSounds == null || _unstunSounds.Count <= 0)
             return null;
         return PlayRandomSound(_unstunSounds);
