@@ -257,6 +257,10 @@ public class CustomizationSlider : SlidingPane, IGestureHandler, IUIHandler
 
     public override void DoDestroy()
     {
+        if (GestureManager.Exists())
+        {
+            GestureManager.GetInstance().RemoveGestureListener("Swipe", this);
+        }
         if (_screenCameFrom)
         {
             ResourcePanel.GetInstance().Hide();
