@@ -99,7 +99,7 @@ public class DetectMemoryAssetSizes : MonoBehaviour
 		{
 			case(MeasurableAssets.ANIMATION):
 			{
-				assetsOfType = Resources.FindObjectsOfTypeAll(typeof(Animation));
+				assetsOfType = Resources.FindObjectsOfTypeAll(typeof(AnimationClip));
 				break;
 			}
 			case(MeasurableAssets.AUDIO):
