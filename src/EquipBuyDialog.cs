@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 
@@ -79,7 +80,7 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 			if(doit) {
 				// GetValue2 is a price multiplier, not a percentage off. For example, 0.75 on a
 				// 150 gold item gives CeilToInt(112.5) = 113.
-				float discount = float.Parse(activeEvent.GetValue2());
+				float discount = float.Parse(activeEvent.GetValue2(), CultureInfo.InvariantCulture);
 				// Rounding up means a discounted price never drops below the exact product, and a
 				// nonzero price never becomes zero.
 				goldCost = Mathf.CeilToInt(goldCost * discount);
@@ -90,7 +91,7 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 			// multiplier and rounding as above.
 			activeEvent = FutureEventsManager.GetInstance().GetActiveEvent(DateEventType.AllItemsSaleDay);
 			if(activeEvent) {
-				float discount = float.Parse(activeEvent.GetValue2());
+				float discount = float.Parse(activeEvent.GetValue2(), CultureInfo.InvariantCulture);
 				goldCost = Mathf.CeilToInt(goldCost * discount);
 				crystalCost = Mathf.CeilToInt(crystalCost * discount);
 			}
