@@ -73,7 +73,6 @@ public class EquippableItemButton : UIContainer {
 		} else if(!_item.isUsable) {
 			_crystalIcon.Hide();
 			_equippedIcon.Hide();
-			_lockedOverlay.Hide();
 		} else {
 			_lockedOverlay.Hide();
 			_crystalIcon.Hide();
