@@ -81,7 +81,7 @@ public class EventSubject< T > : MonoBehaviour
 
 		if( _observers != null )
 		{
-			foreach (T observer in _observers )
+			foreach (T observer in new List< T >( _observers ) )
 			{
 				DoNotify( observer, e );
 			}
