@@ -116,11 +116,11 @@ public class ExplodingPot : InteractableObject {
 	
 	// We want to be able to set this off with an enemy chasing us
 	public void OnTriggerEnter(Collider colidee) {
-		// onRelease returns early on broken pots, but the BarrelBroken event below is still sent.
-		this.onRelease(colidee.gameObject);
+		// onRelease returns early on broken pots, and then the BarrelBroken event below is not sent.
+		bool released = this.onRelease(colidee.gameObject);
 		
 		// Let listeners know the player broke the barrel
-		if( colidee.tag.Equals("Player")) {
+		if( released && colidee.tag.Equals("Player")) {
 			MazeEvent barrelBroken = ScriptableObject.CreateInstance<MazeEvent>();
             barrelBroken.Init(MazeEventType.BarrelBroken);
             barrelBroken.SetSource(this);
