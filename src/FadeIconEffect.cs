@@ -56,6 +56,10 @@ public class FadeIconEffect : MonoBehaviour
             alphaLevel = 1.0f - _currentTime / _fadeTime;
             if (alphaLevel > 1)
             {
+                if (FadeFinishedCallback != null)
+                {
+                    FadeFinishedCallback(_icon);
+                }
                 if (_destroyWhenFinished)
                 {
                     Destroy(this.gameObject);
