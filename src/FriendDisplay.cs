@@ -111,14 +111,13 @@ public class FriendDisplay : UIContainer, IUIHandler
 
     private void updateTimer()
     {
-        // This measures from midnight today, not from now. For example, a next-use time of 18:00
-        // today gives 18 hours at any time of day.
-        TimeSpan t = _user.GetNextUseTime() - DateTime.Today;
+        // This measures the time remaining from now until the next-use time.
+        TimeSpan t = _user.GetNextUseTime() - DateTime.Now;
         if ((t).TotalHours < 24)
         {
-            // TotalHours is a double and is not rounded, so fractional hours appear in the text.
+            // TotalHours is truncated to whole hours for the text.
             // Negative spans also fall into this branch.
-            _useString.SetText((t).TotalHours + " hours");
+            _useString.SetText((int)((t).TotalHours) + " hours");
         }
         else if ((int)((t).TotalDays) == 1)
         {

@@ -302,6 +302,9 @@ public class SocialTests
 				Assert.False(GameManager.GetCurrentUser().GetFriendNamed("Ann").IsSlottable());
 				Assert.Equal(new[] { "Bob", "Cid" }, PartyManager.GetInstance().GetSlottedFriends().Select(f => f.GetName()));
 				Assert.Contains(AdventurersLogManager.GetInstance().GetAllEvents(), e => e.GetEventType() == DateEventType.ResurrectWithFriend && e.GetText().Contains("Ann"));
+				// Her day's wait counts down from now, in whole hours.
+				game.Run("click PauseButton_Up", "wait 20", "click SocialButton_Up", "wait 10");
+				Assert.True(game.Shows("23 hours"));
 			}
 		}
 		finally
