@@ -270,7 +270,7 @@ public class FriendList : UIContainer, IUIHandler
 			else if (e.GetSource() == _upButton)
 			{
 				// The button hides only when neither column can scroll any further.
-				if (!_scrollerLeft.scrollUp() && !_scrollerRight.scrollUp())
+				if (!_scrollerLeft.scrollUp() & !_scrollerRight.scrollUp())
 				{
 					_upButton.Hide();
 				}
@@ -281,7 +281,7 @@ public class FriendList : UIContainer, IUIHandler
 			}
 			else if (e.GetSource() == _downButton)
 			{
-				if (!_scrollerLeft.scrollDown() && !_scrollerRight.scrollDown())
+				if (!_scrollerLeft.scrollDown() & !_scrollerRight.scrollDown())
 				{
 					_downButton.Hide();
 				}
