@@ -124,7 +124,7 @@ public class FutureEventsManager : MonoBehaviour
 				if(reader.Name.Equals("Version"))
 				{
 					string vers = reader["version"]; // "version" must match exactly how it is written in the xml
-					float num = float.Parse(vers);
+					float num = float.Parse(vers, System.Globalization.CultureInfo.InvariantCulture);
 					if (num != _versionNumber)
 					{
 						_newEventsAdded = true;
