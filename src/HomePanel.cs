@@ -479,16 +479,15 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
                         _previousState = GameStateManager.GameState.regionMode;
                     }
                     // This test reads _previousState after the region update above. The minimap
-                    // button is therefore enabled only while the stored mode is maze.
-                    if (_previousState == GameStateManager.GameState.mazeMode)
+                    // button is enabled when entering maze mode or while the stored mode is maze.
+                    if (_previousState == GameStateManager.GameState.mazeMode || nextState == GameStateManager.GameState.mazeMode)
                     {
                         _boastingsButton.SetButtonEnabled(true);
                     }
                     else
                         _boastingsButton.SetButtonEnabled(false);
 
-                    // Maze mode is stored after the button check. The minimap button becomes
-                    // enabled on the next state change, or when the home button stores the mode.
+                    // Maze mode is stored after the button check.
                     if (nextState == GameStateManager.GameState.mazeMode)
                     {
                         _previousState = GameStateManager.GameState.mazeMode;
