@@ -46,9 +46,13 @@ public class HotspotProxy : MonoBehaviour
 		
 		GameObject hotspotPosition = (GameObject) GameObject.Instantiate(gameObject);
 		
-		// The runtime copy drops the proxy component; move settings are read from this proxy,
+		// The runtime copy drops the proxy and move components; move settings are read from this proxy,
 		// which keeps its own.
 		DestroyImmediate(hotspotPosition.GetComponent<HotspotProxy>());
+		foreach(IHotspotMoveController clonedMove in hotspotPosition.GetComponents<IHotspotMoveController>())
+		{
+			DestroyImmediate(clonedMove);
+		}
 		
 		hotspotPosition.transform.parent = hotspot.gameObject.transform;
 
