@@ -417,9 +417,9 @@ public class IndividualMechanic : CombatMechanic, ICombatHandler, IGestureHandle
 	{
 		foreach (IHotspotHitController hitController in _hitControllers)
 		{
-			// Hit controllers are destroyed here, but input listeners were already removed in
-			// DisableHitControllers through FinishAttack. If this is reached without FinishAttack,
-			// the listeners stay registered.
+			// Hit controllers are destroyed here. Input listeners are removed as well, since this
+			// can be reached without FinishAttack having called DisableHitControllers.
+			InputManager.GetInstance().GetInput().RemoveListener(hitController);
 			Destroy(hitController.gameObject);
 		}
 		_hitControllers.Clear();
