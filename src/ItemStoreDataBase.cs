@@ -246,9 +246,8 @@ public class ItemStoreDataBase : MonoBehaviour {
 	public UnlockableItem GetFavoriteWeapon(){
 		int highestTime=0;
 		string favoriteWeapon=string.Empty;
-		// Despite the name, this scans every catalogue entry, not just weapons, so the result can
-		// be any slot's item.
-		List<string> weapons=getAllItems();
+		// Only the weapon slot list is scanned, so the result is always a weapon.
+		List<string> weapons=getWeapons();
 		foreach(string item in weapons){
 			string data= PlayerPrefs.GetString("I-"+item, string.Empty);
 			if(!data.Equals(string.Empty)){
@@ -257,7 +256,7 @@ public class ItemStoreDataBase : MonoBehaviour {
 				// times-equipped count; a stored value with fewer than four fields makes this
 				// index throw, and a non-integer field makes int.Parse throw.
 				int timesEquipped=int.Parse(dataValues[3]);
-				// Strictly greater keeps the first item in getAllItems order on a tie, and items
+				// Strictly greater keeps the first item in getWeapons order on a tie, and items
 				// whose count is 0 are never picked; if no item has a count above 0 the method
 				// returns null.
 				if(timesEquipped>highestTime){
