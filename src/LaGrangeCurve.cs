@@ -161,7 +161,7 @@ public class LaGrangeCurve : PathCurve
         {
             lengthCount += distanceValues[i];
             // we have a max
-            if (lengthCount >= position)
+            if (length >= 0.0f ? lengthCount >= position : lengthCount <= position)
             {
                 // subtract last distance
                 float distDelta = position - min;
@@ -177,9 +177,9 @@ public class LaGrangeCurve : PathCurve
                 {
                     distPercent = distDelta / distDivision;
                 }
-                // For example, with step 0.01 and a hit halfway through entry 5: 5*0.01 + 0.5*0.01
-                // = 0.055.
-                return (float)(i * stepSizeUsed + distPercent * stepSizeUsed);
+                // For example, with step 0.01 and a hit halfway through entry 5: 4*0.01 + 0.5*0.01
+                // = 0.045.
+                return (float)(Mathf.Max(i - 1, 0) * stepSizeUsed + distPercent * stepSizeUsed);
             }
 
             // keep track of the minimum value, the min should be equal to the previous step size
