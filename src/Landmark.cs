@@ -221,7 +221,7 @@ public class Landmark : PathEndpoint
 		}
 		foreach( MazeLevel level in _levels )
 		{
-			if( level._orderNumber >= 0 && ! level.HasBeenPlayed() ) 
+			if( level._orderNumber >= 0 && level.GetProgress() < 1.0f ) 
 			{
 				return false;
 			}
