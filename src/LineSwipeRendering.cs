@@ -30,6 +30,7 @@ public class LineSwipeRendering : IHitControllerRendering {
 		LineRenderer current = gameObject.GetComponent<LineRenderer>();
 		current.enabled = true;
 		_fadeOut = 1f;
+		_isFading = false;
 		_linesAdded = 0;
 		_currentVertexSize = _vertexBlockSize;
 		current.SetVertexCount( _currentVertexSize);
