@@ -54,7 +54,10 @@ public class MaskedTexture : UI3DIcon
 
     public void AdvanceSection()
     {
-        _currentSize += _pixelIncrementSize;
+        if (_unmask)
+            _currentSize += _pixelIncrementSize;
+        else
+            _currentSize -= _pixelIncrementSize;
         ClampSize();
         Debug.Log("Current size: " + _currentSize);
         UpdateTexture();
