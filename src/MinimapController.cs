@@ -173,15 +173,16 @@ public class MinimapController : MonoBehaviour, IInputHandler, IGestureHandler, 
 			// The pinch start distance is kept so each grow or shrink step is measured against
 			// where the pinch began.
 			_initialPinchDistance = (float)e.GetObject();
+			_originalOrthoZoom = _currentOrthoZoom;
 			_isPinching = true;
 			break;
 		case GestureEventType.PinchGrow:
 		case GestureEventType.PinchShrink:
 			float currentDistance = (float)e.GetObject();
 			// Closing the fingers raises the orthographic size, which zooms out. A 100 pixel
-			// shrink from the start distance adds 2 to the current zoom. Because _currentOrthoZoom
-			// is updated on every call, the offsets add up across steps.
-			SetZoom(_currentOrthoZoom + (_initialPinchDistance - currentDistance) / 50f);
+			// shrink from the start distance adds 2 to the zoom held when the pinch began, so
+			// the offsets do not add up across steps.
+			SetZoom(_originalOrthoZoom + (_initialPinchDistance - currentDistance) / 50f);
 			break;
 		case GestureEventType.PinchEnded:
 			_isPinching = false;

@@ -116,10 +116,12 @@ public class ToolsTests
 			Assert.Equal(new Color(0.82f, 0.71f, 0.55f, 1f), fog.renderer.material.GetColor("_Color"));
 			Assert.Equal(30f, mapCamera.orthographicSize);
 
+			// Each step sets the zoom held at the pinch's start plus the fingers' change since then
+			// over 50, so the steps do not add up.
 			game.Run("pinch 640 400 300 100 10", "wait 3");
-			Assert.Equal(40f, mapCamera.orthographicSize);
+			Assert.Equal(33.6f, mapCamera.orthographicSize, 3);
 			game.Run("pinch 640 400 100 900 10", "wait 3");
-			Assert.Equal(7f, mapCamera.orthographicSize);
+			Assert.Equal(18.4f, mapCamera.orthographicSize, 3);
 
 			// Rooms centre on x = 7 and 19: the pan stops 6 either side of 13.
 			game.Run("drag 640 400 1000 400 10", "wait 3");
