@@ -21,7 +21,7 @@ public class MoveCharacterToTarget : MonoBehaviour
             return;
         
         // Set position to target
-        Vector3 pos = Vector3.Slerp(gameObject.transform.position, _target.position, Time.deltaTime * 3.0f);
+        Vector3 pos = Vector3.Lerp(gameObject.transform.position, _target.position, Time.deltaTime * 3.0f);
         gameObject.transform.position = pos;
         
         // If close enough, finish
