@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Handles up to five fingers, tagging each event with the touch's fingerId so listeners can tell
@@ -6,6 +7,8 @@ using UnityEngine;
 /// </summary>
 public class MultiInputWrapperScript : InputWrapper
 {
+	// fingerIds that have moved since their touch began
+	private HashSet<int> draggedFingers = new HashSet<int>();
 
 	// Use this for initialization
 	void Start ()
@@ -26,6 +29,7 @@ public class MultiInputWrapperScript : InputWrapper
 				{
 					GameInputEvent e = InputManager.GetInstance().GetNextInputEvent();
 					e.Init(BasicInputEventType.TouchDownEvent,t.position,new Vector2(),t.fingerId);
+					draggedFingers.Remove(t.fingerId);
 					NotifyListeners(e, true);
 					break;
 				}
@@ -34,6 +38,7 @@ public class MultiInputWrapperScript : InputWrapper
 					GameInputEvent de = InputManager.GetInstance().GetNextInputEvent();
 					// Delta is negated to match the mouse wrapper's previous-minus-current sign.
 					de.Init(BasicInputEventType.DragEvent,t.position,t.deltaPosition * -1,t.fingerId);
+					draggedFingers.Add(t.fingerId);
 					NotifyListeners(de, true);
 					GameInputEvent th = InputManager.GetInstance().GetNextInputEvent();
 					th.Init(BasicInputEventType.TouchHeld,t.position,t.deltaPosition * -1,t.fingerId);
@@ -65,8 +70,8 @@ public class MultiInputWrapperScript : InputWrapper
 					{
 						e.Init(BasicInputEventType.TouchEvent,t.position,t.deltaPosition * -1,t.fingerId);
 					}
-					//delta = 0, but no tap counted, we have a touch and hold
-					else if(t.deltaPosition.sqrMagnitude <= 0.0f)
+					//delta = 0, no tap counted and no drag during this touch, we have a touch and hold
+					else if(t.deltaPosition.sqrMagnitude <= 0.0f && !draggedFingers.Contains(t.fingerId))
 					{
 						e.Init(BasicInputEventType.TouchEnd,t.position,t.deltaPosition * -1,t.fingerId);
 					}
