@@ -32,10 +32,13 @@ public class NavigationFeet : MonoBehaviour
 			set{
 				if(_currentState == value) return;
 				
+				bool wasUnreachable = _currentState == FootState.UNREACHABLE;
 				_currentState = value;
 				
 				// Read before Destroy, because Position reads from the live object.
 				Vector3 pos = this.Position;
+				if (wasUnreachable)
+					pos.y -= 1.75f;
 				Vector3 rot = Vector3.zero;
 				if (foot) {
 					rot = foot.transform.forward;
