@@ -53,10 +53,13 @@ public class NoHitSwipeController : IHotspotHitController
 	}
 
 	/// <summary>
-	/// Any finger's drag end closes the swipe, since the finger id is not checked here.
+	/// Only the drag end of this controller's finger closes the swipe.
 	/// </summary>
 	public override bool HandleEndDrag(GameInputEvent e)
 	{
+		if (!MatchesFingerId(e.GetFingerId()))
+			return false;
+		
 		_swipeStarted = false;
 		
 		// Keep track of last position to calculate a hit
