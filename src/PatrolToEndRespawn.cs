@@ -74,7 +74,7 @@ public class PatrolToEndRespawn : IMazeBehavior
 			} else if (waypoints.Count != 0) {
 				// Restart skips waypoint 0: the enemy is placed there and heads for waypoint 1,
 				// e.g. with 4 waypoints the cycle is 0 (jump), 1, 2, 3.
-				currentWayPoint = 1;
+				currentWayPoint = Mathf.Min (1, waypoints.Count - 1);
 				
 				// Teleport respawn; a CharacterController may override a direct position set on a
 				// later Move.
