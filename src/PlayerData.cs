@@ -139,6 +139,9 @@ public class PlayerData : CharacterData, IUIHandler
 
 		// The set bonus is captured before anything changes, so that after equipping it can be
 		// diffed against the new bonus and only the changed passives are added or removed.
+		if(_equippedItems.ContainsKey(item._location) && _equippedItems[item._location] == item){
+			return item;
+		}
 		List<PassiveAbility> fullSetBonusOld = ItemStoreDataBase.getInstance().GetPassiveForFullSet(this);
 
 		// Unequipping first restores the slots the old item masked and removes its abilities,
@@ -624,9 +627,11 @@ public class PlayerData : CharacterData, IUIHandler
 	private void ResetEquipped(){
 		_activeAbilities.Clear();
 		_passiveAbilities.Clear();
-		// Iterates over a copy because EquipItem removes and adds entries in _equippedItems. The
-		// abilities are cleared first so that re-equipping does not add them twice.
-		foreach(MountableData mountData in new List<MountableData>(_equippedItems.Values)){
+		// The items are copied and the slots emptied first, so EquipItem equips each again without
+		// unequipping it. The abilities are cleared first so that re-equipping does not add them twice.
+		List<MountableData> equipped = new List<MountableData>(_equippedItems.Values);
+		_equippedItems.Clear();
+		foreach(MountableData mountData in equipped){
 			EquipItem(mountData);
 		}
 	}
