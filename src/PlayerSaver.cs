@@ -25,8 +25,7 @@ public class PlayerSaver : GameObjectSaver
         PlayerPrefs.SetInt(player._characterName + "_gold", player.GetItemCount(ItemType.Gold));
         PlayerPrefs.SetInt(player._characterName + "_potions", player.GetItemCount(ItemType.Potion));
         PlayerPrefs.SetInt(player._characterName + "_upgrades", player.GetItemCount(ItemType.Upgrade));
-        // Only filled mount slots are written. An empty slot keeps whatever an earlier save stored
-        // there.
+        // Only filled mount slots are written. An empty slot has any earlier saved entry removed.
         foreach (MountLocation location in Enum.GetValues(typeof(MountLocation)))
         {
             MountableData mountedItem = player.GetEquippedItem(location);
@@ -34,6 +33,10 @@ public class PlayerSaver : GameObjectSaver
             {
                 UnlockableItem itemInfo = mountedItem.gameObject.GetComponent<UnlockableItem>();
                 PlayerPrefs.SetString(player._characterName + "_equip" + location, itemInfo.name);
+            }
+            else
+            {
+                PlayerPrefs.DeleteKey(player._characterName + "_equip" + location);
             }
         }
 

@@ -140,6 +140,10 @@ public class EditorTests
 			game.Run("click button_green_large_up");
 			Assert.True(game.WaitFor(() => Application.loadedLevelName == "WorldMapScene", 300));
 			Assert.Equal(Vector3.one, player.transform.localScale);
+			// The wizard's emptied feet slot is saved empty, so a load does not bring the boots back.
+			GameManager.GetInstance().SaveGame();
+			game.Wait(2);
+			Assert.Equal("", PlayerPrefs.GetString("Player1_equipFeet"));
 		}
 	}
 }

@@ -256,6 +256,11 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
 		}
 
+		public static void DeleteKey(string key)
+		{
+			Values.Remove(key);
+		}
+
 		public static void DeleteAll()
 		{
 			Values.Clear();
