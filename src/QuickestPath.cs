@@ -63,11 +63,10 @@ public class QuickestPath : MapPathfinder
 			OpenSet.Remove(path);
 			ClosedSet.Add(path);
 			
-			// Neighbours come from the global map paths rather than the paths argument, and
-			// whether a path is open is not checked here.
-			List<LandmarkPath> neighboringPaths = MapSystem.GetMapPaths().GetNeighboringPaths(path);
+			// Neighbours come from the paths argument, and paths that are not open are skipped.
+			List<LandmarkPath> neighboringPaths = paths.GetNeighboringPaths(path);
 			foreach(LandmarkPath neighbor in neighboringPaths){
-				if (ClosedSet.Contains(neighbor))
+				if (ClosedSet.Contains(neighbor) || !neighbor.IsPathOpen())
 				{
 					//ignore
 				}
