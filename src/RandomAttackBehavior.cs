@@ -10,17 +10,17 @@ public class RandomAttackBehavior : IAttackBehavior
 	}
 	
 	/// <summary>
-	/// Index ranges from _startIndex to _startIndex + count - 1, so a non-zero start can reach past
+	/// Index ranges from _startIndex to count - 1, so it never reaches past
 	/// the last ability.
 	/// </summary>
 	public override Ability GetAbility(CharacterCombatController character)
 	{
 		int numAbilities = character.GetCharacterData().GetNumberActiveAbilities();
-		if( numAbilities <= 0 )
+		if( numAbilities <= _startIndex )
 		{
 			return null;
 		}
-		int indexToUse = _startIndex + (int)Mathf.Floor(Random.value * numAbilities);
+		int indexToUse = Random.Range(_startIndex, numAbilities);
 		return character.GetCharacterData().GetActiveAbility(indexToUse);
 	}
 }
