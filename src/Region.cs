@@ -211,8 +211,8 @@ public class Region : MapEventSubject
 			// Include its entrance as well
 			List<LandmarkPath> internalPaths	= _paths.GetPathsStartingWithEndpoint( landmark.GetEntrance() );
 			
-			// Throws if both lists are null. When only the first is null, the entrance list is
-			// iterated directly.
+			// Both lists may be null, leaving nothing to open. When only the first is null, the
+			// entrance list is iterated directly.
 			if( immediatePaths == null )
 			{
 				// When the entrance list is empty or absent, only the landmark's own paths remain.
@@ -226,7 +226,7 @@ public class Region : MapEventSubject
 			
 			// For each path, we can request it by event - because it CAN be opened since at least one 
 			// level is available
-			foreach( LandmarkPath path in immediatePaths )
+			foreach( LandmarkPath path in immediatePaths ?? new List<LandmarkPath>() )
 			{
 				MapEvent openPathEvent 		= MapSystem.GetInstance().GetNextMapEvent();
 				openPathEvent.Init( MapEventType.OpenLandmarkPath );
