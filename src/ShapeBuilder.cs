@@ -332,10 +332,9 @@ public class ShapeBuilder : MonoBehaviour, ICombatHandler
 		
 		BuiltShape builtShape = shape.GetComponent<BuiltShape>();
 
-		// These lists are assigned by reference, so the built shape shares them with this builder
-		// until a load replaces their contents.
-		builtShape._spreeRandoms = _numRandomHotspotsForLevel;
-		builtShape._spreeBadRandoms = _numRandomBadHotspotsForLevel;
+		// These lists are copied, so later edits in this builder do not change the built shape.
+		builtShape._spreeRandoms = new List<int>( _numRandomHotspotsForLevel );
+		builtShape._spreeBadRandoms = new List<int>( _numRandomBadHotspotsForLevel );
 
         List<ShapeEditorController> editProxies = new List<ShapeEditorController>();
         foreach ( Transform tran in _container.transform )
