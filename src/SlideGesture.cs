@@ -28,7 +28,8 @@ public class SlideGesture : Gesture
 	public override bool HandleTouchDown( GameInputEvent e )
 	{
 		startOfGesture = e.GetPosition();
-		lastPosition = Vector2.zero;
+		lastPosition = e.GetPosition();
+		currentDirection = Vector2.zero;
 		checkingForSwipe = true;
 		return true;
 	} // end HandleTouchDown()
