@@ -138,7 +138,7 @@ public class SlidingPane : UIContainer
                 {
                     // A retracting pane reverses as soon as it arrives, so the delay acts as its
                     // hold time on screen.
-                    FinishSlide();
+                    FinishSlide(_destroyWhenFinished);
                 }
 
                 // else we are finished sliding
