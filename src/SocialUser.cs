@@ -299,9 +299,8 @@ public class SocialUser : SocialUserEventSubject {
 		PlayerPrefs.SetString(prefix + "_id", GetUserID());
 		PlayerPrefs.SetString(prefix + "_pp", _profilePictureURL);
 		PlayerPrefs.SetString(prefix + "_stats", _statString);
-		// ToLongDateString keeps only the date, so the cooldown's time of day is lost when
-		// reloaded.
-		PlayerPrefs.SetString(prefix + "_nu", _nextUseTime.ToLongDateString());
+		// The round-trip format keeps the full date and time of the cooldown.
+		PlayerPrefs.SetString(prefix + "_nu", _nextUseTime.ToString("o"));
 	}
 	
 	/// <summary>
