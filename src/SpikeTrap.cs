@@ -115,9 +115,18 @@ public class SpikeTrap : InteractableObject {
 			float health = 0f;
 			CharacterData data = collidee.gameObject.GetComponent<CharacterData>();
 			if (data != null) {
-				// Here the damage is applied as set. The hazard-damage passive abilities are only
-				// applied in OnTriggerEnter.
-				data.RemoveHealth(damage);
+				// Here the hazard-damage passive abilities reduce the damage as in OnTriggerEnter.
+				float effectiveDamage = damage;
+				if (data.HasAbilityOfType(PassiveAbilityType.DamageFromHazardsPercChange))
+				{
+					foreach (PassiveAbility pa in data.GetPassiveAbilitiesOfType(PassiveAbilityType.DamageFromHazardsPercChange))
+					{
+						effectiveDamage += (damage * pa._value);
+					}
+				}
+				if (effectiveDamage < 0f)
+					effectiveDamage = 0;
+				data.RemoveHealth(effectiveDamage);
 				health = data._health;
 
 				if (collidee.tag.Equals("Player")) {
