@@ -174,8 +174,8 @@ public class SwarmMechanic : CombatMechanic, ICombatHandler
 			return false;
 		}
 		
-		// The attack is added to _attacks before the ability check, so an attack without an
-		// ability stays in the list.
+		// The attack is added to _attacks before the ability check, and an attack without an
+		// ability is taken out of the list again.
 		CombatAttack attackInformation = ScriptableObject.CreateInstance<CombatAttack>();
 		attackInformation.Init();
 		_attacks.Add(attackInformation);
@@ -192,6 +192,7 @@ public class SwarmMechanic : CombatMechanic, ICombatHandler
 		if (attackInformation._currentAttack == null)
 		{
 			Debug.LogError("No attack ability");
+			_attacks.Remove(attackInformation);
 			
 			return false;
 		}
