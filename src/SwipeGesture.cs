@@ -21,7 +21,8 @@ public class SwipeGesture : Gesture
 	public override bool HandleTouchDown( GameInputEvent e )
 	{
 		startOfGesture = e.GetPosition();
-		lastPosition = Vector2.zero;
+		lastPosition = startOfGesture;
+		currentDirection = Vector2.zero;
 		checkingForSwipe = true;
 		return true;
 	} // end HandleTouchDown()
