@@ -38,8 +38,13 @@ public class SwipeHitController : IHotspotHitController
 	public override bool HandleTouchDown(GameInputEvent e)
 	{
 		// Swipes are ignored until the container reports it was filled.
-		if (!MatchesFingerId(e.GetFingerId()) || !_hotspotContainer.WasFilled())  
+		if (!MatchesFingerId(e.GetFingerId()))
 			return false;
+		if (!_hotspotContainer.WasFilled())
+		{
+			_swipeStarted = false;
+			return false;
+		}
 
         // User has initiated a fresh swipe
         StartHit(e);
@@ -59,8 +64,13 @@ public class SwipeHitController : IHotspotHitController
 
 	public override bool HandleDrag(GameInputEvent e)
 	{
-		if (!MatchesFingerId(e.GetFingerId()) || !_hotspotContainer.WasFilled())
+		if (!MatchesFingerId(e.GetFingerId()))
 			return false;
+		if (!_hotspotContainer.WasFilled())
+		{
+			_swipeStarted = false;
+			return false;
+		}
         
         // A drag that arrives without a touch-down starts the swipe instead of testing hits.
         if (!_swipeStarted)
