@@ -10,6 +10,10 @@ public class TapNHoldHitController : IHotspotHitController
 	/// zero.
 	/// </summary>
 	int hotSpotsBeingHeld;
+	/// <summary>
+	/// Hotspots currently counted in hotSpotsBeingHeld.
+	/// </summary>
+	List<Hotspot> _heldHotspots = new List<Hotspot>();
 
 	public override HitType GetHitType (){
 		return HitType.TapNHold;
@@ -26,6 +30,7 @@ public class TapNHoldHitController : IHotspotHitController
 		// A new touch starts with no hotspots held and the timer paused, whatever the previous
 		// touch left behind.
 		hotSpotsBeingHeld = 0;
+		_heldHotspots.Clear();
 		PauseTimer();
 		return true;
 	}
@@ -63,6 +68,7 @@ public class TapNHoldHitController : IHotspotHitController
 				// start is announced once.
 				if( timedDestruction != null && timedDestruction.GetTimeRemainingPercentage() >= 1.0f){
 					hotSpotsBeingHeld ++;
+					_heldHotspots.Add(hs);
 					GameCombatEvent startEvent = CombatSystem.GetInstance().GetNextCombatEvent();
 					startEvent.Init(CombatEventType.GestureStarted);
 					startEvent.SetSource( hs );
@@ -73,7 +79,9 @@ public class TapNHoldHitController : IHotspotHitController
 				// Hotspots without a TimedDeletionController are never destroyed here; they only
 				// get GesturePerformed events.
 				if( timedDestruction != null && timedDestruction.AddTime(Time.deltaTime) ){
-					hotSpotsBeingHeld --;
+					if( _heldHotspots.Remove(hs) ){
+						hotSpotsBeingHeld --;
+					}
 					hs.DestroyHotspot(position, dir);
 				}
 				else {
@@ -84,7 +92,7 @@ public class TapNHoldHitController : IHotspotHitController
 					NotifyListeners( performEvent, true );
 				}
 			}
-			else if( timedDestruction != null && timedDestruction.GetTimeRemainingPercentage() < 1.0f){
+			else if( _heldHotspots.Remove(hs) ){
 				hotSpotsBeingHeld --;
 				GameCombatEvent performEvent = CombatSystem.GetInstance().GetNextCombatEvent();
 				performEvent.Init(CombatEventType.GestureStopped);
@@ -120,6 +128,7 @@ public class TapNHoldHitController : IHotspotHitController
 		NotifyListeners( stopEvent, true );
 		
 		hotSpotsBeingHeld = 0;	
+		_heldHotspots.Clear();
 		UnpauseTimer();
 	}
 
