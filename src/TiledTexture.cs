@@ -43,15 +43,15 @@ public class TiledTexture : MonoBehaviour
 		{
 			// Determine Frame
 			int frame = (int)(Time.time * fps);
-			int len = numColumns;
+			int len = numColumns * numRows;
 			
 			if (!horizontalPlay)
 			{
 				len = numRows;
 			}
 			
-			// Frames wrap within a single row (or a single column), so the horizontal mode plays
-			// only the first row and y stays at 0.
+			// Horizontal frames wrap over the whole sheet, row by row; vertical frames wrap within
+			// a single column.
 			frame %= len;
 			float x = frame % numColumns;
 			float y = frame / numColumns;
@@ -76,13 +76,13 @@ public class TiledTexture : MonoBehaviour
 				// If not looping, check if at end of animation and stop
 				if (!looping)
 				{
-					// Stops on the last column when playing horizontally, or on the last row when
+					// Stops on the last tile when playing horizontally, or on the last row when
 					// playing vertically.
-					if (horizontalPlay && currentTile.x == (numColumns - 1))
+					if (horizontalPlay && currentTile.x == (numColumns - 1) && currentTile.y == (numRows - 1))
 					{
 						isPlaying = false;
 					}
-					else if (currentTile.y == (numRows - 1))
+					else if (!horizontalPlay && currentTile.y == (numRows - 1))
 					{
 						isPlaying = false;
 					}
