@@ -179,6 +179,9 @@ public class TutorialSection : UIContainer, ICombatHandler, IUIHandler {
 	}
 
 	public bool HandleCombatEvent(GameCombatEvent e) {
+		if (IsDone()) {
+			return false;
+		}
 		// Combat events arriving before the first page is shown would index page -1.
 		int pageId = _pages[_currentPage].GetPageForEvent(e.GetEventType().ToString());
 		
