@@ -378,7 +378,7 @@ public class UIManager : MonoBehaviour {
 				if(immediately)
 					RemoveUIElementImmediately(childEl);
 				else
-					RemoveUIElement(element);
+					RemoveElement(childEl, false);
 			}
 		}
 		return true;
