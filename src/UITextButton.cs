@@ -108,7 +108,10 @@ public class UITextButton : UITextElement
 		_buttonEnabled = enabled;
 		if(_buttonEnabled)
 		{
-			SetColor(_upColor);
+			if(_upColor.a != 0.0f)
+			{
+				SetColor(_upColor);
+			}
 		}
 		else
 		{
