@@ -57,6 +57,10 @@ public class UITextElement : UI3DIcon
 		string text = _textMesh.text;
 		foreach(UITextElement line in _lines)
 		{
+			if(!text.EndsWith(" "))
+			{
+				text += "\n";
+			}
 			text += line._textMesh.text;
 		}
 		
@@ -107,7 +111,7 @@ public class UITextElement : UI3DIcon
 				{
 					widestLine = (newLinePos - start);
 					firstSpace = newLinePos;
-					currentLineStart = start;
+					currentLineStart = newLinePos + 1;
 					results += text.Substring(start, firstSpace-start + 1);
 				}
 				else
@@ -128,6 +132,7 @@ public class UITextElement : UI3DIcon
 					{
 						results += "\n";
 						currentLineStart = start;
+						widestLine = (firstSpace - start);
 						results += text.Substring(start, firstSpace - start + 1);
 					}
 				}
