@@ -30,10 +30,13 @@ public class UnlockableItem : MonoBehaviour, IComparable<UnlockableItem>
 	{
 	    get
 	    {
-	        // TrimEnd strips any trailing run of the characters in "(Clone)", not the suffix as a
-	        // whole, so a name ending in 'o', 'n', 'e', 'C', 'l' or a bracket loses those
-	        // characters too.
-	        return gameObject.name.TrimEnd( "(Clone)".ToCharArray() );
+	        // Strips each trailing "(Clone)" suffix as a whole; other trailing characters are kept.
+	        string baseName = gameObject.name;
+	        while( baseName.EndsWith( "(Clone)" ) )
+	        {
+	            baseName = baseName.Substring( 0, baseName.Length - "(Clone)".Length );
+	        }
+	        return baseName;
 	    }
 	}
     public bool isEquipped
