@@ -431,7 +431,7 @@ public abstract class CharacterData : CharacterEventSubject
             {
                 // The event value is parsed as a multiplier of extra gold, so 1.0 doubles the
                 // amount. A value that is not a number throws.
-                float doubleGold = float.Parse(FutureEventsManager.GetInstance().GetActiveEvent(DateEventType.FutureDoubleGoldDay).GetValue());
+                float doubleGold = float.Parse(FutureEventsManager.GetInstance().GetActiveEvent(DateEventType.FutureDoubleGoldDay).GetValue(), System.Globalization.CultureInfo.InvariantCulture);
                 extraGold += (int)(quantity * doubleGold);
             }
 			StatsTracker.GetInstance().addRemoveGold(quantity + extraGold);

@@ -54,7 +54,7 @@ public class CurrencyConversionPanel : UIContainer, IUIHandler
 		DateEvent doubleDipDate = FutureEventsManager.GetInstance().GetActiveEvent(DateEventType.ConsumableSaleDay);
 		if ( doubleDipDate )
 		{
-			float multiplier = float.Parse(doubleDipDate.GetValue2());
+			float multiplier = float.Parse(doubleDipDate.GetValue2(), System.Globalization.CultureInfo.InvariantCulture);
 			switch( doubleDipDate.GetValue() )
 			{
 				case "Gold":

@@ -94,11 +94,11 @@ public class DateEvent : ScriptableObject {
 	
 	public void IncrementValue(string amount) {
 		try {
-			float floatValue = float.Parse(_value);
-			float incrementValue = float.Parse(amount);
-			// Parsing and formatting both use the current culture. On a parse failure the value is
-			// left unchanged.
-			_value = "" + (floatValue + incrementValue);
+			float floatValue = float.Parse(_value, System.Globalization.CultureInfo.InvariantCulture);
+			float incrementValue = float.Parse(amount, System.Globalization.CultureInfo.InvariantCulture);
+			// Parsing and formatting both use the invariant culture, as the events file does. On a
+			// parse failure the value is left unchanged.
+			_value = (floatValue + incrementValue).ToString(System.Globalization.CultureInfo.InvariantCulture);
 		}
 		catch {
 			Debug.LogWarning("Incrementing Non Float Event Value");

@@ -92,8 +92,8 @@ public class PlayerData : CharacterData, IUIHandler
 
 		if(doXPGain && FutureEventsManager.GetInstance().IsEventActive(DateEventType.FutureDoubleXPDay)){
 			// The event's value is read as a multiplier for extra XP, so 1 doubles the base
-			// points. Parsing uses the current culture and throws if the text is not a number.
-			float value = float.Parse(FutureEventsManager.GetInstance().GetActiveEvent(DateEventType.FutureDoubleXPDay).GetValue());
+			// points. Parsing uses the invariant culture and throws if the text is not a number.
+			float value = float.Parse(FutureEventsManager.GetInstance().GetActiveEvent(DateEventType.FutureDoubleXPDay).GetValue(), System.Globalization.CultureInfo.InvariantCulture);
 			extra += (int)(points*value);
 		}
 

@@ -37,7 +37,7 @@ public class UpgradeSlider : SlidingPane, IGestureHandler, IUIHandler
 		if (upgradeSale) {
 			// The event value is parsed as a multiplier, not as a percentage. A value that does
 			// not parse as a float throws here, and the pane is never built.
-			float discount = float.Parse(upgradeSale.GetValue());		
+			float discount = float.Parse(upgradeSale.GetValue(), System.Globalization.CultureInfo.InvariantCulture);		
 			// Rounds up, so a fractional price never undercharges. For example, 333 * 0.75 =
 			// 249.75 becomes 250, and 250 * 0.8 = 200 stays 200.
 			goldCost = Mathf.CeilToInt(goldCost * discount);
