@@ -428,6 +428,7 @@ public class BossMechanic : CombatMechanic, ICombatHandler, ICutsceneHandler, IG
         //Clean out all hit controllers
         foreach (IHotspotHitController hitController in _hitControllers)
         {
+            InputManager.GetInstance().GetInput().RemoveListener(hitController);
             GameObject.Destroy(hitController.gameObject);
         }
 
