@@ -110,13 +110,13 @@ public class AchievementsManager : MonoBehaviour, IStatsHandler
 		{
 			// The unboxing cast requires the event object to be a boxed int. Any other type throws
 			// InvalidCastException.
-			if ((int)((int)e.GetObject()) == 1)
+			if ((int)e.GetObject() == 1)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["DukeSlashalot"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["DukeSlashalot"]);
 				ReportingManager.GetInstance().SendUnlockAchievmentMessage("DukeSlashalot");
 			}
-			else if ((int)((int)e.GetObject()) == 100)
+			else if ((int)e.GetObject() == 100)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["MonsterBasher"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["MonsterBasher"]);
@@ -125,7 +125,7 @@ public class AchievementsManager : MonoBehaviour, IStatsHandler
 		}
 		else if (e.GetEventType() == StatEventType.boastingComplete)
 		{
-			if ((int)((int)e.GetObject()) == 100)
+			if ((int)e.GetObject() == 100)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["LordBoastalot"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["LordBoastalot"]);
@@ -134,7 +134,7 @@ public class AchievementsManager : MonoBehaviour, IStatsHandler
 		}
 		else if (e.GetEventType() == StatEventType.chestOpened)
 		{
-			if ((int)((int)e.GetObject()) == 100)
+			if ((int)e.GetObject() == 100)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["OpenSaysMe"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["OpenSaysMe"]);
@@ -143,13 +143,13 @@ public class AchievementsManager : MonoBehaviour, IStatsHandler
 		}
 		else if (e.GetEventType() == StatEventType.artifactSetFound)
 		{
-			if ((int)((int)e.GetObject()) == 1)
+			if ((int)e.GetObject() == 1)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["Collector"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["Collector"]);
 				ReportingManager.GetInstance().SendUnlockAchievmentMessage("Collector");
 			}
-			else if ((int)((int)e.GetObject()) == 5)
+			else if ((int)e.GetObject() == 5)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["Collectorama"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["Collectorama"]);
@@ -158,13 +158,13 @@ public class AchievementsManager : MonoBehaviour, IStatsHandler
 		}
 		else if (e.GetEventType() == StatEventType.gotPlatinum)
 		{
-			if ((int)((int)e.GetObject()) == 60)
+			if ((int)e.GetObject() == 60)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["99Complete"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["99Complete"]);
 				ReportingManager.GetInstance().SendUnlockAchievmentMessage("99Complete");
 			}
-			else if ((int)((int)e.GetObject()) == 90)
+			else if ((int)e.GetObject() == 90)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["Mazecrafty"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["Mazecrafty"]);
@@ -196,13 +196,13 @@ public class AchievementsManager : MonoBehaviour, IStatsHandler
 		}
 		else if (e.GetEventType() == StatEventType.foundWeapon)
 		{
-			if ((int)((int)e.GetObject()) == 10)
+			if ((int)e.GetObject() == 10)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["WeaponRack"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["WeaponRack"]);
 				ReportingManager.GetInstance().SendUnlockAchievmentMessage("WeaponRack");
 			}
-			else if ((int)((int)e.GetObject()) == 22)
+			else if ((int)e.GetObject() == 22)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["Arsenal"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["Arsenal"]);
@@ -211,13 +211,13 @@ public class AchievementsManager : MonoBehaviour, IStatsHandler
 		}
 		else if (e.GetEventType() == StatEventType.foundArmor)
 		{
-			if ((int)((int)e.GetObject()) == 20)
+			if ((int)e.GetObject() == 20)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["Boutique"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["Boutique"]);
 				ReportingManager.GetInstance().SendUnlockAchievmentMessage("Boutique");
 			}
-			else if ((int)((int)e.GetObject()) == 99)
+			else if ((int)e.GetObject() == 99)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["OutletMall"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["OutletMall"]);
@@ -229,25 +229,25 @@ public class AchievementsManager : MonoBehaviour, IStatsHandler
 			// Tiers are tested from highest to lowest, so only the top tier reached is reported
 			// per event. For example, 80000 gold unlocks DragonsHoard but not SwissBank or
 			// TemplarStash on this event.
-			if ((int)((int)e.GetTarget()) >= 150000)
+			if ((int)e.GetTarget() >= 150000)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["FortKnox"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["FortKnox"]);
 				ReportingManager.GetInstance().SendUnlockAchievmentMessage("FortKnox");
 			}
-			else if ((int)((int)e.GetTarget()) >= 75000)
+			else if ((int)e.GetTarget() >= 75000)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["DragonsHoard"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["DragonsHoard"]);
 				ReportingManager.GetInstance().SendUnlockAchievmentMessage("DragonsHoard");
 			}
-			else if ((int)((int)e.GetTarget()) >= 40000)
+			else if ((int)e.GetTarget() >= 40000)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["SwissBank"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["SwissBank"]);
 				ReportingManager.GetInstance().SendUnlockAchievmentMessage("SwissBank");
 			}
-			else if ((int)((int)e.GetTarget()) >= 15000)
+			else if ((int)e.GetTarget() >= 15000)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["TemplarStash"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["TemplarStash"]);
@@ -255,7 +255,7 @@ public class AchievementsManager : MonoBehaviour, IStatsHandler
 			}
 			// Kept outside the else chain on purpose, so 5000+ gold unlocks OoooShiny together
 			// with whichever higher tier matched.
-			if ((int)((int)e.GetTarget()) >= 5000)
+			if ((int)e.GetTarget() >= 5000)
 			{
 				GameCenterBinding.reportAchievement(string.Empty + AchievementIDs.id["OoooShiny"], 100f);
 				OpenFeint.UnlockAchievement((long)AchievementIDs.id["OoooShiny"]);

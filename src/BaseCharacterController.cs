@@ -35,7 +35,7 @@ public class BaseCharacterController : MonoBehaviour {
 	}
 		
 	public void InitializeBaseCharacter() {
-		CharacterData cd = gameObject.GetComponent<CharacterData>() as CharacterData;
+		CharacterData cd = gameObject.GetComponent<CharacterData>();
 		cd.ResetForNewArea();
 	}
 	

@@ -618,7 +618,7 @@ public class BossMechanic : CombatMechanic, ICombatHandler, ICutsceneHandler, IG
                     CombatDecals.CreateShieldIcon();
                 }
 
-                float level = ((CharacterData)_currentAttacker.GetCharacterData()).GetLevel();
+                float level = _currentAttacker.GetCharacterData().GetLevel();
                 float nonWeaponDamageModifier = 0f;
                 float weaponRating = 0f;
                 float armorRating = 0f;
@@ -626,8 +626,8 @@ public class BossMechanic : CombatMechanic, ICombatHandler, ICutsceneHandler, IG
                 PlayerData playerData = (PlayerData)_player.GetCharacterData();
                 if (IsPlayerAttacking())
                 {
-                    nonWeaponDamageModifier = (float)playerData.GetNonWeaponDamageModifier();
-                    weaponRating = (float)playerData.GetWeaponRating();
+                    nonWeaponDamageModifier = playerData.GetNonWeaponDamageModifier();
+                    weaponRating = playerData.GetWeaponRating();
                     armorRating = _enemy._armorRating;
 
                     PassiveAbilityType t = PassiveAbilityType.SwipeDamagePercChange;
@@ -660,7 +660,7 @@ public class BossMechanic : CombatMechanic, ICombatHandler, ICutsceneHandler, IG
                     // modifier reduces to weaponPercBonus alone.
                     nonWeaponDamageModifier = (15f - level) * 0.015f * -1f;
                     weaponRating = _enemy._weaponRating;
-                    armorRating = (float)playerData.GetArmorRating();
+                    armorRating = playerData.GetArmorRating();
                 }
 
                 // Worked example at level 5: base_dmg = 2*5/5 + 2 = 4 and nonweapondmg = 10*0.015

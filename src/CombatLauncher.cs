@@ -181,7 +181,7 @@ public class CombatLauncher : MonoBehaviour, ICombatHandler
 		int pLevel = GameManager.GetCurrentPlayer().GetComponent<CharacterData>().GetLevel();
 		// Same levels: eLevel 5, eXP 10, pLevel 5 give 50/5 * (20^2.5 / 20^2.5) + 1 = 11. A higher
 		// player level makes the ratio and reward smaller.
-		return (int)((eXP*eLevel)/5 * (Mathf.Pow(((float)(2*eLevel) + 10f), 2.5f) / Mathf.Pow((float)(pLevel + eLevel + 10f), 2.5f)) + 1);
+		return (int)((eXP*eLevel)/5 * (Mathf.Pow(((float)(2*eLevel) + 10f), 2.5f) / Mathf.Pow(pLevel + eLevel + 10f, 2.5f)) + 1);
 	}
 	
 	public void Init()

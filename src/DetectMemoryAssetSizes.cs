@@ -145,7 +145,7 @@ public class DetectMemoryAssetSizes : MonoBehaviour
 		{
 			// FindObjectsOfTypeAll includes unloaded and hidden assets, so totals cover more than
 			// what is visible in the scene.
-			float curMem = (float)(Profiler.GetRuntimeMemorySize (subObject)*bytesToMegs);
+			float curMem = Profiler.GetRuntimeMemorySize (subObject)*bytesToMegs;
 			
 			// Unnamed objects cannot be grouped, so they go only into the "other" total.
 			if((subObject.name != string.Empty) && (subObject.name != null))

@@ -172,7 +172,7 @@ public class EnemyPanelList : MonoBehaviour, ICharacterHandler, ICombatHandler
 				{
 					enemyPanel = EnemyBossPanel.CreateInstance();
 				}
-				else if((int)enemy._characterType == (int) CombatType.Swarm)
+				else if(enemy._characterType == CombatType.Swarm)
 				{
 					enemyPanel = EnemySwarmPanel.CreateInstance();
 				}
@@ -206,7 +206,7 @@ public class EnemyPanelList : MonoBehaviour, ICharacterHandler, ICombatHandler
 			// compares equal to null and is skipped.
 			if(panel != null)
 			{
-				GameObject.Destroy(((EnemyPanel)panel).gameObject);
+				GameObject.Destroy(panel.gameObject);
 			}
 		}
 		

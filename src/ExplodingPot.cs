@@ -130,7 +130,7 @@ public class ExplodingPot : InteractableObject {
 	
 	private void hurtPlayer(Collider collidee) {
 		// If touching an exploding pot we need to set that one off
-		ExplodingPot barrel = (ExplodingPot) collidee.GetComponent<ExplodingPot>();
+		ExplodingPot barrel = collidee.GetComponent<ExplodingPot>();
 		if ( barrel) {
 			// A neighbouring pot is released by passing itself as the player, so its
 			// MazeController lookup finds nothing.

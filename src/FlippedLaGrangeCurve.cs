@@ -180,7 +180,7 @@ public class FlippedLaGrangeCurve : PathCurve
                 }
                 // For example, with step 0.01 and a hit halfway through entry 5: 4*0.01 + 0.5*0.01
                 // = 0.045.
-                return (float)(Mathf.Max(i - 1, 0) * stepSizeUsed + distPercent * stepSizeUsed);
+                return Mathf.Max(i - 1, 0) * stepSizeUsed + distPercent * stepSizeUsed;
             }
 
             // keep track of the minimum value, the min should be equal to the previous step size

@@ -159,7 +159,7 @@ public class FutureEventsManager : MonoBehaviour
 						}
 
 						// add the event to the day's future events
-						DateEventList dayList = (DateEventList)(_futureEvents[newDateEvent.GetDateOnly()]); // add to the event list
+						DateEventList dayList = _futureEvents[newDateEvent.GetDateOnly()]; // add to the event list
 						dayList.AddEvent(newDateEvent);
 					}
 				}
@@ -214,7 +214,7 @@ public class FutureEventsManager : MonoBehaviour
 		{
 			if (day > date)
 			{
-				DateEventList dayList = (DateEventList)(_futureEvents[day]);
+				DateEventList dayList = _futureEvents[day];
 				List< DateEvent > events = dayList.GetEvents();
 				foreach( DateEvent eventTemp in events )
 				{
@@ -240,7 +240,7 @@ public class FutureEventsManager : MonoBehaviour
 			return result;
 		}
 
-		DateEventList dayList = (DateEventList)(_futureEvents[date.Date]);
+		DateEventList dayList = _futureEvents[date.Date];
 		foreach( DateEvent eventTemp in dayList.GetEvents() )
 		{
 			result.Add( eventTemp );

@@ -474,7 +474,7 @@ public class GameStateManager : GameStateEventSubject, IUIHandler
 		eventObject = ScriptableObject.CreateInstance<GameStateEvent>();
 		eventObject.Init(GameStateEventType.StateStarted);
 		eventObject.SetSource(this);
-		eventObject.SetObject((object)nextState);
+		eventObject.SetObject(nextState);
 
 		NotifyListeners(eventObject, true);
 		
@@ -586,7 +586,7 @@ public class GameStateManager : GameStateEventSubject, IUIHandler
 		GameStateEvent stateEvent = ScriptableObject.CreateInstance<GameStateEvent>();
 		stateEvent.Init(GameStateEventType.StateStarted);
 		stateEvent.SetSource(this);
-		stateEvent.SetObject((object)GameState.combatMode);
+		stateEvent.SetObject(GameState.combatMode);
 		NotifyListeners(stateEvent, true);
 		
 		yield return(0);

@@ -28,7 +28,7 @@ public class GestureManager : MonoBehaviour
 			if (_instance == null)
 			{
 				GameObject manager = (GameObject)GameObject.Instantiate( AssetLoader.Load( "Managers/GestureManager", typeof( GameObject ) ) );
-				_instance = manager.GetComponent< GestureManager >() as GestureManager;
+				_instance = manager.GetComponent< GestureManager >();
 				
 				GameObject.DontDestroyOnLoad( _instance );
 			}

@@ -29,7 +29,7 @@ public class LevelRunner : MonoBehaviour
         // Waits one frame so objects set up in Start are in place before the lookups.
         yield return 0;
         // Spawn the player
-        GameObject player = (GameObject)GameObject.Find("Player");
+        GameObject player = GameObject.Find("Player");
 
         GameObject spawn = GameObject.Find("PlayerSpawn");
 

@@ -148,7 +148,7 @@ public class MageChargeRendering : IHitControllerRendering
 	
 	public override bool ChangeMaterial( string materialName )
 	{
-		LineRenderer renderer = ( LineRenderer )gameObject.GetComponent< LineRenderer >();
+		LineRenderer renderer = gameObject.GetComponent< LineRenderer >();
 		
 		if( renderer != null )
 		{

@@ -578,7 +578,7 @@ public class MazeSummaryPanel : UIContainer , IUIHandler {
 					//Launch openfeint for the maze board
 					if (MazeLeaderboardID.id.ContainsKey(Application.loadedLevelName))
 					{
-						int mazeID = (int) MazeLeaderboardID.id[Application.loadedLevelName];
+						int mazeID = MazeLeaderboardID.id[Application.loadedLevelName];
 						OpenFeint.LaunchDashboardWithLeaderboardID(mazeID); 
 					}
 				}

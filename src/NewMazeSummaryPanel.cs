@@ -479,7 +479,7 @@ public class NewMazeSummaryPanel : UIContainer, IUIHandler {
                  
                 // Score is gold per second times 10000. Example: 500 gold in 250 s gives 20000. A
                 // zero mazeTime makes the float division infinite before the int cast.
-                float score = ((float)_totalGold)/((float) MazeSystem.GetInstance().mazeTime);
+                float score = ((float)_totalGold)/MazeSystem.GetInstance().mazeTime;
                 _finalScore = (int) (score * 10000.0f);
                 
                 _finalScoreText.SetText("" + _finalScore);
@@ -613,7 +613,7 @@ public class NewMazeSummaryPanel : UIContainer, IUIHandler {
                 
             case 6:
                  
-                float score = ((float)_totalGold)/((float) MazeSystem.GetInstance().mazeTime);
+                float score = ((float)_totalGold)/MazeSystem.GetInstance().mazeTime;
                 _finalScore = (int) (score * 10000.0f);
                 
                 _finalScoreText.SetText("" + _finalScore);

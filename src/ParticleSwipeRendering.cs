@@ -56,7 +56,7 @@ public class ParticleSwipeRendering : IHitControllerRendering
 		if( _combatCamera == null )
 			return false;	
 
-		ParticleEmitter emitter = (ParticleEmitter)gameObject.GetComponent<ParticleEmitter>();
+		ParticleEmitter emitter = gameObject.GetComponent<ParticleEmitter>();
 		emitter.emit = true;
 		gameObject.transform.position = _combatCamera.ConvertToWorldPosition( position, 1.0f );
 		
@@ -75,7 +75,7 @@ public class ParticleSwipeRendering : IHitControllerRendering
 	
 	public bool EndTrail()
 	{
-		ParticleEmitter emitter = (ParticleEmitter)gameObject.GetComponent<ParticleEmitter>();
+		ParticleEmitter emitter = gameObject.GetComponent<ParticleEmitter>();
 		emitter.emit = false;
 		
 		return true;
@@ -83,7 +83,7 @@ public class ParticleSwipeRendering : IHitControllerRendering
 
 	public override bool ChangeMaterial( string materialName )
 	{
-		ParticleRenderer renderer = (ParticleRenderer)gameObject.GetComponent< ParticleRenderer >();
+		ParticleRenderer renderer = gameObject.GetComponent< ParticleRenderer >();
 		
 		if( renderer != null )
 		{

@@ -132,7 +132,7 @@ public class Precipice : InteractableObject {
                 float health = 0f;
                 CharacterData data = _transportedObject.gameObject.GetComponent<CharacterData>();
                 if (data != null) {
-                    data.RemoveHealth((int)_damage);
+                    data.RemoveHealth(_damage);
                     health = data._health;
                 }
 	           

@@ -103,7 +103,7 @@ public class RollingExplodingBarrel : MazeEventSubject {
                 // is not called again.
                 if (health > 0f)
                 {
-                    data.RemoveHealth((int)_damage);
+                    data.RemoveHealth(_damage);
                     health = data._health;
                 }
                 else

@@ -124,7 +124,7 @@ public class StatsTracker : StatsEventSubject {
 	public void loadStats() {
 		// The pool is parented under the tracker so it shares DontDestroyOnLoad and survives scene
 		// changes.
-		_statEventPool = ObjectPool.CreatePool((StatEvent)ScriptableObject.CreateInstance<StatEvent>(), true);
+		_statEventPool = ObjectPool.CreatePool(ScriptableObject.CreateInstance<StatEvent>(), true);
 		_statEventPool.transform.parent = this.transform;
 		
 		// Missing keys fall back to 0, so a first session starts with every counter at zero.

@@ -362,8 +362,8 @@ public class SwarmMechanic : CombatMechanic, ICombatHandler
 				PlayerData playerData = (PlayerData) _player.GetCharacterData();
 
 				levelRating = -(15.0f - numEnemies) * 0.015f;
-				weaponRating = (float) _enemy._weaponRating;
-				armorRating = (float) playerData.GetArmorRating();
+				weaponRating = _enemy._weaponRating;
+				armorRating = playerData.GetArmorRating();
 
 				float baseDamageAmount = (2.0f * numEnemies / 5.0f) + 2;
 				float maxLevelRating = (15.0f - numEnemies) * 0.015f;
