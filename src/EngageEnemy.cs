@@ -249,7 +249,6 @@ public class EngageEnemy : MazeEventSubject, IUIHandler {
 	/// Awards XP and reports FleeEnemy, the same event as fleeing, then removes the enemy.
 	/// </summary>
 	public void bargainEnemy () {
-		PlayerData pdata = GameManager.GetCurrentPlayer();
 		GameStateManager.GetInstance().ResetForMaze();
 		GameStateManager.GetInstance().UnPause();
 		GameStateManager.GetInstance().OpenCurtains();

@@ -55,8 +55,7 @@ public class FutureEventsManager : MonoBehaviour
 
 	private System.Collections.IEnumerator CheckTodaysDate()
 	{
-		string url = TIME_URL;
-		WWW www = new WWW( url );
+		WWW www = new WWW( TIME_URL );
 		yield return www;
 
 		if( www.error != null )
@@ -86,8 +85,7 @@ public class FutureEventsManager : MonoBehaviour
 	
 	System.Collections.IEnumerator LoadEventsFileFromWeb()
 	{
-		string url = EVENTS_URL ;
-		WWW www = new WWW( url );
+		WWW www = new WWW( EVENTS_URL );
 		yield return www;
 			
 		if( www.error != null )

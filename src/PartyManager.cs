@@ -185,10 +185,8 @@ public class PartyManager : MonoBehaviour, ISocialUserEventHandler {
 	}
 	
 	public void UseAFriend (SocialUser friend, System.TimeSpan timeDisabled) {
-		SocialUser useIt = friend;
-		
-		useIt.UseNow(System.DateTime.Now.Add(timeDisabled));
-		_slottedFriends.Remove(useIt);
+		friend.UseNow(System.DateTime.Now.Add(timeDisabled));
+		_slottedFriends.Remove(friend);
 		
 		_partyChangedSize = true;
 		

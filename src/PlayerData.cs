@@ -113,9 +113,7 @@ public class PlayerData : CharacterData, IUIHandler
 	/// 10, level 3 needs 33, level 10 needs 1250. Level 0 gives 0.
 	/// </summary>
 	private int CalculateXPforLevel(int level){
-		int points = 0;
-		points = (int)(5f*Mathf.Pow(level,3)/4);
-		return points;
+		return (int)(5f*Mathf.Pow(level,3)/4);
 	}
 	
 	public CharacterClass GetCharacterClass(){
@@ -747,7 +745,6 @@ public class PlayerData : CharacterData, IUIHandler
 		}
 
 		float tempValue = 0.0f;
-		List<PassiveAbility> tempAblitiyList = new List<PassiveAbility>();
 		foreach( PassiveAbility currentAblitiy in _passiveAbilities)
 		{
 			if(currentAblitiy.IsOfType(PassiveAbilityType.CombatTakeDamagePercDecrease) == true)
@@ -789,7 +786,6 @@ public class PlayerData : CharacterData, IUIHandler
 		}
 
 		float tempValue = 0.0f;
-		List<PassiveAbility> tempAblitiyList = new List<PassiveAbility>();
 		foreach( PassiveAbility currentAblitiy in _passiveAbilities)
 		{
 			if(currentAblitiy.IsOfType(PassiveAbilityType.CombatDealDamagePercIncrease) == true)

@@ -39,7 +39,7 @@ public class RegionViewer : MonoBehaviour {
 			
 			// The component is added only when it is missing, so running Start again on an
 			// existing hierarchy adds no duplicates.
-			LandmarksEditor l = landmarksObject.AddComponent<LandmarksEditor>();
+			landmarksObject.AddComponent<LandmarksEditor>();
 		} else if (landmarks.gameObject.GetComponent<LandmarksEditor>() == null) {
 			landmarks.gameObject.AddComponent<LandmarksEditor>();
 		}
@@ -50,13 +50,13 @@ public class RegionViewer : MonoBehaviour {
 			pathsObject.name = "Paths";
 			pathsObject.transform.parent = transform;
 			
-			PathsEditor p = pathsObject.AddComponent<PathsEditor>();
+			pathsObject.AddComponent<PathsEditor>();
 
 			GameObject junctionsObject = new GameObject();
 			junctionsObject.name = "Junctions";
 			junctionsObject.transform.parent = pathsObject.transform;
 
-			JunctionsEditor j = junctionsObject.AddComponent<JunctionsEditor>();
+			junctionsObject.AddComponent<JunctionsEditor>();
 		} else {
 			if (paths.gameObject.GetComponent<PathsEditor>() == null) {
 				paths.gameObject.AddComponent<PathsEditor>();
@@ -71,7 +71,7 @@ public class RegionViewer : MonoBehaviour {
 				junctionsObject.name = "Junctions";
 				junctionsObject.transform.parent = paths.transform;
 
-				JunctionsEditor j = junctionsObject.AddComponent<JunctionsEditor>();
+				junctionsObject.AddComponent<JunctionsEditor>();
 			} else if (junctions.gameObject.GetComponent<JunctionsEditor>() == null) {
 				junctions.gameObject.AddComponent<JunctionsEditor>();
 			}

@@ -147,13 +147,11 @@ public class UIManager : MonoBehaviour {
 		switch (fit)
 		{
 		case UIFit.LETTERBOX:
-			float expectedAspect = EXPECTED_ASPECT;
-			
 			float curAspect = (float)Screen.width / (float)Screen.height;
 
 			// A narrower screen enlarges the orthographic size to show the whole layout. Example:
 			// a 4:3 screen gives 1.6/1.333 = 1.2, so a size of 5 becomes 6.
-			float newHeight = expectedAspect / curAspect;
+			float newHeight = EXPECTED_ASPECT / curAspect;
 	
 			float prevOrtho = camera.orthographicSize;
 			camera.orthographicSize = camera.orthographicSize*newHeight;
