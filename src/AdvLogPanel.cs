@@ -150,7 +150,6 @@ public class AdvLogPanel : UIContainer, IGestureHandler, IUIHandler
 		{
 			float textSize = 32.0f;
 			Color color = Color.black;
-			int recordOffset = 29;
 			if(evt.GetEventType() == DateEventType.DateLog){
 				textSize = 35.0f;
 			}
@@ -158,7 +157,7 @@ public class AdvLogPanel : UIContainer, IGestureHandler, IUIHandler
 			{
 				color = Color.blue;
 			}
-			UITextElement text = UITextElement.CreateText(evt.GetTitleString(), "GRF", textSize, recordOffset);
+			UITextElement text = UITextElement.CreateText(evt.GetTitleString(), "GRF", textSize, AdventurersLogManager.MAX_CHARS_PER_LINE);
 			text.SetColor(color);
 			text.SetAlignment(TextAnchor.UpperLeft , TextAlignment.Left);
 			text.SetRelativeScreenPosition(new Vector2(horizonatalPosition, verticalPosition), 0.2f);
@@ -167,8 +166,8 @@ public class AdvLogPanel : UIContainer, IGestureHandler, IUIHandler
 			// An event that starts on this page is cut to fit the 12-line limit; one carried over
 			// from the previous page keeps only its last GetRecordsOnEndPage lines.
 			if (calStartPage == page) { //front on page
-				if (linesShownCount + numberOfLines > 12) {
-					int linesToRemove = linesShownCount + numberOfLines - 12;
+				if (linesShownCount + numberOfLines > AdventurersLogManager.EVENTS_PER_PAGE) {
+					int linesToRemove = linesShownCount + numberOfLines - AdventurersLogManager.EVENTS_PER_PAGE;
 					text = text.DeleteLines( numberOfLines - linesToRemove, numberOfLines - 1);
 					numberOfLines = (numberOfLines - linesToRemove);
 				}

@@ -23,7 +23,7 @@ public class ArtifactSetPopup : UIContainer, IUIHandler {
 	/// </summary>
 	protected override void InitializeElement() {
 		UI3DIcon popupBackground = UI3DIcon.Create3DIcon("UITextures/FindItem/FindItemPopup");
-		popupBackground.SetPixelDimensions(1280,800);
+		popupBackground.SetPixelDimensions(UIManager.EXPECTED_WIDTH, UIManager.EXPECTED_HEIGHT);
 		popupBackground.SetRelativeScreenPosition(new Vector2(0.5f, 0.5f), 1f);
 		popupBackground.transform.parent = transform;
 

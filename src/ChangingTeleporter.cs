@@ -20,7 +20,7 @@ public class ChangingTeleporter : Teleporter
 	{
 		teleportedObjects = new HashSet<GameObject>();
 		setDefaultOutline();
-		_pathWeight = 1.0f;
+		_pathWeight = PathNode.DEFAULT_WEIGHT;
 		overflow = transform.FindChild("Overflow");
 		changeTime = Time.time;
 

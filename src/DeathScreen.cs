@@ -196,7 +196,7 @@ public class DeathScreen : UIContainer, IUIHandler
 					GameStateManager.GetInstance().OpenCurtains(null);
 					
 					CharacterData character = GameManager.GetCurrentPlayer();
-					character.SetHealth(100.0f);
+					character.SetHealth(CharacterData.DEFAULT_MAX_HEALTH);
 					ReportingManager.GetInstance().SendPlayerRevivedMessage();	
 					
 					HomePanel.GetInstance().Show();
@@ -218,7 +218,7 @@ public class DeathScreen : UIContainer, IUIHandler
 					GameStateManager.GetInstance().OpenCurtains(null);
 					
 					CharacterData character = GameManager.GetCurrentPlayer();
-					character.SetHealth(100.0f);
+					character.SetHealth(CharacterData.DEFAULT_MAX_HEALTH);
 					ReportingManager.GetInstance().SendPlayerRevivedMessage();
 					
 					HomePanel.GetInstance().Show();
@@ -245,12 +245,12 @@ public class DeathScreen : UIContainer, IUIHandler
 				else
 				{
 					CharacterData character = GameManager.GetCurrentPlayer();
-					character.SetHealth(100.0f);
+					character.SetHealth(CharacterData.DEFAULT_MAX_HEALTH);
 					GameStateManager.GetInstance().FinishMaze(null);
 				}
 				
 				CharacterData char1 = GameManager.GetCurrentPlayer();
-				char1.SetHealth(100.0f);
+				char1.SetHealth(CharacterData.DEFAULT_MAX_HEALTH);
 					
 				HomePanel.GetInstance().Show();
 				GameObject.Destroy(gameObject);
@@ -278,7 +278,7 @@ public class DeathScreen : UIContainer, IUIHandler
 			
 			PlayerData player = GameManager.GetCurrentPlayer();
 			player.ResurrectWithFriend(friend);
-			player.SetHealth(100.0f);
+			player.SetHealth(CharacterData.DEFAULT_MAX_HEALTH);
 			ReportingManager.GetInstance().SendPlayerRevivedMessage();
 			
 			HomePanel.GetInstance().Show();

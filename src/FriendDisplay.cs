@@ -67,8 +67,8 @@ public class FriendDisplay : UIContainer, IUIHandler
         _statusIcon = null;
 
         // Exactly one status icon is always created: a star for active friends that can be
-        // slotted, a stopwatch during cooldown, a lock for inactive friends. Line 93 relies on it
-        // being non-null.
+        // slotted, a stopwatch during cooldown, a lock for inactive friends. The placement below
+        // relies on it being non-null.
         if (_user.IsActive())
         {
             if (_user.IsSlottable())

@@ -80,14 +80,14 @@ public class FriendList : UIContainer, IUIHandler
         }
 
         //creates the party frames
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < PartyManager.MAX_SLOTTABLE; i++)
         {
             //Creates the blank image spots
             UI3DIcon data = UI3DIcon.Create3DIcon("UITextures/Social/image_frame");
             data.SetPixelDimensions(100, 100);
             data.SetCanBeHit(false);
             // Frames are spaced 0.125 apart starting at 0.3, giving x = 0.3, 0.425, 0.55, 0.675;
-            // the pictures at lines 308-311 must match these.
+            // the _partyMember pictures below must match these.
             data.SetRelativeScreenPosition(new Vector2(0.3f + (i * 0.125f), 0.68f), 0.03f);
             data.transform.parent = transform;
         }

@@ -210,7 +210,7 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
 
         // These four frames sit 0.1 apart starting at x = -0.8, which matches the x positions of
         // the four party portraits below.
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < PartyManager.MAX_SLOTTABLE; i++)
         {
             UI3DIcon frame = UI3DIcon.Create3DIcon("UITextures/Social/image_frame");
             frame.SetPixelDimensions(100, 100);

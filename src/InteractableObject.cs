@@ -25,7 +25,7 @@ public class InteractableObject : MazeEventSubject, ITappableListener, ISwitchLi
 	private static GameObject playerSearchIcon;
 	private static float iconActivateTime;
 	private static int iconFadeTime = 1;
-	protected float _pathWeight = 1.0f;	//Default layer weight
+	protected float _pathWeight = PathNode.DEFAULT_WEIGHT;	//Default layer weight
 	
 	public float pathWeight
 	{

@@ -22,7 +22,7 @@ public class LockedDoor : InteractableObject
 
 			// The node weight is applied as soon as the node is assigned: 1 if the door is open,
 			// otherwise pathWeight.
-			this._doorNode.weight = (isOpen) ? 1.0f : pathWeight;
+			this._doorNode.weight = (isOpen) ? PathNode.DEFAULT_WEIGHT : pathWeight;
 		}
 	}
 
@@ -53,7 +53,7 @@ public class LockedDoor : InteractableObject
 
 		if(isOpen)
 		{
-			_pathWeight = 1;
+			_pathWeight = PathNode.DEFAULT_WEIGHT;
 		}
 	}
 

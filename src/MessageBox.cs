@@ -57,7 +57,7 @@ public class MessageBox : UIContainer, IUIHandler
     protected override void InitializeElement()
     {
         UI3DIcon icon = UI3DIcon.Create3DIcon("UITextures/LandmarkPanel/LandmarkPanelBackground");
-        icon.SetPixelDimensions(1280, 800);
+        icon.SetPixelDimensions(UIManager.EXPECTED_WIDTH, UIManager.EXPECTED_HEIGHT);
         icon.SetRelativeScreenPosition(new Vector2(0.5f, 0.5f), 0.1f);
         icon.gameObject.transform.parent = transform;
         icon.Show();

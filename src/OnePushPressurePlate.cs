@@ -39,7 +39,7 @@ public class OnePushPressurePlate : InteractableObject
     {
         setDefaultOutline();
 
-        _pathWeight = 1.0f;
+        _pathWeight = PathNode.DEFAULT_WEIGHT;
     }
 
     void OnDrawGizmos()

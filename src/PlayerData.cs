@@ -268,7 +268,7 @@ public class PlayerData : CharacterData, IUIHandler
 		float previousMaxHealth = _maxHealth;
 		// The max is rebuilt from a base of 100 plus every MaxHealthIncrease value. It is not
 		// adjusted by a difference, so repeated equips cannot stack it.
-		_maxHealth = 100.0f;
+		_maxHealth = DEFAULT_MAX_HEALTH;
 		List<PassiveAbility> ListOfMaxHealthIncreaseBonuses = GetPassiveAbilitiesOfType(PassiveAbilityType.MaxHealthIncrease);
 		foreach(PassiveAbility currentMaxHealthIncreaseBonus in ListOfMaxHealthIncreaseBonuses){
 			_maxHealth += currentMaxHealthIncreaseBonus._value;
@@ -290,10 +290,10 @@ public class PlayerData : CharacterData, IUIHandler
 		CharacterMovement cm = GameManager.GetCurrentPlayer().GetComponent<CharacterMovement>();
 		// The base speed is 8. Each MoveSpeedPercChange adds its value as a fraction of that base,
 		// so 0.25 adds 2 for a total of 10.
-		float maxSpeed = 8.0f;
+		float maxSpeed = CharacterMovement.DEFAULT_MOVE_SPEED;
 		List<PassiveAbility> ListOfSpeedBonuses = GetPassiveAbilitiesOfType(PassiveAbilityType.MoveSpeedPercChange);
 		foreach(PassiveAbility currentSpeedBonus in ListOfSpeedBonuses){
-			maxSpeed += 8.0f*currentSpeedBonus._value;
+			maxSpeed += CharacterMovement.DEFAULT_MOVE_SPEED*currentSpeedBonus._value;
 		}
 		cm.maximumMoveSpeed = maxSpeed;
 	}

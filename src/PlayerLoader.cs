@@ -18,7 +18,7 @@ public class PlayerLoader : GameObjectLoader
         }
 
         //load player stats
-        player.SetHealth(PlayerPrefs.GetFloat(player._characterName + "_health", 100.0f));
+        player.SetHealth(PlayerPrefs.GetFloat(player._characterName + "_health", CharacterData.DEFAULT_MAX_HEALTH));
         // A character with no save gets health 100, level 1, 0 xp, 1 crystal, 10 gold, 1 potion
         // and 0 upgrades.
         player.SetLevel(PlayerPrefs.GetInt(player._characterName + "_level", 1));

@@ -61,7 +61,7 @@ public class PressurePlate : InteractableObject
         _ticker.Reset();
         setDefaultOutline();
 
-        _pathWeight = 1.0f;
+        _pathWeight = PathNode.DEFAULT_WEIGHT;
 
         up = true;
     }

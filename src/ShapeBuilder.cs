@@ -149,9 +149,9 @@ public class ShapeBuilder : MonoBehaviour, ICombatHandler
             _testingSpree = 1;
         }
 
-        if ( _testingSpree > 5)
+        if ( _testingSpree > CombatSystem.MAX_SPREES)
         {
-            _testingSpree = 5;
+            _testingSpree = CombatSystem.MAX_SPREES;
         }
 
         if ( _testingHitType == HitType.None )
@@ -178,7 +178,7 @@ public class ShapeBuilder : MonoBehaviour, ICombatHandler
                 // Cycles the spree 1, 2, 3, 4, 5, 1 on each tick of the checkbox, regenerating the
                 // preview every time.
                 _testingSpree++;
-                if (_testingSpree > 5)
+                if (_testingSpree > CombatSystem.MAX_SPREES)
                 {
                     _testingSpree = 1;
                 }

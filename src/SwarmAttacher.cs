@@ -17,7 +17,7 @@ public class SwarmAttacher : IHotspotMoveController {
 	
 	protected override void DoMove () {
 		// An enemy at z of 1.5 or more is killed, and its hotspot is made unhittable and deleted.
-		if( _swarmer.gameObject.transform.position.z >= 1.5f ){
+		if( _swarmer.gameObject.transform.position.z >= SwarmCharacterController.Z_PLANE_TO_KILL ){
 			_hotspot.SetCanBeHit(false);
 			_hotspot.DeleteHotspot();
 			_swarmer.Kill();

@@ -22,7 +22,7 @@ public class ToggleDoorListener : InteractableObject
     public PathNode doorNode {
         set {
             _doorNode = value;
-            _doorNode.weight = isOpen ? 1.0f : _pathWeight;
+            _doorNode.weight = isOpen ? PathNode.DEFAULT_WEIGHT : _pathWeight;
         }
     }
 

@@ -38,7 +38,7 @@ public class WeaponMenu : UIContainer, IUIHandler {
 		player.transform.localScale = new Vector3(3, 3, 3);
 		UI3DIcon background = UI3DIcon.Create3DIcon("UITextures/LandmarkPanel/LandmarkPanelBackground");
 		background.SetRelativeScreenPosition(new Vector2(.5f, .5f), 10f);
-		background.SetPixelDimensions(1280, 800);
+		background.SetPixelDimensions(UIManager.EXPECTED_WIDTH, UIManager.EXPECTED_HEIGHT);
 		background.Show();
 		start = ButtonUIElement.CreateButton("buttons/button_green_large_up", "buttons/button_green_large_down", null);
 		start.SetRelativeScreenPosition(new Vector2(.35f, .35f), 5f);

@@ -91,7 +91,7 @@ public class WorldMap : UIContainer, IGameStateHandler, IUIHandler
         _background = UI3DIcon.Create3DIcon("UITextures/WorldMap/World_Map_ocean");
         // The background is sized to a 1280 by 800 layout and sits at depth 25, behind the region
         // buttons at 24 and the text and pins at 23.
-        _background.SetPixelDimensions(1280f, 800f);
+        _background.SetPixelDimensions(UIManager.EXPECTED_WIDTH, UIManager.EXPECTED_HEIGHT);
         _background.SetRelativeScreenPosition(new Vector2(0.5f, 0.5f), 25f);
 
         _asia = ButtonUIElement.CreateButton(null, "UITextures/WorldMap/World_Map_asia_down", "UITextures/WorldMap/World_Map_asia_lock");
