@@ -116,14 +116,14 @@ public class AStarGrid : MonoBehaviour {
 						
 						foreach (RaycastHit hit in hits) {
 							
-							ToggleDoorListener door1 = hit.collider.gameObject.GetComponent<ToggleDoorListener>();
-							LockedDoor door2 = hit.collider.gameObject.GetComponent<LockedDoor>();
+							ToggleDoorListener toggleDoor = hit.collider.gameObject.GetComponent<ToggleDoorListener>();
+							LockedDoor lockedDoor = hit.collider.gameObject.GetComponent<LockedDoor>();
 							
 							// Any door on the ray between neighbours breaks the direct link. The
 							// route then passes through a node at the door's position.
-							if(con!=null && (door1 != null || door2 != null)){
+							if(con!=null && (toggleDoor != null || lockedDoor != null)){
 								
-								Vector3 pos = (door2 != null) ? door2.transform.position : door1.transform.position;
+								Vector3 pos = (lockedDoor != null) ? lockedDoor.transform.position : toggleDoor.transform.position;
 								
 								PathNode virtualNode = null;
 								// One virtual node is kept per door position, so both sides of a
@@ -141,7 +141,7 @@ public class AStarGrid : MonoBehaviour {
 								}
 								// A LockedDoor takes priority over a ToggleDoorListener when both
 								// are on the hit object.
-								virtualNode.weight = (door2!=null)?door2.pathWeight:door1.pathWeight;
+								virtualNode.weight = (lockedDoor!=null)?lockedDoor.pathWeight:toggleDoor.pathWeight;
 								
 								
 								
@@ -164,10 +164,10 @@ public class AStarGrid : MonoBehaviour {
 								// check above.
 								node.Connections[i] = null;
 								con = null;
-								if(door2 != null){
-									door2.doorNode = virtualNode;
-								}else if(door1 != null){
-									door1.doorNode = virtualNode;
+								if(lockedDoor != null){
+									lockedDoor.doorNode = virtualNode;
+								}else if(toggleDoor != null){
+									toggleDoor.doorNode = virtualNode;
 								}
 
 							}

@@ -54,12 +54,12 @@ public class AdvLogPanel : UIContainer, IGestureHandler, IUIHandler
         _rightArrow.SetCustomRelativeCollisionBoundary(new Vector2(0.1f, 0.1f), true);
         _rightArrow.transform.parent = this.transform;
 		
-		GrowIconEffect grow = _rightArrow.gameObject.AddComponent<GrowIconEffect>();
-		GrowIconEffect grow2 = _leftArrorw.gameObject.AddComponent<GrowIconEffect>();
-		grow._growRate = .5f;
-		grow._maxSize = 0.3f;
-		grow2._growRate = .5f;
-		grow2._maxSize = 0.3f;
+		GrowIconEffect rightGrow = _rightArrow.gameObject.AddComponent<GrowIconEffect>();
+		GrowIconEffect leftGrow = _leftArrorw.gameObject.AddComponent<GrowIconEffect>();
+		rightGrow._growRate = .5f;
+		rightGrow._maxSize = 0.3f;
+		leftGrow._growRate = .5f;
+		leftGrow._maxSize = 0.3f;
 		
 		background.gameObject.transform.parent = this.transform;
 		title.gameObject.transform.parent = this.transform;

@@ -87,9 +87,9 @@ public class AssetLoader : MonoBehaviour
         // unchanged.
         if (_instance == null)
         {
-            GameObject mapInstance = new GameObject("AssetLoader");
+            GameObject loaderObject = new GameObject("AssetLoader");
 
-            _instance = (AssetLoader)mapInstance.AddComponent(typeof(AssetLoader));
+            _instance = (AssetLoader)loaderObject.AddComponent(typeof(AssetLoader));
 
             _instance._cancelDownloads = false;
             _instance._levelToLoad = string.Empty;
@@ -100,7 +100,7 @@ public class AssetLoader : MonoBehaviour
 
             // The loader lives across scene loads so downloads and callbacks survive level
             // changes.
-            DontDestroyOnLoad(mapInstance);
+            DontDestroyOnLoad(loaderObject);
         }
     }
 
@@ -148,27 +148,27 @@ public class AssetLoader : MonoBehaviour
 	
 	public static void LoadLevel(string levelName, LevelLoadingEnum methodToLoad, BundleID bundleToLoadFrom = BundleID.BASE_SCENES)
 	{
-	    AssetLoader loadedBundles = GetInstance();
-	    if (loadedBundles == null)
+	    AssetLoader loader = GetInstance();
+	    if (loader == null)
 	    {
 	        // loader might be destroyed, this should never happen
 	        return;
 	    }
-	    loadedBundles.SaveLevelToLoad(levelName, methodToLoad, bundleToLoadFrom);
+	    loader.SaveLevelToLoad(levelName, methodToLoad, bundleToLoadFrom);
 	    // When the scene's bundle is not loaded yet, the request is saved and the load is
 	    // deferred. DoLoadBundle loads the level once the download finishes, but only when it is
 	    // not doing the initial download.
 	    if (USE_BUNDLES_FOR_SCENES && bundleToLoadFrom != BundleID.BASE_SCENES)
 	    {
-            AssetBundle loadedBundle = loadedBundles.GetBundle(bundleToLoadFrom);
+            AssetBundle loadedBundle = loader.GetBundle(bundleToLoadFrom);
 	        if (loadedBundle == null)
 	        {
 	            // first load the bundle
-                loadedBundles.LoadBundle(bundleToLoadFrom);
+                loader.LoadBundle(bundleToLoadFrom);
 	            return;
 	        }
 	    }
-	    loadedBundles.DoLoadSavedLevel();
+	    loader.DoLoadSavedLevel();
 	}
 	
 	public void ForceReload()
@@ -421,17 +421,17 @@ public class AssetLoader : MonoBehaviour
         {
             return string.Empty;
         }
-        string filename = string.Empty;
+        string platformSuffix = string.Empty;
         // iPhone builds get no suffix, Android gets "_A" and every other platform gets "_P".
         if (Application.platform == RuntimePlatform.Android)
         {
-            filename = "_A";
+            platformSuffix = "_A";
         }
         else if (Application.platform != RuntimePlatform.IPhonePlayer)
         {
-            filename = "_P";
+            platformSuffix = "_P";
         }
-        return GameManager.BASE_HOST + BUNDLE_FOLDER + GameManager.GAME_PREFIX + BundleNames[(int)bundleID] + filename + ".unity3d";
+        return GameManager.BASE_HOST + BUNDLE_FOLDER + GameManager.GAME_PREFIX + BundleNames[(int)bundleID] + platformSuffix + ".unity3d";
     }
 
     private void SaveLevelToLoad(string levelName, LevelLoadingEnum methodToLoad, BundleID fromBundle)
@@ -497,7 +497,7 @@ public class AssetLoader : MonoBehaviour
 
     private IEnumerator DoLoadSavedAsync()
     {
-        float timeToLoad = Time.realtimeSinceStartup;
+        float loadStart = Time.realtimeSinceStartup;
         switch (_loadMethod)
         {
             case LevelLoadingEnum.ASYNC:
@@ -525,7 +525,7 @@ public class AssetLoader : MonoBehaviour
         }
         _levelToLoad = string.Empty;
         _loadMethod = LevelLoadingEnum.NONE;
-        Debug.Log("Level Loading Time: " + (Time.realtimeSinceStartup - timeToLoad));
+        Debug.Log("Level Loading Time: " + (Time.realtimeSinceStartup - loadStart));
         Debug.Log("Full Load Time: " + (Time.realtimeSinceStartup - _levelLoadStartTime));
     }
 }

@@ -47,8 +47,8 @@ public class AssetLoadingScreen : UIContainer, IUIHandler {
 		background.SetToFullScreen(1f,true,false);
 		background.gameObject.transform.parent = transform;
 		
-		GameObject pops = (GameObject)Instantiate(AssetLoader.Load("LoadingThings/LoadingText",typeof(GameObject)));
-		_loadingTextEmitter = pops.GetComponent<ParticleEmitter>();
+		GameObject loadingTextObject = (GameObject)Instantiate(AssetLoader.Load("LoadingThings/LoadingText",typeof(GameObject)));
+		_loadingTextEmitter = loadingTextObject.GetComponent<ParticleEmitter>();
 		_loadingTextEmitter.emit = true;
 		_loadingTextEmitter.transform.position = UICamera.GetInstance().ConvertRelativeToWorldPosition(new Vector2(0.21f,0.2f),0.1f);
 

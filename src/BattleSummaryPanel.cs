@@ -162,8 +162,8 @@ public class BattleSummaryPanel : UIContainer, IUIHandler {
 	}
 	
 	public static BattleSummaryPanel CreateBattleSummary(string enemyName, int gold, int xp, bool perfect) {
-		GameObject newSummaryArmory = new GameObject("BattleSummary");
-		BattleSummaryPanel panelContainer = (BattleSummaryPanel)newSummaryArmory.AddComponent(typeof(BattleSummaryPanel));
+		GameObject summaryObject = new GameObject("BattleSummary");
+		BattleSummaryPanel panelContainer = (BattleSummaryPanel)summaryObject.AddComponent(typeof(BattleSummaryPanel));
 		
 		// Values must be set before Initialize because it reads _enemyName and _gold.
 		panelContainer._xp = xp;

@@ -74,8 +74,8 @@ public class BoastingsPanel : UIContainer, IUIHandler
     {
         // The background is parented to the panel further down with the other elements, so
         // destroying the panel removes it too.
-        UI3DIcon _boastingSelectionBackground = UI3DIcon.Create3DIcon("UITextures/BoastingSelectPanel/BoastingSelectionPanel");
-        _boastingSelectionBackground.SetToFullScreen(1f, true, false);
+        UI3DIcon boastingSelectionBackground = UI3DIcon.Create3DIcon("UITextures/BoastingSelectPanel/BoastingSelectionPanel");
+        boastingSelectionBackground.SetToFullScreen(1f, true, false);
 
         _returnButton = ButtonUIElement.CreateButton("UITextures/LandmarkPanel/X_button", "UITextures/LandmarkPanel/X_button_down", null);
         _returnButton.AddListener(this);
@@ -90,11 +90,11 @@ public class BoastingsPanel : UIContainer, IUIHandler
 
         // The icon sits beside the leaderboard label and cannot be hit, so taps on it fall through
         // to the leaderboard button beneath.
-        UI3DIcon _openfeintIcon = UI3DIcon.Create3DIcon("UITextures/Social/OpenfeintIcon");
-        _openfeintIcon.SetPixelDimensions(60f, 60f);
-        _openfeintIcon.SetRelativeScreenPosition(new Vector2(0.59f, 0.243f), 0.4f);
-        _openfeintIcon.SetCanBeHit(false);
-        _openfeintIcon.transform.parent = this.transform;
+        UI3DIcon openFeintIcon = UI3DIcon.Create3DIcon("UITextures/Social/OpenfeintIcon");
+        openFeintIcon.SetPixelDimensions(60f, 60f);
+        openFeintIcon.SetRelativeScreenPosition(new Vector2(0.59f, 0.243f), 0.4f);
+        openFeintIcon.SetCanBeHit(false);
+        openFeintIcon.transform.parent = this.transform;
 
         _goButton = ButtonUIElement.CreateButton("buttons/button_red_smaller_up", "buttons/button_red_smaller_down", null);
         _goButton.AddListener(this);
@@ -110,7 +110,7 @@ public class BoastingsPanel : UIContainer, IUIHandler
         _title.SetText("Select Your Wagers");
         _title.SetColor(Color.black);
 
-        _boastingSelectionBackground.gameObject.transform.parent = this.transform;
+        boastingSelectionBackground.gameObject.transform.parent = this.transform;
         _returnButton.gameObject.transform.parent = this.transform;
         _leaderboardButton.transform.parent = this.transform;
         _goButton.gameObject.transform.parent = this.transform;

@@ -12,11 +12,11 @@ public class BossItemShape : IHotspotShape
 	public override HotspotContainer ExtractHotspotShape(BaseCharacterController player, BaseCharacterController enemy, HotspotShapeSpecs specs)
 	{
 		// Create the hotspot, hopefully one that looks nice
-		GameObject hotspotPrefab = (GameObject)Object.Instantiate(AssetLoader.Load("Combat/Hotspots/HotspotBoss",
+		GameObject hotspotObject = (GameObject)Object.Instantiate(AssetLoader.Load("Combat/Hotspots/HotspotBoss",
 		                                                                        typeof(GameObject)),
 		                                                       new Vector3(),
 		                                                       Quaternion.identity);
-		Hotspot hotspot = hotspotPrefab.GetComponent<Hotspot>();
+		Hotspot hotspot = hotspotObject.GetComponent<Hotspot>();
 		
 		// Get the object to attach the hotspot to
 		BossItemAttacher script = hotspot.gameObject.AddComponent<BossItemAttacher>();

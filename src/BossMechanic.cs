@@ -497,8 +497,8 @@ public class BossMechanic : CombatMechanic, ICombatHandler, ICutsceneHandler, IG
             // returns null.
             GameObject obj = (GameObject)GameObject.Instantiate(AssetLoader.Load("Abilities/BossAttacks/BossTargetAttack", typeof(GameObject)));
 
-            Ability currentAttack = obj.GetComponent<Ability>();
-            BossItemShape bossItem = currentAttack.GetComponent<BossItemShape>();
+            Ability targetAttack = obj.GetComponent<Ability>();
+            BossItemShape bossItem = targetAttack.GetComponent<BossItemShape>();
             bossItem._itemTag = "BossTarget" + _currentTransformation;
 
             GameObject itemObj = GameObject.FindGameObjectWithTag(bossItem._itemTag);
@@ -509,7 +509,7 @@ public class BossMechanic : CombatMechanic, ICombatHandler, ICutsceneHandler, IG
             // This re-enters AttackWithCharacter from inside StopCurrentAttack. It runs after
             // _attackBeingMade was cleared and the hotspots were removed, so the new attack starts
             // from clean state.
-            AttackWithCharacter(_player, currentAttack);
+            AttackWithCharacter(_player, targetAttack);
         }
     }
 

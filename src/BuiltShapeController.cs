@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class BuiltShapeController : MonoBehaviour 
 {
-	private BuiltShape _shapeSpecs;
+	private BuiltShape _shape;
 	private HotspotShapeSpecs _hotspotSpecs;
 	private int _lastHotspot;
 	private float _totalTime;
@@ -16,9 +16,9 @@ public class BuiltShapeController : MonoBehaviour
 
 	private List<int> _usedHotspotList;
 	
-	public void Initialize(BuiltShape specs, HotspotShapeSpecs hotspotSpecs)
+	public void Initialize(BuiltShape shape, HotspotShapeSpecs hotspotSpecs)
 	{
-		_shapeSpecs = specs;
+		_shape = shape;
 		_hotspotSpecs = hotspotSpecs;
 		_lastHotspot = -1;
 		_totalTime = 0.0f;
@@ -54,15 +54,15 @@ public class BuiltShapeController : MonoBehaviour
 		List<int> badRandomHotspots = new List<int>();
 
 		// Loop through all possible hotspots
-		for (int i = 0; i < _shapeSpecs.GetNumberHotspots(); i++)
+		for (int i = 0; i < _shape.GetNumberHotspots(); i++)
 		{
 			// Make sure it is available on this level
 			if (IsHotspotAddable(i))
 			{
 				// If it's random, push it back and hope for the best
-				if (_shapeSpecs.IsHotspotRandom(i))
+				if (_shape.IsHotspotRandom(i))
 				{
-					if (_shapeSpecs.IsHotspotBad(i))
+					if (_shape.IsHotspotBad(i))
 					{
 						badRandomHotspots.Add(i);
 					}
@@ -80,8 +80,8 @@ public class BuiltShapeController : MonoBehaviour
 		}
 		
 		// Determine how many randoms there can be
-		int randomCount = _shapeSpecs.GetRandomCountForLevel(_hotspotSpecs.difficulty);
-		int randomBadCount = _shapeSpecs.GetBadRandomCountForLevel(_hotspotSpecs.difficulty);
+		int randomCount = _shape.GetRandomCountForLevel(_hotspotSpecs.difficulty);
+		int randomBadCount = _shape.GetBadRandomCountForLevel(_hotspotSpecs.difficulty);
 		
 		// Pick them...
 		for (int i = 0; i < randomCount; i++)
@@ -107,7 +107,7 @@ public class BuiltShapeController : MonoBehaviour
 	private float GetNextDelay()
 	{
 		// Delay of the next hotspot in order; needs at least one used hotspot.
-		return _shapeSpecs.GetHotspotDelay(_usedHotspotList[_lastHotspot + 1]);
+		return _shape.GetHotspotDelay(_usedHotspotList[_lastHotspot + 1]);
 	}
 
 	public bool IsDone()
@@ -148,7 +148,7 @@ public class BuiltShapeController : MonoBehaviour
 		
 		foreach(int id in hotspotsToCreate)
 		{
-			hotspots.Add(_shapeSpecs.GetHotspot(_usedHotspotList[id], _hotspotSpecs.hitType));
+			hotspots.Add(_shape.GetHotspot(_usedHotspotList[id], _hotspotSpecs.hitType));
 		}
 
 		return hotspots;
@@ -156,10 +156,10 @@ public class BuiltShapeController : MonoBehaviour
 	
 	private bool IsHotspotAddable(int hotspot)
 	{
-		int level = _shapeSpecs.GetHotspotSpreeLevel(hotspot) + 1;
+		int level = _shape.GetHotspotSpreeLevel(hotspot) + 1;
 		
 		// A hotspot shows at its own spree level, stored zero-based, or at higher levels when it
 		// is cumulative, e.g. level 1 cumulative appears at difficulty 1, 2 and 3.
-		return ((level < _hotspotSpecs.difficulty && _shapeSpecs.IsHotspotCumulative(hotspot)) || level == _hotspotSpecs.difficulty);
+		return ((level < _hotspotSpecs.difficulty && _shape.IsHotspotCumulative(hotspot)) || level == _hotspotSpecs.difficulty);
 	}
 }

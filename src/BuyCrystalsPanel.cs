@@ -26,9 +26,9 @@ public class BuyCrystalsPanel : UIContainer, IUIHandler
 
     protected override void InitializeElement()
 	{
-        UI3DIcon _background = UI3DIcon.Create3DIcon("UITextures/Monetization/Monetization Crystal Panel");
-        _background.SetToFullScreen(1f, true, false);
-        _background.transform.parent = this.transform;
+        UI3DIcon background = UI3DIcon.Create3DIcon("UITextures/Monetization/Monetization Crystal Panel");
+        background.SetToFullScreen(1f, true, false);
+        background.transform.parent = this.transform;
         
         UITextElement titleText = UITextElement.CreateText("Need Crystals?", "GRF", 62, -1);
         titleText.SetColor(new Color(0.5f, 0.1f, 0.1f));

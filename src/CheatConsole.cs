@@ -21,9 +21,9 @@ public class CheatConsole : UIContainer, IUIHandler {
 	{
 		if (_instance == null)
 		{
-			GameObject newReportPanel = (GameObject)Instantiate(AssetLoader.Load("UI/CheatConsole", typeof(GameObject)));
+			GameObject consoleObject = (GameObject)Instantiate(AssetLoader.Load("UI/CheatConsole", typeof(GameObject)));
 			
-			_instance = newReportPanel.GetComponent<CheatConsole>();
+			_instance = consoleObject.GetComponent<CheatConsole>();
 			
 			_instance.Initialize();
 		}

@@ -3,7 +3,7 @@ using UnityEngine;
 [RequireComponent(typeof(CollectibleItem))]
 public class Collectible : InteractableObject
 {
-	private Camera _combatCamera;
+	private Camera _uiCamera;
 	private Vector3 inventoryPosition;
 	private UICamera uiCamera;
 	private bool collected;
@@ -21,7 +21,7 @@ public class Collectible : InteractableObject
 	public override void start()
 	{
 		uiCamera = UICamera.GetInstance();
-		_combatCamera = uiCamera.GetComponent<Camera>();
+		_uiCamera = uiCamera.GetComponent<Camera>();
 
 		switch(this.GetComponent<CollectibleItem>()._collectibleType)
 		{
@@ -36,7 +36,7 @@ public class Collectible : InteractableObject
 	{
 		if(collected)
 		{
-			Vector3 newScreenPos = _combatCamera.WorldToScreenPoint(this.gameObject.transform.position);
+			Vector3 newScreenPos = _uiCamera.WorldToScreenPoint(this.gameObject.transform.position);
             Vector2 normalizedScreenPos = new Vector2(newScreenPos.x / Screen.width, newScreenPos.y / Screen.height);
             // Each frame the item covers a fraction Time.deltaTime * 2 of the remaining way. At 60
             // fps that is about 3%, so it starts fast and eases into the slot.
@@ -44,7 +44,7 @@ public class Collectible : InteractableObject
             newScreenPos = new Vector2(lerpedScreenPos.x, lerpedScreenPos.y);
             // Depth 1 from the UI camera keeps the item in front of it, matching the depth used in
             // collect().
-            this.gameObject.transform.position = _combatCamera.ScreenToWorldPoint(new Vector3(newScreenPos.x * Screen.width, newScreenPos.y * Screen.height, 1f));
+            this.gameObject.transform.position = _uiCamera.ScreenToWorldPoint(new Vector3(newScreenPos.x * Screen.width, newScreenPos.y * Screen.height, 1f));
 
 			// 0.01 is in normalized units, about 1% of the screen width or height.
 			float dist = Vector2.Distance(newScreenPos, inventoryPosition);

@@ -51,11 +51,11 @@ public class CurrencyConversionPanel : UIContainer, IUIHandler
 		// A sale event changes one ratio. For gold the ratio is divided, so a multiplier of 2
 		// turns 1000 gold per crystal into 500, rounded up. Upgrade and potion costs are
 		// multiplied instead.
-		DateEvent doubleDipDate = FutureEventsManager.GetInstance().GetActiveEvent(DateEventType.ConsumableSaleDay);
-		if ( doubleDipDate )
+		DateEvent consumableSale = FutureEventsManager.GetInstance().GetActiveEvent(DateEventType.ConsumableSaleDay);
+		if ( consumableSale )
 		{
-			float multiplier = float.Parse(doubleDipDate.GetValue2(), System.Globalization.CultureInfo.InvariantCulture);
-			switch( doubleDipDate.GetValue() )
+			float multiplier = float.Parse(consumableSale.GetValue2(), System.Globalization.CultureInfo.InvariantCulture);
+			switch( consumableSale.GetValue() )
 			{
 				case "Gold":
 					GOLD_CRYSTAL_RATIO = Mathf.CeilToInt(GOLD_CRYSTAL_RATIO/multiplier);

@@ -260,10 +260,10 @@ public class CustomizationMenu : UIContainer, IGestureHandler, IUIHandler
             {
                 // Jewelry merges rings and necklaces into one slider, in that order. The overload
                 // below concatenates the lists without removing duplicates.
-                List<MountLocation> array = new List<MountLocation>();
-                array.Add(MountLocation.Rings);
-                array.Add(MountLocation.Necklace);
-                _activeSlider = createSlider(array);
+                List<MountLocation> locations = new List<MountLocation>();
+                locations.Add(MountLocation.Rings);
+                locations.Add(MountLocation.Necklace);
+                _activeSlider = createSlider(locations);
 
             }
             else  if (e.GetSource().Equals(_sheildsCatagory))
@@ -275,12 +275,12 @@ public class CustomizationMenu : UIContainer, IGestureHandler, IUIHandler
             {
                 // The customizations category merges four face and hair locations into one slider,
                 // in the order listed.
-                List<MountLocation> array = new List<MountLocation>();
-                array.Add(MountLocation.Eyes);
-                array.Add(MountLocation.EyeBrows);
-                array.Add(MountLocation.Hair);
-                array.Add(MountLocation.Mouth);
-                _activeSlider = createSlider(array);
+                List<MountLocation> locations = new List<MountLocation>();
+                locations.Add(MountLocation.Eyes);
+                locations.Add(MountLocation.EyeBrows);
+                locations.Add(MountLocation.Hair);
+                locations.Add(MountLocation.Mouth);
+                _activeSlider = createSlider(locations);
 
             }           
         }

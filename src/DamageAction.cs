@@ -50,7 +50,7 @@ public class DamageAction : CombatAction
 	public float CalculateDamage(int attackerLevel, int defenderLevel)
 	{
 		float damage = 0;
-		bool playerIsHigher = attackerLevel > defenderLevel;
+		bool attackerIsHigher = attackerLevel > defenderLevel;
 		int levelDif = Mathf.Abs(attackerLevel - defenderLevel);
 		if(levelDif > 5)
 		{
@@ -58,7 +58,7 @@ public class DamageAction : CombatAction
 		}
 	
 		// Higher Level Attack, does more damage
-		if(!playerIsHigher)
+		if(!attackerIsHigher)
 		{
 			damage = _lowerLevelScale - levelDif;
 		}

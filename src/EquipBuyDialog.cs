@@ -6,7 +6,7 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 	private ButtonUIElement _equipButton, _upgradeButton, _cancelButton;
 	private UI3DIcon _icon, _goldIcon, _crystalIcon;
 	
-	private UITextElement _equipText, _upgradeText, _identifyText, _repairText,
+	private UITextElement _equipText, _upgradeText, _buyNowText, _repairText,
 	_name, _flavorText, _teirText, _goldPriceText, _crystalPriceText;
 	
 	private UnlockableItem _item;
@@ -26,58 +26,58 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 		// at all, even if this item's category is not on sale.
 		DateEvent activeEvent = FutureEventsManager.GetInstance().GetActiveEvent(DateEventType.CategorySaleDay);
 		if(activeEvent) {
-			bool doit = false;
+			bool itemInSaleCategory = false;
 			MountLocation targetLocation = _item.GetComponent<MountableData>()._location;
 			// GetValue names the category on sale; a name not listed here, or an item outside that
 			// category, leaves the base prices unchanged.
 			switch(activeEvent.GetValue()) {
 			case "Jewelry":
 				if(targetLocation == MountLocation.Necklace || targetLocation == MountLocation.Rings) {
-					doit = true;
+					itemInSaleCategory = true;
 				}
 				break;
 			case "Helmets":
 				if(targetLocation == MountLocation.Head) {
-					doit = true;
+					itemInSaleCategory = true;
 				}
 				break;
 			case "Customizations":
 				if(targetLocation == MountLocation.EyeBrows || targetLocation == MountLocation.Eyes || targetLocation == MountLocation.Mouth) {
-					doit = true;
+					itemInSaleCategory = true;
 				}
 				break;
 			case "Shields":
 				if(targetLocation == MountLocation.Shields) {
-					doit = true;
+					itemInSaleCategory = true;
 				}
 				break;
 			case "Torsos":
 				if(targetLocation == MountLocation.Torso) {
-					doit = true;
+					itemInSaleCategory = true;
 				}
 				break;
 			case "Weapons":
 				if(targetLocation == MountLocation.Weapons) {
-					doit = true;
+					itemInSaleCategory = true;
 				}
 				break;
 			case "Gloves":
 				if(targetLocation == MountLocation.Hands) {
-					doit = true;
+					itemInSaleCategory = true;
 				}
 				break;
 			case "Shoes":
 				if(targetLocation == MountLocation.Feet) {
-					doit = true;
+					itemInSaleCategory = true;
 				}
 				break;
 			case "Pants":
 				if(targetLocation == MountLocation.Legs) {
-					doit = true;
+					itemInSaleCategory = true;
 				}
 				break;
 			}
-			if(doit) {
+			if(itemInSaleCategory) {
 				// GetValue2 is a price multiplier, not a percentage off. For example, 0.75 on a
 				// 150 gold item gives CeilToInt(112.5) = 113.
 				float discount = float.Parse(activeEvent.GetValue2(), CultureInfo.InvariantCulture);
@@ -158,27 +158,27 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 		_upgradeText = UITextElement.CreateText("Upgrade!", "GRF", 42);
 		// The equip button carries the "Buy Now!" and "Repair!" labels at the same spot as
 		// "Equip!". DoShow hides all but one, according to the item's state.
-		_identifyText = UITextElement.CreateText("Buy Now!", "GRF", 42);
+		_buyNowText = UITextElement.CreateText("Buy Now!", "GRF", 42);
 		_repairText = UITextElement.CreateText("Repair!", "GRF", 42);
 		
 		_equipText.SetColor(Color.white);
 		_upgradeText.SetColor(Color.white);
-		_identifyText.SetColor(Color.white);
+		_buyNowText.SetColor(Color.white);
 		_repairText.SetColor(Color.white);
 		
 		_equipText.SetRelativeScreenPosition(new Vector2(0.45f, 0.25f), 0.3f);
 		_upgradeText.SetRelativeScreenPosition(new Vector2(0.65f, 0.25f), 0.3f);
-		_identifyText.SetRelativeScreenPosition(new Vector2(0.45f, 0.25f), 0.3f);
+		_buyNowText.SetRelativeScreenPosition(new Vector2(0.45f, 0.25f), 0.3f);
 		_repairText.SetRelativeScreenPosition(new Vector2(0.45f, 0.25f), 0.3f);
 		
 		_equipText.SetCanBeHit(false);
 		_upgradeText.SetCanBeHit(false);
-		_identifyText.SetCanBeHit(false);
+		_buyNowText.SetCanBeHit(false);
 		_repairText.SetCanBeHit(false);
 		
 		_equipText.transform.parent = transform;
 		_upgradeText.transform.parent = transform;
-		_identifyText.transform.parent = transform;
+		_buyNowText.transform.parent = transform;
 		_repairText.transform.parent = transform;
 		
 		// tier
@@ -312,7 +312,7 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 			_upgradeText.Hide();
 			_upgradeButton.Hide();
 			_upgradeButton.SetCanBeHit(false);
-			_identifyText.Hide();
+			_buyNowText.Hide();
 			
 			_crystalPriceText.Hide();
 			_goldPriceText.Show();
@@ -320,7 +320,7 @@ public class EquipBuyDialog : SlidingPane, IGestureHandler, IUIHandler {
 			_crystalIcon.Hide();
 		} else {
 			_repairText.Hide();
-			_identifyText.Hide();
+			_buyNowText.Hide();
 			_goldPriceText.Hide();
 			_crystalPriceText.Hide();
 			_goldIcon.Hide();

@@ -22,7 +22,7 @@ public class EvilEye : MazeEventSubject {
 	
 	
 	// Private
-	private Transform                   _rotation;
+	private Transform                   _eyePivot;
 	private Transform					_hitParticle;
 	private ParticleEmitter				_eye1;
 	private ParticleEmitter				_eye2;
@@ -45,7 +45,7 @@ public class EvilEye : MazeEventSubject {
 	void Start () {
 		// Requires the seeing_eye/eye_rotate hierarchy and children "HitParticle", "ray 1" and
 		// "ray 2"; a missing child throws here.
-		this._rotation = transform.FindChild("seeing_eye").FindChild("eye_rotate");
+		this._eyePivot = transform.FindChild("seeing_eye").FindChild("eye_rotate");
 		this._laserRender = this.GetComponentInChildren<SequentialLineRenderer>();
 		this._hitParticle = this.transform.FindChild("HitParticle");
 		this._eye1 = this.transform.FindChild("seeing_eye").FindChild("eye_rotate").FindChild("ray 1").GetComponent<ParticleEmitter>();
@@ -75,7 +75,7 @@ public class EvilEye : MazeEventSubject {
 		
 		if(this._eyeMode == EyeMode.Rotate) {
 			// _speed is degrees per second around the vertical axis.
-			this._rotation.Rotate(new Vector3(0,1,0) * this._speed * Time.deltaTime);
+			this._eyePivot.Rotate(new Vector3(0,1,0) * this._speed * Time.deltaTime);
 
 			this.shootRay();
 		} else if( this._eyeMode == EyeMode.Chase) {
@@ -113,7 +113,7 @@ public class EvilEye : MazeEventSubject {
 	/// </summary>
 	private void rotateTowardsTarget() {
 		// Set the rotation towards the target
-		this._rotation.forward = Vector3.Lerp(this._rotation.forward, this._targetRotation, Time.deltaTime*this._speed);
+		this._eyePivot.forward = Vector3.Lerp(this._eyePivot.forward, this._targetRotation, Time.deltaTime*this._speed);
 		// Lerp the radius to the target radius
 		this._radius = Mathf.Lerp(this._radius, this._targetRadius, Time.deltaTime*this._speed);
 	}
@@ -145,8 +145,8 @@ public class EvilEye : MazeEventSubject {
 	/// Checks for target within sphere overlap
 	/// </summary>
 	private bool checkForTarget() {
-		Collider[] test = Physics.OverlapSphere(this.transform.position, this._maxRadius, this._playerLayer);
-		foreach( Collider c in test) {
+		Collider[] collidersInRange = Physics.OverlapSphere(this.transform.position, this._maxRadius, this._playerLayer);
+		foreach( Collider c in collidersInRange) {
 			// Takes the first Player-tagged collider on the layer mask; other colliders are
 			// skipped.
 			if(c.tag == "Player") {
@@ -165,7 +165,7 @@ public class EvilEye : MazeEventSubject {
 		// We want to wait for a certain amout of time before the laser is here
 		if( Time.time > this._turnOnTime + 1.0f) {
 			// Get the targetdirection
-			Vector3 targetDir = (this.transform.position - (this._rotation.right*this._radius) - (this.transform.position + Vector3.up*2.5f)).normalized;
+			Vector3 targetDir = (this.transform.position - (this._eyePivot.right*this._radius) - (this.transform.position + Vector3.up*2.5f)).normalized;
 			
 			Ray ray = new Ray(this.transform.position  + Vector3.up*2.5f,targetDir);
 			RaycastHit hit;

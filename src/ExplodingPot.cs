@@ -49,7 +49,7 @@ public class ExplodingPot : InteractableObject {
 					// The second check catches destroyed Unity objects, which compare equal to
 					// null without being null references.
 					if( c != null && !c.Equals(null) ) {
-						this.hurtPlayer(c);
+						this.hurtCollidee(c);
 						// Resetting inside the loop means that if no collider survives,
 						// collideTime stays negative and the loop reruns every frame.
 						this.collideTime = 0;
@@ -128,7 +128,7 @@ public class ExplodingPot : InteractableObject {
 		}
 	}
 	
-	private void hurtPlayer(Collider collidee) {
+	private void hurtCollidee(Collider collidee) {
 		// If touching an exploding pot we need to set that one off
 		ExplodingPot barrel = collidee.GetComponent<ExplodingPot>();
 		if ( barrel) {

@@ -177,10 +177,10 @@ public class FriendDisplay : UIContainer, IUIHandler
                 if (e.GetSource() == _userName)
                 {
                     SocialUser user = (SocialUser)e.GetObject();
-                    FullUserDisplay FUDP = FullUserDisplay.CreateInstance();
-                    FUDP.SetupUser(user);
-                    FUDP.transform.parent = transform;
-                    FUDP.Show();
+                    FullUserDisplay fullUserDisplay = FullUserDisplay.CreateInstance();
+                    fullUserDisplay.SetupUser(user);
+                    fullUserDisplay.transform.parent = transform;
+                    fullUserDisplay.Show();
                 }
                 return true;
             // Any release on the row other than the name toggles party membership; the name itself

@@ -59,7 +59,7 @@ public class FriendDisplayUpdater : MonoBehaviour, ISocialUserEventHandler, IUIH
 		_levelText.SetText("Level: " + _user.GetStatData()._level);
 		
 		string activeText = string.Empty;
-		Color extraColor = Color.black;
+		Color activeTextColor = Color.black;
 		
 		if (_user.IsActive()) {
 			// The order matters: active and usable shows Active or Slotted (green), active but on
@@ -67,10 +67,10 @@ public class FriendDisplayUpdater : MonoBehaviour, ISocialUserEventHandler, IUIH
 			if (_user.IsSlottable()) {
 				if (PartyManager.GetInstance().IsFriendSlotted(_user)) {
 					activeText = "Slotted";
-					extraColor = Color.green;
+					activeTextColor = Color.green;
 				} else {
 					activeText = "Active";
-					extraColor = Color.green;
+					activeTextColor = Color.green;
 				}
 			} else {
 				// Counts from midnight today, so with a next use at 18:00 two days from now,
@@ -78,7 +78,7 @@ public class FriendDisplayUpdater : MonoBehaviour, ISocialUserEventHandler, IUIH
 				System.TimeSpan timeDiff = _user.GetNextUseTime() - System.DateTime.Today;
 				
 				activeText = "Active in " + (int)timeDiff.TotalDays + " days.";
-				extraColor = Color.blue;
+				activeTextColor = Color.blue;
 			}
 		} else {
 			int daysSincePlay = _user.GetDaysSincePlayed();
@@ -91,11 +91,11 @@ public class FriendDisplayUpdater : MonoBehaviour, ISocialUserEventHandler, IUIH
 				activeText = "Inactive";
 			}
 			
-			extraColor = Color.red;
+			activeTextColor = Color.red;
 		}
 		
 		_friendActiveDateText.SetText(activeText);
-		_friendActiveDateText.SetColor(extraColor);
+		_friendActiveDateText.SetColor(activeTextColor);
 	}
 	
 	/// <summary>
