@@ -83,13 +83,13 @@ public class FriendList : UIContainer, IUIHandler
         for (int i = 0; i < PartyManager.MAX_SLOTTABLE; i++)
         {
             //Creates the blank image spots
-            UI3DIcon data = UI3DIcon.Create3DIcon("UITextures/Social/image_frame");
-            data.SetPixelDimensions(100, 100);
-            data.SetCanBeHit(false);
+            UI3DIcon frame = UI3DIcon.Create3DIcon("UITextures/Social/image_frame");
+            frame.SetPixelDimensions(100, 100);
+            frame.SetCanBeHit(false);
             // Frames are spaced 0.125 apart starting at 0.3, giving x = 0.3, 0.425, 0.55, 0.675;
             // the _partyMember pictures below must match these.
-            data.SetRelativeScreenPosition(new Vector2(0.3f + (i * 0.125f), 0.68f), 0.03f);
-            data.transform.parent = transform;
+            frame.SetRelativeScreenPosition(new Vector2(0.3f + (i * 0.125f), 0.68f), 0.03f);
+            frame.transform.parent = transform;
         }
 
         _partyMember1 = UI3DIcon.Create3DIcon("BlankUserPic");

@@ -4,7 +4,7 @@ public class GameStateEventSubject : EventSubject<IGameStateHandler>
     {
         // This subject only expects GameStateEvent; any other GameEvent throws an
         // InvalidCastException here.
-        GameStateEvent f = (GameStateEvent)e;
-        observer.HandleGameStateChange(f);
+        GameStateEvent stateEvent = (GameStateEvent)e;
+        observer.HandleGameStateChange(stateEvent);
     }
 }

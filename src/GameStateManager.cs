@@ -255,14 +255,14 @@ public class GameStateManager : GameStateEventSubject, IUIHandler
 	}
 	
 	/// <summary>
-	/// LoadRegion is subscribed so each scene load can open the curtains. The choice between the
+	/// OnLevelLoaded is subscribed so each scene load can open the curtains. The choice between the
 	/// recent region and the world map is made after LoadManagers, because the player only exists
 	/// once that has run.
 	/// </summary>
 	public void AssetsLoaded()
 	{
 		//-- Now we know we'll have to wait for the next level to load, so show a loading screen & subscribe to the event
-		AssetLoader.GetInstance().LevelLoadedCallback += LoadRegion;
+		AssetLoader.GetInstance().LevelLoadedCallback += OnLevelLoaded;
 		
 		//-- Setting the screen sleep timeout to ALWAYS
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
@@ -393,7 +393,7 @@ public class GameStateManager : GameStateEventSubject, IUIHandler
 	/// Called for every level load. The bundle loaded last is unloaded after either branch,
 	/// including for scenes not listed here.
 	/// </summary>
-	void LoadRegion(string levelLoaded)
+	void OnLevelLoaded(string levelLoaded)
 	{
 		if (levelLoaded == "WorldMapScene")
 		{

@@ -3,14 +3,14 @@ using UnityEngine;
 [AddComponentMenu("Combat/Abilities/Conditions/Gesture Not Complete")]
 public class GestureNotCompletedCondition : CombatCondition
 {
-	bool _gotAllHitpoints;
+	bool _allSpotsHit;
 	
 	public GestureNotCompletedCondition() : base()
 	{}
 	
 	public override void Init()
 	{
-		_gotAllHitpoints = false;
+		_allSpotsHit = false;
 	}
 	
 	public override bool HandleCombatEvent (GameCombatEvent e)
@@ -18,10 +18,10 @@ public class GestureNotCompletedCondition : CombatCondition
 		switch(e.GetEventType())
 		{
 		case CombatEventType.AllSpotsHit:
-			_gotAllHitpoints = true;
+			_allSpotsHit = true;
 			break;
 		case CombatEventType.ReactionTimeExpired:
-			if(!_gotAllHitpoints && _actionToFire != null)
+			if(!_allSpotsHit && _actionToFire != null)
 			{
 				_actionToFire.PerformAction();
 			}

@@ -12,12 +12,12 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
     private ButtonUIElement _homeButton;
     private ButtonUIElement _equipmentButton;
     private ButtonUIElement _summaryButton;
-    private ButtonUIElement _boastingsButton;
+    private ButtonUIElement _minimapButton;
     private ButtonUIElement _calendarButton;
-    private ButtonUIElement _openFeintButton;
+    private ButtonUIElement _soundButton;
     private ButtonUIElement _socialButton;
     private ButtonUIElement _moreGamesButton;
-    private ButtonUIElement _mapButton;
+    private ButtonUIElement _exitButton;
     private SlidingPane _buttonContainer;
     private SlidingPane _partyPane;
     private UI3DIcon _partyMember1;
@@ -99,15 +99,15 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
         //add the boastings for feed the world
         for (int i = 0; i < 3; i++)
         {
-            BoastingHUDDisplay neededCropsDisplay = BoastingHUDDisplay.CreateBoastingHUDDisplay();
-            _boastingDisplays.Add(neededCropsDisplay);
-            neededCropsDisplay.SetShowBackground(false);
+            BoastingHUDDisplay boastingDisplay = BoastingHUDDisplay.CreateBoastingHUDDisplay();
+            _boastingDisplays.Add(boastingDisplay);
+            boastingDisplay.SetShowBackground(false);
             // Rows are spaced 0.13 apart: y = 0.52, 0.39 and 0.26 for i = 0, 1, 2.
-            neededCropsDisplay.SetRelativeScreenPosition(new Vector2(-.24f, .52f - (i * .13f)), -.3f);
-            neededCropsDisplay.SetCanBeShown(false);
-            neededCropsDisplay.Hide();
+            boastingDisplay.SetRelativeScreenPosition(new Vector2(-.24f, .52f - (i * .13f)), -.3f);
+            boastingDisplay.SetCanBeShown(false);
+            boastingDisplay.Hide();
 
-            neededCropsDisplay.gameObject.transform.parent = _boastingsPane.transform;
+            boastingDisplay.gameObject.transform.parent = _boastingsPane.transform;
         }
         _boastingsPane.Hide();
         _boastingsPane.SetCanBeHit(false);
@@ -131,11 +131,11 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
         _summaryButton.AddListener(this);
         _summaryButton.transform.parent = _buttonContainer.transform;
 
-        _boastingsButton = ButtonUIElement.CreateButton("UITextures/PausePanel/MapButton_Up", "UITextures/PausePanel/MapButton_Down", "UITextures/PausePanel/DisabledMapButton_Down");
-        _boastingsButton.SetRelativeScreenPosition(new Vector2(.55f, .075f), .1f);
-        _boastingsButton.SetPixelDimensions(128, 128);
-        _boastingsButton.AddListener(this);
-        _boastingsButton.transform.parent = _buttonContainer.transform;
+        _minimapButton = ButtonUIElement.CreateButton("UITextures/PausePanel/MapButton_Up", "UITextures/PausePanel/MapButton_Down", "UITextures/PausePanel/DisabledMapButton_Down");
+        _minimapButton.SetRelativeScreenPosition(new Vector2(.55f, .075f), .1f);
+        _minimapButton.SetPixelDimensions(128, 128);
+        _minimapButton.AddListener(this);
+        _minimapButton.transform.parent = _buttonContainer.transform;
 
         _calendarButton = ButtonUIElement.CreateButton("UITextures/PausePanel/CalendarButton_Up", "UITextures/PausePanel/CalendarButton_Down");
         _calendarButton.SetRelativeScreenPosition(new Vector2(.45f, .075f), .1f);
@@ -143,11 +143,11 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
         _calendarButton.AddListener(this);
         _calendarButton.transform.parent = _buttonContainer.transform;
 
-        _openFeintButton = ButtonUIElement.CreateButton("UITextures/PausePanel/SoundOnButton_Up", "UITextures/PausePanel/SoundOnButton_Down");
-        _openFeintButton.SetRelativeScreenPosition(new Vector2(.65f, .075f), .1f);
-        _openFeintButton.SetPixelDimensions(128, 128);
-        _openFeintButton.AddListener(this);
-        _openFeintButton.transform.parent = _buttonContainer.transform;
+        _soundButton = ButtonUIElement.CreateButton("UITextures/PausePanel/SoundOnButton_Up", "UITextures/PausePanel/SoundOnButton_Down");
+        _soundButton.SetRelativeScreenPosition(new Vector2(.65f, .075f), .1f);
+        _soundButton.SetPixelDimensions(128, 128);
+        _soundButton.AddListener(this);
+        _soundButton.transform.parent = _buttonContainer.transform;
 
         _socialButton = ButtonUIElement.CreateButton("UITextures/PausePanel/SocialButton_Up", "UITextures/PausePanel/SocialButton_Down");
         _socialButton.SetRelativeScreenPosition(new Vector2(.35f, .075f), .1f);
@@ -166,15 +166,15 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
             _moreGamesButton.transform.parent = _buttonContainer.transform;
         }
 
-        _mapButton = ButtonUIElement.CreateButton("UITextures/PausePanel/ExitButton_Up", "UITextures/PausePanel/ExitButton_Down");
-        _mapButton.SetRelativeScreenPosition(new Vector2(.85f, .075f), .1f);
+        _exitButton = ButtonUIElement.CreateButton("UITextures/PausePanel/ExitButton_Up", "UITextures/PausePanel/ExitButton_Down");
+        _exitButton.SetRelativeScreenPosition(new Vector2(.85f, .075f), .1f);
         if (CrystalBuyer.isAmazon)
         {
-            _mapButton.SetRelativeScreenPosition(new Vector2(.75f, .075f), .1f);
+            _exitButton.SetRelativeScreenPosition(new Vector2(.75f, .075f), .1f);
         }
-        _mapButton.SetPixelDimensions(128, 128);
-        _mapButton.AddListener(this);
-        _mapButton.transform.parent = _buttonContainer.transform;
+        _exitButton.SetPixelDimensions(128, 128);
+        _exitButton.AddListener(this);
+        _exitButton.transform.parent = _buttonContainer.transform;
 
         // These panes live outside the root until they are parented below, so they are marked
         // separately to survive scene loads.
@@ -198,10 +198,10 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
         partyMembers.SetRelativeScreenPosition(new Vector2(-.65f, .83f), 1.9f);
         partyMembers.transform.parent = _partyPane.transform;
         //add important stuff
-        UI3DIcon partyPaneExtraInfoYey = UI3DIcon.Create3DIcon("UITextures/SummaryPanel/XPSummary");
-        partyPaneExtraInfoYey.SetPixelDimensions(168, 168);
-        partyPaneExtraInfoYey.SetRelativeScreenPosition(new Vector2(-.4f, .77f), 1.9f);
-        partyPaneExtraInfoYey.transform.parent = _partyPane.transform;
+        UI3DIcon xpBonusIcon = UI3DIcon.Create3DIcon("UITextures/SummaryPanel/XPSummary");
+        xpBonusIcon.SetPixelDimensions(168, 168);
+        xpBonusIcon.SetRelativeScreenPosition(new Vector2(-.4f, .77f), 1.9f);
+        xpBonusIcon.transform.parent = _partyPane.transform;
 
         _xpBonus = UITextElement.CreateText("+0", "GRF", 42, -1);
         _xpBonus.SetRelativeScreenPosition(new Vector2(-.35f, .77f), 1.9f);
@@ -482,10 +482,10 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
                     // button is enabled when entering maze mode or while the stored mode is maze.
                     if (_previousState == GameStateManager.GameState.mazeMode || nextState == GameStateManager.GameState.mazeMode)
                     {
-                        _boastingsButton.SetButtonEnabled(true);
+                        _minimapButton.SetButtonEnabled(true);
                     }
                     else
-                        _boastingsButton.SetButtonEnabled(false);
+                        _minimapButton.SetButtonEnabled(false);
 
                     // Maze mode is stored after the button check.
                     if (nextState == GameStateManager.GameState.mazeMode)
@@ -625,17 +625,17 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
                     {
                         // The sound toggle returns early, so it never closes the side panes or
                         // replaces the open sub-panel.
-                        if (e.GetSource() == _openFeintButton)
+                        if (e.GetSource() == _soundButton)
                         {
                             if (GameStateManager.GetInstance().isMuted)
                             {
                                 GameStateManager.GetInstance().isMuted = false;
-                                _openFeintButton.ResetTextures("UITextures/PausePanel/SoundOnButton_Up", "UITextures/PausePanel/SoundOnButton_Down");
+                                _soundButton.ResetTextures("UITextures/PausePanel/SoundOnButton_Up", "UITextures/PausePanel/SoundOnButton_Down");
                             }
                             else
                             {
                                 GameStateManager.GetInstance().isMuted = true;
-                                _openFeintButton.ResetTextures("UITextures/PausePanel/SoundOffButton_Up", "UITextures/PausePanel/SoundOffButton_Down");
+                                _soundButton.ResetTextures("UITextures/PausePanel/SoundOffButton_Up", "UITextures/PausePanel/SoundOffButton_Down");
                             }
                             return true;
                         }
@@ -677,7 +677,7 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
                         // The cast assumes every remaining source is a row button. Other sources
                         // reaching this branch fail the cast.
                         _lastButtonPressed = (ButtonUIElement)e.GetSource();
-                        if (e.GetSource() == _mapButton)
+                        if (e.GetSource() == _exitButton)
                         {
                             _activePane = LaunchReturnMenu();
                         }
@@ -696,7 +696,7 @@ public class HomePanel : UIContainer, IGameStateHandler, IUIHandler
                             }
                             _activePane = custMenu.GetComponent<CustomizationMenu>();
                         }
-                        else if (e.GetSource() == _boastingsButton)
+                        else if (e.GetSource() == _minimapButton)
                         {
                             MinimapController mpc = MinimapController.CreateInstance();
                             _activePane = mpc.GetUIContainer();

@@ -288,10 +288,10 @@ public class LandmarkPanel : UIContainer, IGestureHandler, IUIHandler {
 				
 				// Enterable mazes store a MazeInfo as the current maze and open the boastings
 				// panel; locked ones explain the lock.
-				bool ce = level.CanEnterMaze(_landmark);
+				bool canEnter = level.CanEnterMaze(_landmark);
 				bool isLast = (level == _lastLevel);
 
-				if ( ce )
+				if ( canEnter )
 				{
 					var info = ScriptableObject.CreateInstance<MazeInfo>();
 					info.Initialize(_region._regionName, _landmark._landmarkName, level._mazeName, level.HasBeenPlayed(), level.WasPlatinumReceived(), level.GetNonFarmablesAcquired(), level._boastings, level._mazeLevel, level._mazeGoldBudget, isLast);

@@ -27,12 +27,12 @@ public class LightEmitter : InteractableObject
 			_lightPoints = new List<Vector3>();
 			_lightPoints.Add(new Vector3(transform.position.x, 1.5f, transform.position.z));
 			Transform lightStart = transform;
-			bool heading = true;
+			bool alongForward = true;
 			bool sensorHit = false;
 			while(active)
 			{
 				Ray ourRay;
-				if(heading)
+				if(alongForward)
 				{
 					ourRay = new Ray(new Vector3(lightStart.position.x, 1, lightStart.position.z), lightStart.forward); 
 				}
@@ -77,7 +77,7 @@ public class LightEmitter : InteractableObject
 						newRayPos = new Vector3(newRayPos.x, 1.5f, newRayPos.z);
 						_lightPoints.Add(new Vector3(hit.transform.position.x, 1.5f, hit.transform.position.z));
 						lightStart = hit.collider.transform;
-						heading = false;
+						alongForward = false;
 					}
 					else if(ray == hit.transform.right)
 					{
@@ -85,7 +85,7 @@ public class LightEmitter : InteractableObject
 						newRayPos = new Vector3(newRayPos.x, 1.5f, newRayPos.z);
 						_lightPoints.Add(new Vector3(hit.transform.position.x, 1.5f, hit.transform.position.z));
 						lightStart = hit.collider.transform;
-						heading = true;
+						alongForward = true;
 					}
 					else
 					{

@@ -179,25 +179,25 @@ public class LockedDoor : InteractableObject
 		
 		Destroy(lockedIcon);
         
-        BoxCollider boxCollider1 = null;
-        BoxCollider boxCollider = null;
+        BoxCollider rootCollider = null;
+        BoxCollider doorCollider = null;
         Transform animTransform = null;
         // If the animation lives in a "door_anim" child, its collider is the one to disable. The
         // root's own collider is disabled as well.
         if ((animTransform = transform.FindChild("door_anim")) != null)
         {
             //animation was separated off into a separate object
-            boxCollider = animTransform.GetComponent<BoxCollider>();
+            doorCollider = animTransform.GetComponent<BoxCollider>();
         }
         else
         {
-            boxCollider = GetComponentInChildren<BoxCollider>();
+            doorCollider = GetComponentInChildren<BoxCollider>();
         }
-        boxCollider1 = GetComponent<BoxCollider>();
-        if (boxCollider1)
-            boxCollider1.enabled = false;
-        if (boxCollider) 
-			boxCollider.enabled = false;
+        rootCollider = GetComponent<BoxCollider>();
+        if (rootCollider)
+            rootCollider.enabled = false;
+        if (doorCollider) 
+			doorCollider.enabled = false;
 		
 		if(isOpen)
 		{

@@ -620,8 +620,8 @@ public class MapSystem : MapEventSubject, ICharacterHandler, IInputHandler, IMap
 	public void SaveRegion()
 	{
 		Debug.Log("Saving region: " + _region.gameObject.name);
-		RegionSaver loader = ScriptableObject.CreateInstance<RegionSaver>();
-		loader.SaveObject(_region.gameObject);
+		RegionSaver saver = ScriptableObject.CreateInstance<RegionSaver>();
+		saver.SaveObject(_region.gameObject);
 	}
 
 	/// <summary>

@@ -56,10 +56,10 @@ public class MazeInfo : ScriptableObject
     /// Update the information for this maze based on the completion data
     /// </summary>
     /// <param name="mazeInfo">Info packet from maze completion</param>
-    public void SetMazeInfo(MazeCompletionInfo mazeInfo)
+    public void SetMazeInfo(MazeCompletionInfo completionInfo)
     {
         // A null packet leaves both the state and the save untouched.
-        if (null == mazeInfo)
+        if (null == completionInfo)
         {
             Debug.LogWarning("Got a null maze info");
             return;
@@ -68,7 +68,7 @@ public class MazeInfo : ScriptableObject
         // The old flag is kept so completeDungeon fires only on the first change to played. A
         // packet with _beenPlayed false never clears the flag.
         bool played = hasBeenPlayed;
-        if (mazeInfo._beenPlayed)
+        if (completionInfo._beenPlayed)
         {
             hasBeenPlayed = true;
         }
@@ -79,7 +79,7 @@ public class MazeInfo : ScriptableObject
         }
 
 
-        if (mazeInfo._platinumAcquired)
+        if (completionInfo._platinumAcquired)
         {
             // The platinum star is counted once, and platinumReceived is never reset here.
             if (false == platinumReceived)
@@ -90,7 +90,7 @@ public class MazeInfo : ScriptableObject
         }
 
         // Finds accumulate across runs; for example, 2 saved plus 3 found in this run gives 5.
-        nonFarmsFound += mazeInfo._nonFarmablesFounds;
+        nonFarmsFound += completionInfo._nonFarmablesFounds;
 
         SaveMazeInfo();
     }

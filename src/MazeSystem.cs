@@ -208,9 +208,9 @@ public class MazeSystem : MazeEventSubject, ICharacterHandler
 			{
 			case CharacterEventType.HealthChanged:
 				{
-					float prevHealth = (float)e.GetObject ();
+					float newHealth = (float)e.GetObject ();
 					CharacterData cd = (CharacterData)e.GetSource ();
-					if (prevHealth <= 0 && GameStateManager.GetInstance ().GetGameState () == GameStateManager.GameState.mazeMode) {
+					if (newHealth <= 0 && GameStateManager.GetInstance ().GetGameState () == GameStateManager.GameState.mazeMode) {
 						LoseMaze();						
 					}
 
@@ -218,8 +218,8 @@ public class MazeSystem : MazeEventSubject, ICharacterHandler
 				return true;
 				
 			case CharacterEventType.XPChanged:
-				int prevXP = (int)e.GetTarget ();
-				xpGained += prevXP;
+				int xpGain = (int)e.GetTarget ();
+				xpGained += xpGain;
 				
 				return true;
 			case CharacterEventType.ItemQtyChanged:

@@ -28,8 +28,8 @@ public class MobileCombatInputScript : MonoBehaviour {
             }
             else if (t.phase == TouchPhase.Moved)
             {
-                Vector2 touchPosition = t.deltaPosition;
-                print("Mobile: " + touchPosition.x + " , " + touchPosition.y);
+                Vector2 touchDelta = t.deltaPosition;
+                print("Mobile: " + touchDelta.x + " , " + touchDelta.y);
             }
         }
 	

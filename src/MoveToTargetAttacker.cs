@@ -9,7 +9,7 @@ public class MoveToTargetAttacker : ISwarmAttack
 	public float _arrivalTime;
 	public float _moveSpeed;
 	
-	private Vector3 _moveDirection;
+	private Vector3 _velocity;
 	private bool _isAttacking;
 	
 	public Vector3 _desiredRotation;
@@ -44,22 +44,22 @@ public class MoveToTargetAttacker : ISwarmAttack
 		{
 			// The velocity is fixed on the first attack frame, so a target that moves later is not
 			// followed.
-			_moveDirection = _targetPosition - gameObject.transform.position;
+			_velocity = _targetPosition - gameObject.transform.position;
 			if(_arrivalTime != 0)
 			{
 				// With an arrival time, speed scales with distance; a gap of 6 units and a time of
 				// 2 gives 3 units per second. With a time of 0, speed is the fixed _moveSpeed.
-				_moveDirection /= _arrivalTime;
+				_velocity /= _arrivalTime;
 			}
 			else
 			{
-				_moveDirection.Normalize();
-				_moveDirection *= _moveSpeed;
+				_velocity.Normalize();
+				_velocity *= _moveSpeed;
 			}
 			_isAttacking = true;
 		}
 
-		gameObject.transform.position += (_moveDirection * Time.deltaTime);
+		gameObject.transform.position += (_velocity * Time.deltaTime);
 	}
 	
 }

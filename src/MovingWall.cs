@@ -44,22 +44,22 @@ public class MovingWall : InteractableObject {
 			Vector3 dir = (_player.transform.position - this.transform.position).normalized;
 			// Forward is rounded to an axis; at about 45 degrees no branch matches and nothing is
 			// pushed.
-			Vector3 dir2 = new Vector3(Mathf.RoundToInt(this.transform.forward.x), 0, Mathf.RoundToInt( this.transform.forward.z));
+			Vector3 wallAxis = new Vector3(Mathf.RoundToInt(this.transform.forward.x), 0, Mathf.RoundToInt( this.transform.forward.z));
 			
 			bool moved = false;	
-			if(dir2 == Vector3.right && dir.x > 0) {
+			if(wallAxis == Vector3.right && dir.x > 0) {
 				_player.externalForce += this._wallPhysics.velocity;
 				moved = true;
 			}
-			else if( dir2 == -Vector3.right && dir.x <0) {
+			else if( wallAxis == -Vector3.right && dir.x <0) {
 				_player.externalForce += this._wallPhysics.velocity;
 				moved = true;
 			}
-			else if ( dir2 == Vector3.forward && dir.z > 0) {
+			else if ( wallAxis == Vector3.forward && dir.z > 0) {
 				_player.externalForce += this._wallPhysics.velocity;
 				moved = true;
 			}
-			else if ( dir2 == -Vector3.forward && dir.z < 0) {
+			else if ( wallAxis == -Vector3.forward && dir.z < 0) {
 				_player.externalForce += this._wallPhysics.velocity;
 				moved = true;
 			}
@@ -73,16 +73,16 @@ public class MovingWall : InteractableObject {
 				
 				// A target behind the pushed player is moved to just ahead of them, so they don't
 				// walk back into the wall.
-				if( dir2 == Vector3.right && sourcePlayerTarget.x < 0) {
+				if( wallAxis == Vector3.right && sourcePlayerTarget.x < 0) {
 					_player.targetLocation = new Vector3(_player.transform.position.x + playerMovement, 0, _player.targetLocation.z);
 				}
-				else if( dir2 == -Vector3.right && sourcePlayerTarget.x > 0) {
+				else if( wallAxis == -Vector3.right && sourcePlayerTarget.x > 0) {
 					_player.targetLocation = new Vector3(_player.transform.position.x - playerMovement, 0, _player.targetLocation.z);
 				}
-				else if ( dir2 == Vector3.forward && sourcePlayerTarget.z < 0) {
+				else if ( wallAxis == Vector3.forward && sourcePlayerTarget.z < 0) {
 					_player.targetLocation = new Vector3(_player.targetLocation.x, 0, _player.transform.position.z + playerMovement);
 				}
-				else if ( dir2 == -Vector3.forward && sourcePlayerTarget.z > 0) {
+				else if ( wallAxis == -Vector3.forward && sourcePlayerTarget.z > 0) {
 					_player.targetLocation = new Vector3(_player.targetLocation.x, 0, _player.transform.position.z - playerMovement);
 				}
 				

@@ -419,33 +419,33 @@ public class NewMazeSummaryPanel : UIContainer, IUIHandler {
             // Stages 2 to 4 judge boastings 0 to 2; addBoasting derives its slot from
             // _currentStage, so each must run before the increment.
             case 2:
-                List<Boasting> test = BoastingManager.GetInstance().GetBoastings();
+                List<Boasting> boastingsForStar1 = BoastingManager.GetInstance().GetBoastings();
                 
-                if(test.Count > 0)
+                if(boastingsForStar1.Count > 0)
                 {
-                    addBoasting(test[0], _star1);
+                    addBoasting(boastingsForStar1[0], _star1);
                 }
                 
                 _currentStage++;
                 break;
             
             case 3:
-                List<Boasting> test2 = BoastingManager.GetInstance().GetBoastings();
+                List<Boasting> boastingsForStar2 = BoastingManager.GetInstance().GetBoastings();
                 
-                if(test2.Count > 1)
+                if(boastingsForStar2.Count > 1)
                 {
-                    addBoasting(test2[1], _star2);
+                    addBoasting(boastingsForStar2[1], _star2);
                 }
                 
                 _currentStage++;
                 break;
             
             case 4:
-                List<Boasting> test3 = BoastingManager.GetInstance().GetBoastings();
+                List<Boasting> boastingsForStar3 = BoastingManager.GetInstance().GetBoastings();
                 
-                if(test3.Count > 2)
+                if(boastingsForStar3.Count > 2)
                 {
-                    addBoasting(test3[2], _star3);
+                    addBoasting(boastingsForStar3[2], _star3);
                 }
                  
                 _currentStage++;
@@ -565,14 +565,14 @@ public class NewMazeSummaryPanel : UIContainer, IUIHandler {
                 
                 
             case 2:
-                List<Boasting> test = BoastingManager.GetInstance().GetBoastings();
+                List<Boasting> boastingsForStar1 = BoastingManager.GetInstance().GetBoastings();
                 
-                if(test.Count > 0)
+                if(boastingsForStar1.Count > 0)
                 {
                     // Passing false suppresses the flash effect. Red and green results still set
                     // stars and rewards; the roll lists set here are not animated once
                     // _calculating is false.
-                    addBoasting(test[0], _star1, false);
+                    addBoasting(boastingsForStar1[0], _star1, false);
                 }
                 
                  _currentStage++;
@@ -580,22 +580,22 @@ public class NewMazeSummaryPanel : UIContainer, IUIHandler {
                 break;
             
             case 3:
-                List<Boasting> test2 = BoastingManager.GetInstance().GetBoastings();
+                List<Boasting> boastingsForStar2 = BoastingManager.GetInstance().GetBoastings();
                 
-                if(test2.Count > 1)
+                if(boastingsForStar2.Count > 1)
                 {
-                    addBoasting(test2[1], _star2, false);
+                    addBoasting(boastingsForStar2[1], _star2, false);
                 }
                   _currentStage++;
                 quickFinish();
                 break;
             
             case 4:
-                List<Boasting> test3 = BoastingManager.GetInstance().GetBoastings();
+                List<Boasting> boastingsForStar3 = BoastingManager.GetInstance().GetBoastings();
                 
-                if(test3.Count > 2)
+                if(boastingsForStar3.Count > 2)
                 {
-                    addBoasting(test3[2], _star3, false);
+                    addBoasting(boastingsForStar3[2], _star3, false);
                 }
                  _currentStage++;
                 quickFinish();

@@ -23,8 +23,8 @@ public class NotificationPanel : UIContainer, IUIHandler
     #region Factory Method
     public static NotificationPanel CreateNotificationPanel()
     {
-        GameObject newPrefab = Object.Instantiate(AssetLoader.Load("UI/NotificationPanel", typeof(GameObject))) as GameObject;
-        NotificationPanel panel = newPrefab.GetComponent<NotificationPanel>();
+        GameObject panelObject = Object.Instantiate(AssetLoader.Load("UI/NotificationPanel", typeof(GameObject))) as GameObject;
+        NotificationPanel panel = panelObject.GetComponent<NotificationPanel>();
         panel.Initialize();
 
         return panel;

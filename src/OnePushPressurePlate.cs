@@ -134,10 +134,10 @@ public class OnePushPressurePlate : InteractableObject
         // calculate distance between player and light switch
         Vector3 playerPos = player.transform.position;
         Vector3 switchPos = gameObject.transform.position;
-        float input = (playerPos - switchPos).magnitude;
+        float distance = (playerPos - switchPos).magnitude;
         // Yellow when the player is more than 5 units away, green otherwise; returning false means
         // the touch never triggers the plate.
-        if (input > 5.0f)
+        if (distance > 5.0f)
         {
             highlight(Color.yellow);
         }

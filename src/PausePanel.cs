@@ -17,8 +17,8 @@ public class PausePanel : UIContainer
     #region Factory Method
     public static PausePanel CreatePausePanel()
     {
-        GameObject newPrefab = Object.Instantiate(AssetLoader.Load("UI/PausePanel", typeof(GameObject))) as GameObject;
-        PausePanel panel = newPrefab.GetComponent<PausePanel>();
+        GameObject panelObject = Object.Instantiate(AssetLoader.Load("UI/PausePanel", typeof(GameObject))) as GameObject;
+        PausePanel panel = panelObject.GetComponent<PausePanel>();
         panel.Initialize();
         return panel;
     }

@@ -15,8 +15,8 @@ public class PlayerCombatController : CharacterCombatController
 		transform.eulerAngles = new Vector3(0, 180, 0);
 		transform.position = new Vector3(0, 0, 5);
 		
-		GameObject cameraPrefab = (GameObject) Instantiate(AssetLoader.Load("Cameras/CombatCamera", typeof(GameObject)));
-		_combatCamera = cameraPrefab.GetComponent<Camera>();
+		GameObject cameraObject = (GameObject) Instantiate(AssetLoader.Load("Cameras/CombatCamera", typeof(GameObject)));
+		_combatCamera = cameraObject.GetComponent<Camera>();
 		_combatCamera.rect = UICamera.GetInstance().GetCameraRectangle();
 		
 		_cameraRig = transform.Find("cameraModel");

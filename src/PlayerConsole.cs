@@ -27,8 +27,8 @@ public class PlayerConsole : UIContainer, IUIHandler
     #region Factory Method
     public static PlayerConsole CreateInstance()
     {
-        GameObject newPrefab = Object.Instantiate(AssetLoader.Load("UI/PlayerConsole", typeof(GameObject))) as GameObject;
-        PlayerConsole playerConsole = newPrefab.GetComponent<PlayerConsole>();
+        GameObject consoleObject = Object.Instantiate(AssetLoader.Load("UI/PlayerConsole", typeof(GameObject))) as GameObject;
+        PlayerConsole playerConsole = consoleObject.GetComponent<PlayerConsole>();
         playerConsole.Initialize();
 
         return playerConsole;

@@ -4,7 +4,7 @@ using UnityEngine;
 public class PlayerPanel : UIContainer, ICharacterHandler, IGameStateHandler, IUIHandler {
     private static PlayerPanel _instance;
 
-    private GUICharacter _playerData;
+    private GUICharacter _guiCharacter;
 
     private UI3DIcon _healthBackground;
     private MaskedTexture _healthTexture;
@@ -66,7 +66,7 @@ public class PlayerPanel : UIContainer, ICharacterHandler, IGameStateHandler, IU
         return _avatarImage;
     }
     private void SetupUI() {
-        _playerData = ScriptableObject.CreateInstance<GUICharacter>();
+        _guiCharacter = ScriptableObject.CreateInstance<GUICharacter>();
         FillGUICharacter(GameManager.GetCurrentPlayer());
 
         _healthBackground = UI3DIcon.Create3DIcon("UITextures/HUD/Player/PlayerHealth_bg");
@@ -164,37 +164,37 @@ public class PlayerPanel : UIContainer, ICharacterHandler, IGameStateHandler, IU
 
     private void FillGUICharacter(PlayerData realChar) {
 
-        _playerData.characterName = realChar._characterName;
-        _playerData.characterIcon = realChar._characterIcon;
-        _playerData.healthLevel = realChar.GetHealthPercentage();
-        _playerData.level = realChar.GetLevel();
-        _playerData.experiencePoints = realChar.GetXPpercentage();
-        _playerData.combatLevel = realChar.GetLevel();
-        _playerData.potions = realChar.GetItemCount(ItemType.Potion);
+        _guiCharacter.characterName = realChar._characterName;
+        _guiCharacter.characterIcon = realChar._characterIcon;
+        _guiCharacter.healthLevel = realChar.GetHealthPercentage();
+        _guiCharacter.level = realChar.GetLevel();
+        _guiCharacter.experiencePoints = realChar.GetXPpercentage();
+        _guiCharacter.combatLevel = realChar.GetLevel();
+        _guiCharacter.potions = realChar.GetItemCount(ItemType.Potion);
         // The potion button appears only with at least one potion, health below full and the panel
         // showing; Setup hides it again right after this runs, so DoShow and the events decide
         // later.
         if(realChar.GetItemCount(ItemType.Potion) > 0 &&
-            _playerData.healthLevel < 1 && IsShowing()) {
+            _guiCharacter.healthLevel < 1 && IsShowing()) {
             _potionButton.Show();
         }
 
     }
 
     private void UpdateCharacter(PlayerData character) {
-        float oldHealth = _playerData.healthLevel;
-        _playerData.healthLevel = character.GetHealthPercentage();
+        float oldHealth = _guiCharacter.healthLevel;
+        _guiCharacter.healthLevel = character.GetHealthPercentage();
 
         // Only a drop in health spawns the loss effect. It is placed at the filled edge of the
         // bar: with the bar centred at x 0.175, a width of 0.2 and health 0.5, the edge is at
         // 0.175 - 0.1 + 0.1 = 0.175.
-        if (oldHealth > _playerData.healthLevel) {
+        if (oldHealth > _guiCharacter.healthLevel) {
             Vector2 dim = _healthBackground.GetRelativeScreenDimensions();
             Vector2 pos = _healthBackground.GetRelativeScreenPosition();
             // This moves from the centre of the background to its left edge, then across by the
             // health fraction, which gives the current end of the fill.
             pos.x -= dim.x * 0.5f;
-            pos.x += dim.x * _playerData.healthLevel;
+            pos.x += dim.x * _guiCharacter.healthLevel;
             Vector3 newPos = UICamera.GetInstance().ConvertRelativeToWorldPosition(pos, 0.005f);
             Object.Instantiate(AssetLoader.Load("Effects/hp_loss_UI", typeof(GameObject)), newPos, Quaternion.identity);
         }
@@ -202,7 +202,7 @@ public class PlayerPanel : UIContainer, ICharacterHandler, IGameStateHandler, IU
         // While the level-up timer is running, XP changes are not shown, so the bar stays at the
         // zero set by the level-up event until Update refreshes it.
         if(_currentTime <= 0f)
-            _playerData.experiencePoints = character.GetXPpercentage();
+            _guiCharacter.experiencePoints = character.GetXPpercentage();
         
         if(character.GetHealthPercentage() >= 1) {
             _potionButton.Hide();
@@ -214,14 +214,14 @@ public class PlayerPanel : UIContainer, ICharacterHandler, IGameStateHandler, IU
     }
 
     private void UpdateUI() {
-        _healthTexture.SetCurrentSize(_playerData.healthLevel);
-        _experienceTexture.SetCurrentSize(_playerData.experiencePoints);
-        _potionText.SetText("" + _playerData.potions);
-        _playerLevel.SetText("" + _playerData.level);
+        _healthTexture.SetCurrentSize(_guiCharacter.healthLevel);
+        _experienceTexture.SetCurrentSize(_guiCharacter.experiencePoints);
+        _potionText.SetText("" + _guiCharacter.potions);
+        _playerLevel.SetText("" + _guiCharacter.level);
     }
 
     protected override void DoShow() {
-        if(_playerData.potions > 0 && _playerData.healthLevel < 1) {
+        if(_guiCharacter.potions > 0 && _guiCharacter.healthLevel < 1) {
             _potionButton.Show();
         } else {
             _potionButton.Hide();
@@ -236,14 +236,14 @@ public class PlayerPanel : UIContainer, ICharacterHandler, IGameStateHandler, IU
             // This runs once per level-up: the timer is only restarted by another LevelChangedByXP
             // event, so a second level-up within the delay restarts the wait.
             if(_currentTime <= 0f) {
-                _playerData.level = GameManager.GetCurrentPlayer().GetLevel();
+                _guiCharacter.level = GameManager.GetCurrentPlayer().GetLevel();
                 Destroy(_levelUpFlash);
                 // The effects are spawned on a later frame only in maze or region mode; in any
                 // other state the flag stays set and they play on the first frame back in one of
                 // those modes.
                 _leveledUp = true;
                 Debug.Log("Updating player level from timer");
-                _playerData.experiencePoints = GameManager.GetCurrentPlayer().GetXPpercentage();
+                _guiCharacter.experiencePoints = GameManager.GetCurrentPlayer().GetXPpercentage();
                 UpdateUI();
             }
         }
@@ -292,7 +292,7 @@ public class PlayerPanel : UIContainer, ICharacterHandler, IGameStateHandler, IU
                 _levelUpFlash = Instantiate(
                     AssetLoader.Load("Textures/UITextures/HUD/Player/XPBarFlashEffect", typeof(GameObject))) as GameObject;
                 _levelUpFlash.transform.position = _experienceBackground.transform.position;
-                _playerData.experiencePoints = 0f;
+                _guiCharacter.experiencePoints = 0f;
                 return true;
 
             case CharacterEventType.IconChanged:
@@ -301,7 +301,7 @@ public class PlayerPanel : UIContainer, ICharacterHandler, IGameStateHandler, IU
                 ItemType type = (ItemType)((int)e.GetObject());
                 if(type == ItemType.Potion) {
                     CharacterData data = (CharacterData)e.GetSource();
-                    _playerData.potions = data.GetItemCount(type);
+                    _guiCharacter.potions = data.GetItemCount(type);
                     if(IsShowing()) {
                         UpdateUI();
                         // The button is re-evaluated only while showing; DoShow repeats the same
@@ -345,7 +345,7 @@ public class PlayerPanel : UIContainer, ICharacterHandler, IGameStateHandler, IU
                     pos.x -= dim.x * 0.5f;
                     // The UI particles use the same edge position as the loss effect, based on the
                     // health value before the potion takes effect.
-                    pos.x += dim.x * _playerData.healthLevel;
+                    pos.x += dim.x * _guiCharacter.healthLevel;
                     particlesUI.gameObject.transform.position = UICamera.GetInstance().ConvertRelativeToWorldPosition(pos, 0.005f);
                     _potionButton.Hide();
                 } else if(e.GetSource() == _potionTexture &&GameStateManager.GetInstance().GetGameState()!=GameStateManager.GameState.combatMode) {

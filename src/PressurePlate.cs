@@ -171,8 +171,8 @@ public class PressurePlate : InteractableObject
         // calculate distance between player and light switch
         Vector3 playerPos = player.transform.position;
         Vector3 switchPos = gameObject.transform.position;
-        float input = (playerPos - switchPos).magnitude;
-        if (input > 5.0f)
+        float distance = (playerPos - switchPos).magnitude;
+        if (distance > 5.0f)
         {
             highlight(Color.yellow);
         }

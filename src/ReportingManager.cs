@@ -24,9 +24,9 @@ public class FlurryFacade : MonoBehaviour
         {
             return _instance;
         }
-        GameObject obj2 = new GameObject("Flurry Facade");
-        UnityEngine.Object.DontDestroyOnLoad(obj2);
-        _instance = obj2.AddComponent<FlurryFacade>();
+        GameObject facadeObject = new GameObject("Flurry Facade");
+        UnityEngine.Object.DontDestroyOnLoad(facadeObject);
+        _instance = facadeObject.AddComponent<FlurryFacade>();
         _instance.Initilize();
         return _instance;
     }
@@ -181,10 +181,10 @@ public class ReportingManager : MonoBehaviour
 		hashtable.Add("price", this.createCurrencyField(purchaseType, price));
 		hashtable.Add("fullPrice", this.createCurrencyField(purchaseType, fullPrice));
 		hashtable.Add("time", this.getTimeInMilliseconds());
-		Hashtable hashtable2 = this.createBaseMessageData();
+		Hashtable baseData = this.createBaseMessageData();
 		// Base fields are added after the item fields. Hashtable.Add throws on a duplicate key, so
 		// none of these keys may also appear in the base data.
-		foreach (DictionaryEntry dictionaryEntry in hashtable2)
+		foreach (DictionaryEntry dictionaryEntry in baseData)
 		{
 			hashtable.Add(dictionaryEntry.Key, dictionaryEntry.Value);
 		}

@@ -124,9 +124,9 @@ public class ScriptedCamera : ScriptedObject
     //Setup and Instantiate the CameraTargets.
     List<CameraTarget> targets = new List<CameraTarget>();
 
-    CameraTarget[] tempCharacterTargets = gameObject.GetComponentsInChildren<CameraTarget>();
+    CameraTarget[] cameraTargets = gameObject.GetComponentsInChildren<CameraTarget>();
 
-    foreach (CameraTarget target in tempCharacterTargets)
+    foreach (CameraTarget target in cameraTargets)
     {
       // A tagged target overrides any look-at assigned in the scene; FindGameObjectWithTag returns
       // null for an unmatched tag, so the next line then throws.

@@ -24,7 +24,7 @@ public abstract class InputWrapper : InputEventSubject
 //for single touch platforms only, this is the fall back if one cannot be determined
 public class SingleInputWrapperScript : InputWrapper
 {
-	Vector2 lastClickPosition;
+	Vector2 lastPointerPosition;
 	bool mouseBeingHeld;
 	bool didMove;
 	float _timeHeld;
@@ -47,9 +47,9 @@ public class SingleInputWrapperScript : InputWrapper
 				didMove = false;
 				_timeHeld = 0;
 				//store where we were clicked
-				lastClickPosition = new Vector2(Input.mousePosition.x,Input.mousePosition.y);
+				lastPointerPosition = new Vector2(Input.mousePosition.x,Input.mousePosition.y);
 				GameInputEvent e = InputManager.GetInstance().GetNextInputEvent();
-				e.Init(BasicInputEventType.TouchDownEvent,lastClickPosition,new Vector2(),0);
+				e.Init(BasicInputEventType.TouchDownEvent,lastPointerPosition,new Vector2(),0);
 				NotifyListeners(e, true);
 			}
 			// A press frame sends only TouchDownEvent, so hold time starts counting on the next
@@ -88,7 +88,7 @@ public class SingleInputWrapperScript : InputWrapper
 		{
 			//calculate the difference between where the first click is and where
 			//the mouse currently is
-			Vector2 changeInPosition = lastClickPosition - currentPos;
+			Vector2 changeInPosition = lastPointerPosition - currentPos;
 			GameInputEvent e = InputManager.GetInstance().GetNextInputEvent();
 			e.Init(BasicInputEventType.DragEvent,currentPos,changeInPosition,0);
 			NotifyListeners(e, true);
@@ -103,9 +103,9 @@ public class SingleInputWrapperScript : InputWrapper
 
 			// The reference point follows the mouse, so each drag delta covers only the last
 			// frame's movement.
-			if(lastClickPosition != currentPos)
+			if(lastPointerPosition != currentPos)
 			{
-				lastClickPosition = currentPos;
+				lastPointerPosition = currentPos;
 				didMove = true;
 			}
 		}//end if we still hold down

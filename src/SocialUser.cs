@@ -433,19 +433,19 @@ public class SocialUser : SocialUserEventSubject {
 	/// </summary>
 	/// <returns>A list of users in specified location.</returns>
 	public List<SocialUser> GetFriendsIn (string region, string landmark, string level) {
-		List<SocialUser> inLocVars = new List<SocialUser>();
+		List<SocialUser> friendsInLocation = new List<SocialUser>();
 		
 		foreach (SocialUser user in _friends) {
 			if (user.GetStatData()._lastRegion == region || region == null) {
 				if (user.GetStatData()._lastLandmark == landmark || landmark == null) {
 					if (user.GetStatData()._lastMaze == level || level == null) {
-						inLocVars.Add(user);
+						friendsInLocation.Add(user);
 					}
 				}
 			}
 		}
 		
-		return inLocVars;
+		return friendsInLocation;
 	}
 	#endregion
 }

@@ -21,13 +21,13 @@ public class SwarmHotspotShape : IHotspotShape
             Debug.LogError("Trying to create swarm hotspots for a non-swarm enemy");
         }
 
-        bool finalWave = false;
+        bool createCritical = false;
         // Difficulty 3 and above asks the swarm controller to release its final wave.
         if(specs.difficulty >= 3)
         {
-            finalWave = true;
+            createCritical = true;
         }
-        _swarmObjects = swarmController.ReleaseNextWave(finalWave);
+        _swarmObjects = swarmController.ReleaseNextWave(createCritical);
 
         _hotspotContainer = gameObject.AddComponent<HotspotContainer>();
         // Setup is passed false here, unlike the shapes that hand over a complete list, because

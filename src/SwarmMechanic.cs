@@ -224,10 +224,10 @@ public class SwarmMechanic : CombatMechanic, ICombatHandler
 			victim = _enemy;
 		}
 		
-		IHotspotShape shapeShifter = attackInformation._currentAttack.gameObject.GetComponent<IHotspotShape>();
+		IHotspotShape hotspotShape = attackInformation._currentAttack.gameObject.GetComponent<IHotspotShape>();
 		// The shape is always built with the player and the swarm, whoever attacks; victim only
 		// changes who the action targets.
-		attackInformation._hotspotContainer = shapeShifter.ExtractHotspotShape(_player, _enemy, shapeSpecs);
+		attackInformation._hotspotContainer = hotspotShape.ExtractHotspotShape(_player, _enemy, shapeSpecs);
 		attackInformation._hotspotContainer.InitializeSubject();
 		attackInformation._hotspotContainer.AddListener(this);
 		

@@ -117,10 +117,10 @@ public class TexturePacker : MonoBehaviour
         string[] split = textureName.Split('/');
         // Only the file name is matched, so images with the same name in different folders resolve
         // to the same packed entry.
-        string justIt = split[split.Length - 1];
+        string imageName = split[split.Length - 1];
 
         // get
-        PackInfo info = GetPackInfoFor(justIt);
+        PackInfo info = GetPackInfoFor(imageName);
 
         // if they exist
         if (info != null)
@@ -138,10 +138,10 @@ public class TexturePacker : MonoBehaviour
                 obj.renderer.material = newMaterial;
 
                 // set its name
-                obj.name = justIt;
+                obj.name = imageName;
 
                 // set the UV coordinates
-                PackedImageInfo pack = info.GetPackedImageInfoFor(justIt);
+                PackedImageInfo pack = info.GetPackedImageInfoFor(imageName);
                 // The pack was found by this same name, so this lookup cannot come back null.
                 Rect UVCoords = pack._uvMap;
 

@@ -72,8 +72,8 @@ public class TreasureChest : InteractableObject
 		}
 
 		// The open flash appears 1.5 units above the chest.
-		Vector3 bob = new Vector3(this.transform.position.x, this.transform.position.y + 1.5f, this.transform.position.z);
-		Instantiate(AssetLoader.Load("Effects/open_flash", typeof(GameObject)), bob, Quaternion.identity);
+		Vector3 flashPosition = new Vector3(this.transform.position.x, this.transform.position.y + 1.5f, this.transform.position.z);
+		Instantiate(AssetLoader.Load("Effects/open_flash", typeof(GameObject)), flashPosition, Quaternion.identity);
 		isOpen = true;
 		
 		BoxCollider boxCollider = GetComponent<BoxCollider>();

@@ -180,8 +180,8 @@ public class TutorialMechanic : CombatMechanic, ICombatHandler, IGestureHandler,
 			Debug.LogError("Hit controllers wasn't properly released");
 		}
 		
-		IHotspotShape shapeShifter = _currentAttack.gameObject.GetComponent<IHotspotShape>();
-		_hotspotContainer = shapeShifter.ExtractHotspotShape(_player, _enemy, shapeSpecs);
+		IHotspotShape hotspotShape = _currentAttack.gameObject.GetComponent<IHotspotShape>();
+		_hotspotContainer = hotspotShape.ExtractHotspotShape(_player, _enemy, shapeSpecs);
 		_hotspotContainer.InitializeSubject();
 		_hotspotContainer.AddListener(this);
 		// The active tutorial section receives both hotspot events and this mechanic's events.

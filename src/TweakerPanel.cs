@@ -158,7 +158,7 @@ public class TweakerPanel : MonoBehaviour, IUIHandler
 		AddButton("None", "FPS Info", FPSInfo).Show();
 		
 		AddButton("Disable", "Disable Enemies", ToggleEnemies);
-		AddButton("Disable", "Disable Collectibles", DisableCollectibles);
+		AddButton("Disable", "Disable Collectibles", ToggleCollectibles);
 		AddButton("Disable", "Disable Evil Eyes", ToggleEvilEyes);
 		AddButton("Disable", "Disable Fire Pits", ToggleFirePits);
 		AddButton("Disable", "Memory Sizes", SizesInfo);
@@ -180,9 +180,9 @@ public class TweakerPanel : MonoBehaviour, IUIHandler
 		// The fog label is set after creation because it depends on the current
 		// FogOfWarFast.FOG_MULTIPLIER value.
 		ButtonUIElement fogButton = AddButton("Useful", "Fog ", ToggleFogSizes);
-		AddButton("Useful", "Disable Low Res", DisableLowRes);
+		AddButton("Useful", "Disable Low Res", ToggleLowRes);
 		AddButton("Useful", "Reload Bundles", ReloadBundles);
-		AddButton("Useful", "Disable Scene Bundles", DisableSceneBundles);
+		AddButton("Useful", "Disable Scene Bundles", ToggleSceneBundles);
 		AddButton("Useful", "Disable Tutorials", ToggleTutorials);
 		
 		AddButton("Walls and Floors", "Toggle floor", ToggleJustFloors);
@@ -242,12 +242,12 @@ public class TweakerPanel : MonoBehaviour, IUIHandler
 				newcontainer.transform.parent = _container.transform;
 				
 				// Configure label for category
-				UITextElement labelButton = UITextElement.CreateText(category, "GRF", LABEL_SIZE, 22);
-				labelButton.SetRelativeScreenPosition(new Vector2(
+				UITextElement categoryLabel = UITextElement.CreateText(category, "GRF", LABEL_SIZE, 22);
+				categoryLabel.SetRelativeScreenPosition(new Vector2(
 					ELEMENT_STARTING_XPOS + (_categoryColumns[category]) * ELEMENT_X_SPACING,
 					ELEMENT_STARTING_YPOS + ELEMENT_Y_SPACING), 
 					0.0002f);
-				labelButton.transform.parent = _container.transform;
+				categoryLabel.transform.parent = _container.transform;
 			}
 			
 			_categoryButtons[category] = 0;
@@ -517,7 +517,7 @@ public class TweakerPanel : MonoBehaviour, IUIHandler
 	}
 	
 	// Toggles the barrels
-	private void DisableBarrels(ButtonUIElement button) {
+	private void ToggleBarrels(ButtonUIElement button) {
 		if (MazeRoomManager.Exists()) {
 			_barrelsEnabled = !_barrelsEnabled;
 			MazeRoom[] rooms = MazeRoomManager.GetInstance().GetAllRooms();
@@ -544,7 +544,7 @@ public class TweakerPanel : MonoBehaviour, IUIHandler
 	}
 	
 	// Toggles the collectibles
-	private void DisableCollectibles(ButtonUIElement button) {
+	private void ToggleCollectibles(ButtonUIElement button) {
 		if (MazeRoomManager.Exists()) {
 			_collectiblesEnabled = !_collectiblesEnabled;
 			MazeRoom[] rooms = MazeRoomManager.GetInstance().GetAllRooms();
@@ -935,10 +935,10 @@ public class TweakerPanel : MonoBehaviour, IUIHandler
 	
 	// Toggles the clear camera
 	private void ToggleClearCamera(ButtonUIElement button) {
-		GameObject maincam = GameObject.Find("ClearCamera");
+		GameObject clearCam = GameObject.Find("ClearCamera");
 		
-		if (maincam != null) {
-			Camera c = maincam.GetComponent<Camera>();
+		if (clearCam != null) {
+			Camera c = clearCam.GetComponent<Camera>();
 			if (c != null) {
 				c.enabled = !c.enabled;
 				if (c.enabled) {
@@ -971,7 +971,7 @@ public class TweakerPanel : MonoBehaviour, IUIHandler
 	}
 	
 	// Toggles low res for assets
-	private void DisableLowRes(ButtonUIElement button) {
+	private void ToggleLowRes(ButtonUIElement button) {
 		// Static flags such as this persist across scene loads, since nothing here resets them.
 		AssetLoader.LOW_RES_ALLOWED = !AssetLoader.LOW_RES_ALLOWED;
 		if (AssetLoader.LOW_RES_ALLOWED)
@@ -989,7 +989,7 @@ public class TweakerPanel : MonoBehaviour, IUIHandler
 	}
 	
 	// Toggles the loading of bundles for scenes
-	private void DisableSceneBundles(ButtonUIElement button) {
+	private void ToggleSceneBundles(ButtonUIElement button) {
 		AssetLoader.USE_BUNDLES_FOR_SCENES = !AssetLoader.USE_BUNDLES_FOR_SCENES;
 		if (AssetLoader.USE_BUNDLES_FOR_SCENES)
 			button.SetLabel("Disable Scene Bundles", "GRF", LABEL_SIZE, _color);

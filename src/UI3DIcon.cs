@@ -65,8 +65,8 @@ public class UI3DIcon : UIElement, System.IComparable<UI3DIcon> {
 		}
 		// Minimums start at the full texture size and maximums at zero, so a fully transparent
 		// texture ends with negative extents, e.g. 64x32 gives (-64, -32).
-		Vector2 minMax = new Vector2(texture.width, texture.height);
-		Vector2 maxMax = Vector2.zero;
+		Vector2 minOpaque = new Vector2(texture.width, texture.height);
+		Vector2 maxOpaque = Vector2.zero;
 		try {
 			// GetPixels32 throws a UnityException when the texture is not marked readable, which
 			// the catch below turns into a zero size.
@@ -76,17 +76,17 @@ public class UI3DIcon : UIElement, System.IComparable<UI3DIcon> {
 			// the row of each pixel.
 			foreach (Color32 pixel in pixels) {
 				if (pixel.a != 0) {
-					if (curWidth < minMax.x) {
-						minMax.x = curWidth;
+					if (curWidth < minOpaque.x) {
+						minOpaque.x = curWidth;
 					}
-					if (curWidth > maxMax.x) {
-						maxMax.x = curWidth;
+					if (curWidth > maxOpaque.x) {
+						maxOpaque.x = curWidth;
 					}
-					if (curHeight < minMax.y) {
-						minMax.y = curHeight;
+					if (curHeight < minOpaque.y) {
+						minOpaque.y = curHeight;
 					}
-					if (curHeight > maxMax.y) {
-						maxMax.y = curHeight;
+					if (curHeight > maxOpaque.y) {
+						maxOpaque.y = curHeight;
 					}
 				}
 				
@@ -103,7 +103,7 @@ public class UI3DIcon : UIElement, System.IComparable<UI3DIcon> {
 		}
 		// Extent is max minus min index, one less than the pixel count: opaque columns 10 to 19
 		// give a width of 9.
-		return new Vector2(maxMax.x- minMax.x, maxMax.y - minMax.y);
+		return new Vector2(maxOpaque.x- minOpaque.x, maxOpaque.y - minOpaque.y);
 	}
 	
 	public override void Initialize () {

@@ -151,10 +151,10 @@ public class UIManager : MonoBehaviour {
 
 			// A narrower screen enlarges the orthographic size to show the whole layout. Example:
 			// a 4:3 screen gives 1.6/1.333 = 1.2, so a size of 5 becomes 6.
-			float newHeight = EXPECTED_ASPECT / curAspect;
+			float heightScale = EXPECTED_ASPECT / curAspect;
 	
 			float prevOrtho = camera.orthographicSize;
-			camera.orthographicSize = camera.orthographicSize*newHeight;
+			camera.orthographicSize = camera.orthographicSize*heightScale;
 
 			// The unscaled size is returned so SetFit can store it as the original.
 			return prevOrtho;

@@ -148,7 +148,7 @@ public class UITextButton : UITextElement
 			fontType += "large";
 		}
 		
-		Font TrebuchetMS = (Font)AssetLoader.Load("Fonts/" + baseFontName + fontType, typeof(Font));
+		Font font = (Font)AssetLoader.Load("Fonts/" + baseFontName + fontType, typeof(Font));
 		
 		// Prepare the button object
 		GameObject prefab = (GameObject)GameObject.Instantiate(AssetLoader.Load("UI/UITextButton", typeof(GameObject)),
@@ -156,7 +156,7 @@ public class UITextButton : UITextElement
 		UITextButton text3d = prefab.GetComponent<UITextButton>();
 		text3d.Initialize();
 		text3d._textHeight = pixelHeight;
-		text3d.ChangeFont(TrebuchetMS);
+		text3d.ChangeFont(font);
 		text3d.SetText(text);
 		text3d.SetDownColor(Color.blue);
 		// Same scale as in UITextElement, so GetTextPixelHeight gives back pixelHeight.

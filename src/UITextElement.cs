@@ -96,7 +96,7 @@ public class UITextElement : UI3DIcon
 			int currentLineStart = 0;
 			int n = text.Length;
 			
-			int widestLine = 0;
+			int lineWidth = 0;
 			
 			// Make sure that long spaceless words are still handled,
 			// because <MAX_CHARACTERS spaces is more useful to the
@@ -109,7 +109,7 @@ public class UITextElement : UI3DIcon
 				// newline.
 				if(newLinePos != -1 && firstSpace != -1 && newLinePos < firstSpace)
 				{
-					widestLine = (newLinePos - start);
+					lineWidth = (newLinePos - start);
 					firstSpace = newLinePos;
 					currentLineStart = newLinePos + 1;
 					results += text.Substring(start, firstSpace-start + 1);
@@ -121,10 +121,10 @@ public class UITextElement : UI3DIcon
 					{
 						firstSpace = text.Length-1;
 					}
-					widestLine = (firstSpace - currentLineStart);
+					lineWidth = (firstSpace - currentLineStart);
 					// Words are never broken, so a single word longer than maxChars still makes a
 					// line wider than maxChars.
-					if(widestLine <= maxChars)
+					if(lineWidth <= maxChars)
 					{
 						results += text.Substring(start, firstSpace - start + 1);
 					}
@@ -132,7 +132,7 @@ public class UITextElement : UI3DIcon
 					{
 						results += "\n";
 						currentLineStart = start;
-						widestLine = (firstSpace - start);
+						lineWidth = (firstSpace - start);
 						results += text.Substring(start, firstSpace - start + 1);
 					}
 				}
@@ -141,9 +141,9 @@ public class UITextElement : UI3DIcon
 				// passes add no further text.
 				start = firstSpace + 1;
 				
-				if(widestLine > maxWidth)
+				if(lineWidth > maxWidth)
 				{
-					maxWidth = widestLine;
+					maxWidth = lineWidth;
 				}
 			}
 		

@@ -27,11 +27,11 @@ public class WalledInsectsShape : ISwarmShape
 	{
 		// The integer Random.Range excludes its upper bound, so the walls are 0 to 3: right, left,
 		// top and bottom.
-		int areaRandomizer = Random.Range(0,4);
+		int wallIndex = Random.Range(0,4);
 		// Add throws if the same controller is positioned twice without PositionSwarmObjects
 		// resetting the map.
-		_swarmToArea.Add(swarmObject, areaRandomizer);
-		switch (areaRandomizer)
+		_swarmToArea.Add(swarmObject, wallIndex);
+		switch (wallIndex)
 		{
 		case 0: // right - pi/2 z rotation
 				swarmObject.gameObject.transform.position = new Vector3(4, 

@@ -10,15 +10,15 @@ public class WiggleEffect : MonoBehaviour
     public float _speed;
 
     public float _originalZ;
-    private float currentYOffset;
-    private float currentAngle;
+    private float currentZOffset;
+    private float elapsedTime;
 
     /* direction to wiggle */
     private bool _down;
 
     private void Start()
     {
-        currentAngle = 0f;
+        elapsedTime = 0f;
         // The starting Z is saved so the wiggle oscillates around it and OnDestroy can restore it.
         _originalZ = transform.localPosition.z;
     }
@@ -27,10 +27,10 @@ public class WiggleEffect : MonoBehaviour
     {
         // The sine phase is elapsed time times _speed, so the offset moves between plus and minus
         // _amplitude; _offset shifts the centre.
-        currentYOffset = _amplitude * Mathf.Sin(currentAngle * _speed);
-        currentAngle += Time.deltaTime;
+        currentZOffset = _amplitude * Mathf.Sin(elapsedTime * _speed);
+        elapsedTime += Time.deltaTime;
 
-        transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, _originalZ - _offset + currentYOffset);
+        transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, _originalZ - _offset + currentZOffset);
     }
 
     private void OnDestroy()

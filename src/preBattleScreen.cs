@@ -155,7 +155,7 @@ public class PreBattleScreen : UIContainer, IUIHandler
         if (enemyController._characterType == CombatType.Individual)
         {
             EnemyCombatController enemyCombat = (EnemyCombatController)enemyController;
-            float currentYOffset = 0;
+            float currentXOffset = 0;
             // Classes 1..6 index the first dimension of WEAPON_EFFECTIVENESS as i-1. The enemy's
             // _combatType indexes the second dimension as value-1, so both enums are taken to
             // start at 1.
@@ -168,11 +168,11 @@ public class PreBattleScreen : UIContainer, IUIHandler
                 {
                     UI3DIcon icon = UI3DIcon.Create3DIcon("UITextures/CircleOfWeapons/" + (CharacterClass)i);
                     icon.SetPixelDimensions(70, 70);
-                    icon.SetRelativeScreenPosition(new Vector2(.85f - currentYOffset, .1f), 6.1f);
+                    icon.SetRelativeScreenPosition(new Vector2(.85f - currentXOffset, .1f), 6.1f);
                     icon.transform.parent = _fightComponents.transform;
                     // Each icon placed moves the next one 0.1 to the left of the 0.85 anchor. A
                     // nonzero offset is also the signal below that at least one icon was added.
-                    currentYOffset += .1f;
+                    currentXOffset += .1f;
                     UITextElement text = UITextElement.CreateText(string.Empty, "GRF", 42);
                     text.SetAlignment(TextAnchor.MiddleRight, TextAlignment.Right);
                     text.SetRelativeScreenPosition(new Vector2(.8f, .1f), 6.1f);
@@ -197,7 +197,7 @@ public class PreBattleScreen : UIContainer, IUIHandler
             }
 
             // The "Enemy weak to:" heading is shown only when at least one weakness icon exists.
-            if (currentYOffset > 0)
+            if (currentXOffset > 0)
             {
                 UITextElement weakToText = UITextElement.CreateText("Enemy weak to:", "GRF", 60);
                 weakToText.SetColor(Color.white);
@@ -702,7 +702,7 @@ public class PreBattleScreen : UIContainer, IUIHandler
     public void EquippingFinished()
     {
         PlayerData player = GameManager.GetCurrentPlayer();
-        Transform originalPlayerParent = GameManager.GetCurrentPlayer().transform.parent;
+        Transform paneParent = GameManager.GetCurrentPlayer().transform.parent;
         GameManager.GetCurrentPlayer().transform.parent = _originalPlayerParent;
         //if this is the battle tutorial, send them back to maze
         Tutorial tut = player.CheckCombatTutorial();
@@ -714,7 +714,7 @@ public class PreBattleScreen : UIContainer, IUIHandler
         }
         // With no tutorial, the player goes back under the pane it was on, and the fight controls
         // are restored.
-        GameManager.GetCurrentPlayer().transform.parent = originalPlayerParent;
+        GameManager.GetCurrentPlayer().transform.parent = paneParent;
         turnOffBargains();
     }
 
