@@ -539,8 +539,7 @@ public class TapControl : MonoBehaviour, IInputHandler
 	}
 
 	/// <summary>
-	/// An A* path from one point to another without the null entries OptimizePath may insert, or
-	/// null when there is none.
+	/// An A* path from one point to another without null entries, or null when there is none.
 	/// </summary>
 	private List<PathNode> FindPath(Vector3 from, Vector3 to)
 	{
