@@ -11,7 +11,7 @@ public class CombatTests
 	/// A session, then the arena: a one-room maze with its enemies, started as the maze card's Go
 	/// starts a maze (the current MazeInfo, then StartMaze).
 	/// </summary>
-	private static GameObject EnterArena(GameHarness game, string enemy)
+	internal static GameObject EnterArena(GameHarness game, string enemy)
 	{
 		game.StartSession();
 		MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();

@@ -328,15 +328,9 @@ public class HomeTests
 	{
 		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
 		{
-			game.StartSession();
-			MazeInfo maze = ScriptableObject.CreateInstance<MazeInfo>();
-			maze.Initialize("Egypt", "Test Landmark", "CombatArena", false, false, 0, new List<Boasting>(), 1, 600, false);
-			GameManager.GetInstance().SetCurrentMaze(maze);
-			GameStateManager.GetInstance().StartMaze("CombatArena");
-			Assert.True(game.WaitFor(() => GameStateManager.GetInstance().GetGameState() == GameStateManager.GameState.mazeMode
-				&& game.Shows("PauseButton_Up"), 900), "maze not started");
+			GameObject mummy = CombatTests.EnterArena(game, "Mummy");
 			Vector2 home = game.Screen().Last(i => i.Name == "PauseButton_Up").Rect.center;
-			GameManager.GetCurrentPlayer().transform.position = GameObject.Find("Mummy").transform.position;
+			GameManager.GetCurrentPlayer().transform.position = mummy.transform.position;
 			game.Wait(5);
 			for (int i = 0; i < 10 && game.Shows("Next"); i++)
 			{

@@ -57,7 +57,11 @@ public class MazeTests
 	}
 
 	/// <summary>Taps a scene object or a world point and waits until the player stops walking.</summary>
-	private static void TapAndWalk(GameHarness game, string target)
+	/// <summary>
+	/// Taps a target (an object path or a world point "x 0 z") and waits until the player stands
+	/// still or the game leaves maze mode.
+	/// </summary>
+	internal static void TapAndWalk(GameHarness game, string target)
 	{
 		game.Run("tap " + target);
 		int still = 0;

@@ -98,20 +98,6 @@ public class PreBattleTests
 		}
 	}
 
-	/// <summary>Walks to a world point ("x 0 z") and waits until the player stands still.</summary>
-	private static void WalkTo(GameHarness game, string point)
-	{
-		game.Run("tap " + point);
-		int still = 0;
-		Vector3 last = Player.transform.position;
-		game.WaitFor(() =>
-		{
-			still = Player.transform.position == last ? still + 1 : 0;
-			last = Player.transform.position;
-			return still >= 10 || State != GameStateManager.GameState.mazeMode;
-		}, 400);
-	}
-
 	[Fact]
 	public void AFacedEnemyIsNotSurprisedButThePassiveSurprisesItAndStunsItInTheFight()
 	{
@@ -119,8 +105,8 @@ public class PreBattleTests
 		{
 			EnterArena(game);
 			// The Mummy faces north: met from the north it sees the player coming.
-			WalkTo(game, "13 0 21");
-			WalkTo(game, "17 0 21");
+			MazeTests.TapAndWalk(game, "13 0 21");
+			MazeTests.TapAndWalk(game, "17 0 21");
 			Meet(game, "Mummy");
 			Assert.False(game.Shows("Surprise!"));
 			game.Run("click Flee!", "wait 200");
@@ -129,8 +115,8 @@ public class PreBattleTests
 			sneak._abilityType = PassiveAbilityType.SurpriseAttackChance;
 			sneak._value = 1f;
 			Player.AddPassiveAbility(sneak);
-			WalkTo(game, "13 0 21");
-			WalkTo(game, "17 0 21");
+			MazeTests.TapAndWalk(game, "13 0 21");
+			MazeTests.TapAndWalk(game, "17 0 21");
 			Meet(game, "Mummy");
 			Assert.True(game.Shows("Surprise!"));
 			game.Run("click Fight!");
@@ -196,8 +182,8 @@ public class PreBattleTests
 			game.WaitFor(() => { xs.Add(Mathf.Round(patroller.transform.position.x)); return xs.Contains(15) && xs.Contains(21); }, 400);
 			Assert.True(xs.Contains(15) && xs.Contains(21), "the enemy does not patrol: " + string.Join(",", xs));
 			// South past the stunned Guard first, then to the patroller's row once it is in view.
-			WalkTo(game, "7 0 11");
-			WalkTo(game, "13 0 7");
+			MazeTests.TapAndWalk(game, "7 0 11");
+			MazeTests.TapAndWalk(game, "13 0 7");
 			Assert.True(game.WaitFor(() => game.Shows("Flee!"), 400), "the patroller did not engage");
 			Assert.Same(patroller.GetComponent<EngageEnemy>(), ((PreBattleScreen)Object.FindObjectOfType(typeof(PreBattleScreen)))._enemy);
 		}
