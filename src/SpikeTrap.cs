@@ -115,18 +115,8 @@ public class SpikeTrap : InteractableObject {
 			float health = 0f;
 			CharacterData data = collidee.gameObject.GetComponent<CharacterData>();
 			if (data != null) {
-				// Here the hazard-damage passive abilities reduce the damage as in OnTriggerEnter.
-				float effectiveDamage = damage;
-				if (data.HasAbilityOfType(PassiveAbilityType.DamageFromHazardsPercChange))
-				{
-					foreach (PassiveAbility pa in data.GetPassiveAbilitiesOfType(PassiveAbilityType.DamageFromHazardsPercChange))
-					{
-						effectiveDamage += (damage * pa._value);
-					}
-				}
-				if (effectiveDamage < 0f)
-					effectiveDamage = 0;
-				data.RemoveHealth(effectiveDamage);
+				// The hazard-damage passive abilities reduce the damage as in OnTriggerEnter.
+				data.RemoveHealth(HazardDamageFor(data));
 				health = data._health;
 
 				if (collidee.tag.Equals("Player")) {
@@ -157,6 +147,32 @@ public class SpikeTrap : InteractableObject {
 
     //Trigger detection
 
+	/// <summary>
+	/// The trap's damage after the character's hazard-damage passive abilities.
+	/// </summary>
+	private float HazardDamageFor(CharacterData data)
+	{
+		float percentReductionPassiveAbility = 0f;
+		float effectiveDamage = damage;
+
+		//Heavy Armor
+		if (data.HasAbilityOfType(PassiveAbilityType.DamageFromHazardsPercChange))
+		{
+			foreach (PassiveAbility pa in data.GetPassiveAbilitiesOfType(PassiveAbilityType.DamageFromHazardsPercChange))
+			{
+				// Each ability adds damage * _value, always measured from the base damage.
+				// With damage 10 and two abilities at -0.25, the result is 10 - 2.5 - 2.5
+				// = 5. Totals below zero are clamped to 0.
+				percentReductionPassiveAbility += (effectiveDamage * pa._value);
+			}
+		}
+
+		effectiveDamage += percentReductionPassiveAbility;
+		if (effectiveDamage < 0f)
+			effectiveDamage = 0;
+		return effectiveDamage;
+	}
+
     void OnTriggerEnter(Collider collidee) { 
 		// if the spike is in the retracted state, we can't hit the player
 		if (retracting)
@@ -182,27 +198,7 @@ public class SpikeTrap : InteractableObject {
             CharacterData data = collidee.gameObject.GetComponent<CharacterData>();
 
 			if (data != null) {
-				float percentReductionPassiveAbility = 0f;
-				float effectiveDamage = damage;
-
-				//Heavy Armor
-				if (data.HasAbilityOfType(PassiveAbilityType.DamageFromHazardsPercChange))
-				{
-					foreach (PassiveAbility pa in data.GetPassiveAbilitiesOfType(PassiveAbilityType.DamageFromHazardsPercChange))
-					{
-						// Each ability adds damage * _value, always measured from the base damage.
-						// With damage 10 and two abilities at -0.25, the result is 10 - 2.5 - 2.5
-						// = 5. Totals below zero are clamped to 0.
-						percentReductionPassiveAbility += (effectiveDamage * pa._value);
-					}
-				}
-
-				effectiveDamage += percentReductionPassiveAbility;
-				if (effectiveDamage < 0f)
-					effectiveDamage = 0;
-
-				
-				data.RemoveHealth(effectiveDamage);
+				data.RemoveHealth(HazardDamageFor(data));
 				health = data._health;
 
 				if (collidee.tag.Equals("Player")) {
