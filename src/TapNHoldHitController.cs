@@ -6,12 +6,7 @@ public class TapNHoldHitController : IHotspotHitController
 {
 	private Vector2 _lastPosition;
 	/// <summary>
-	/// Count of hotspots currently being held; the shared timer stays paused while it is above
-	/// zero.
-	/// </summary>
-	int hotSpotsBeingHeld;
-	/// <summary>
-	/// Hotspots currently counted in hotSpotsBeingHeld.
+	/// Hotspots currently being held; the shared timer stays paused while any are.
 	/// </summary>
 	List<Hotspot> _heldHotspots = new List<Hotspot>();
 
@@ -29,7 +24,6 @@ public class TapNHoldHitController : IHotspotHitController
 		_lastPosition = e.GetPosition();
 		// A new touch starts with no hotspots held and the timer paused, whatever the previous
 		// touch left behind.
-		hotSpotsBeingHeld = 0;
 		_heldHotspots.Clear();
 		PauseTimer();
 		return true;
@@ -67,7 +61,6 @@ public class TapNHoldHitController : IHotspotHitController
 				// A full timer means this is the first held frame for this hotspot, so the gesture
 				// start is announced once.
 				if( timedDestruction != null && timedDestruction.GetTimeRemainingPercentage() >= 1.0f){
-					hotSpotsBeingHeld ++;
 					_heldHotspots.Add(hs);
 					GameCombatEvent startEvent = CombatSystem.GetInstance().GetNextCombatEvent();
 					startEvent.Init(CombatEventType.GestureStarted);
@@ -79,9 +72,7 @@ public class TapNHoldHitController : IHotspotHitController
 				// Hotspots without a TimedDeletionController are never destroyed here; they only
 				// get GesturePerformed events.
 				if( timedDestruction != null && timedDestruction.AddTime(Time.deltaTime) ){
-					if( _heldHotspots.Remove(hs) ){
-						hotSpotsBeingHeld --;
-					}
+					_heldHotspots.Remove(hs);
 					hs.DestroyHotspot(position, dir);
 				}
 				else {
@@ -93,7 +84,6 @@ public class TapNHoldHitController : IHotspotHitController
 				}
 			}
 			else if( _heldHotspots.Remove(hs) ){
-				hotSpotsBeingHeld --;
 				GameCombatEvent performEvent = CombatSystem.GetInstance().GetNextCombatEvent();
 				performEvent.Init(CombatEventType.GestureStopped);
 				performEvent.SetSource( hs );
@@ -102,7 +92,7 @@ public class TapNHoldHitController : IHotspotHitController
 			}
 		}
 			// The timer resumes only once no hotspot is counted as held.
-			if( hotSpotsBeingHeld <= 0 ){
+			if( _heldHotspots.Count <= 0 ){
 				UnpauseTimer();
 			}
 			else {
@@ -114,11 +104,11 @@ public class TapNHoldHitController : IHotspotHitController
 
 	/// <summary>
 	/// Shared by tap, touch end and drag end: one GestureStopped event without a source, then the
-	/// held count resets and the timer resumes.
+	/// held list is emptied and the timer resumes.
 	/// </summary>
 	private void StopTouch(GameInputEvent e){
 		// Nothing is sent when no hold was active, so listeners never see a stop without a start.
-		if( hotSpotsBeingHeld <= 0 ){
+		if( _heldHotspots.Count <= 0 ){
 			return;
 		}
 
@@ -127,7 +117,6 @@ public class TapNHoldHitController : IHotspotHitController
 		stopEvent.SetObject(0.0f);
 		NotifyListeners( stopEvent, true );
 		
-		hotSpotsBeingHeld = 0;	
 		_heldHotspots.Clear();
 		UnpauseTimer();
 	}
