@@ -37,12 +37,7 @@ public class AnimatedUIElement : UI3DIcon {
 		// textures assigned to them. This costs memory but makes the animation
 		// smooth.
 		_materialsForTexture = new List<Material>();
-		for (int i = 0; i < _textureList.Count; i++) {
-			Material material = (Material)Instantiate(AssetLoader.Load("Materials/UI3DIconMaterial",
-				typeof(Material)) as Material);
-			material.mainTexture = _textureList[i];
-			_materialsForTexture.Add(material);
-		}
+		AddMaterials();
 		
 		Reset();
 	}
@@ -124,14 +119,21 @@ public class AnimatedUIElement : UI3DIcon {
 		}
 		_materialsForTexture = new List<Material>();
 		if (_textureList != null) {
-			for (int i = 0; i < _textureList.Count; i++) {
-				Material material = (Material)Instantiate(AssetLoader.Load("Materials/UI3DIconMaterial",
-					typeof(Material)) as Material);
-				material.mainTexture = _textureList[i];
-				_materialsForTexture.Add(material);
-			}
+			AddMaterials();
 		}
 		ChangeTexture(0);
+	}
+	
+	/// <summary>
+	/// Adds one copy of the icon material per texture in _textureList, in the same order.
+	/// </summary>
+	private void AddMaterials() {
+		for (int i = 0; i < _textureList.Count; i++) {
+			Material material = (Material)Instantiate(AssetLoader.Load("Materials/UI3DIconMaterial",
+				typeof(Material)) as Material);
+			material.mainTexture = _textureList[i];
+			_materialsForTexture.Add(material);
+		}
 	}
 	
 	public void ChangeTexture(int textureIndex) {
