@@ -118,14 +118,11 @@ public class ItemMechanic : CombatMechanic, ICombatHandler {
 								// failing ability is skipped next time rather than retried on
 								// every frame.
 								character.SetPlayedDeath();
+								_currentEnemyId = count;
 								if (AttackWithCharacter(character, deathAbility) == false)
 								{
 									Debug.LogError ("ItemMechanic: Problem playing the death ability");
 								}
-								// This is set after AttackWithCharacter has already used
-								// _currentEnemyId. The shape and combatants therefore use the
-								// enemy recorded on the previous pass, which is 0 the first time.
-								_currentEnemyId = count;
 								_deathAbilitiesRemaining = true;
 								return;
 							}
