@@ -16,12 +16,11 @@ public class PathOpener : LandmarkPathEffect {
 	
 	public PathOpener()
 	{
-		_openRate = 1f;
+		_openRate = 100f;
 	}
 	
     void Awake()
 	{
-       	_openRate = 100.0f;
 		_isEnabled = false;
 		_path = gameObject.GetComponent<LandmarkPath>();
 	}
@@ -31,8 +30,8 @@ public class PathOpener : LandmarkPathEffect {
 		//Show how this landmark is revealing the path, and send a message when we're done
 		if (_isEnabled) 
 		{
-			// _openRate is a fraction of the path per second, so the value of 100 set in Awake
-			// fills it in about a hundredth of a second, while a rate of 0.5 takes two seconds.
+			// _openRate is a fraction of the path per second, so the default of 100 fills it in
+			// about a hundredth of a second, while a rate of 0.5 takes two seconds.
 			_percentage += (_openRate * Time.deltaTime);
 			if (_percentage >= 1f)
 			{

@@ -105,6 +105,10 @@ public class WorldTests
 		{
 			EnterEgypt(game);
 			Assert.Equal("PlayerStartPath", Walker().GetCurrentPath().name);
+			// A path's open rate set in the inspector outlives the copy a prefab is loaded as.
+			PathOpener opener = (PathOpener)Object.FindObjectOfType(typeof(PathOpener));
+			opener._openRate = 0.5f;
+			Assert.Equal(0.5f, ((GameObject)Object.Instantiate(opener.gameObject)).GetComponent<PathOpener>()._openRate);
 			Assert.True(game.Shows("Landmark_Lock"), "the Pyramid's lock is not shown");
 			Assert.True(game.Shows("0/2"), "the Sphinx's wager count is not shown");
 
