@@ -134,14 +134,14 @@ public class PressurePlate : InteractableObject
     }
 
     void OnTriggerStay(Collider collidee) {
-        // Anything standing on the plate keeps pushing the delayed exit back, so the countdown
-        // only runs once the plate is empty.
-        exitTime = Time.time;
-        _ticker.Reset();
         // Presses again if a delayed exit lifted the plate while something was still on it.
         if (up) {
             OnTriggerEnter(collidee);
         }
+        // Anything standing on the plate keeps pushing the delayed exit back, so the countdown
+        // only runs once the plate is empty.
+        exitTime = Time.time;
+        _ticker.Reset();
     }
 
     void OnTriggerExit(Collider collidee)
