@@ -96,8 +96,7 @@ public class UICamera : MonoBehaviour {
 		return 1000 + level;
 	}
 	
-	public void PlaceAtLevel (Vector3 position, float level) {
-		// Vector3 is a struct passed by value, so this change is not seen by the caller.
+	public void PlaceAtLevel (ref Vector3 position, float level) {
 		position.z = GetDepth(level);
 	}
 	
