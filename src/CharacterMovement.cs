@@ -53,8 +53,8 @@ public class CharacterMovement : MonoBehaviour
             if (_targetPosition != value || !_moving)
             {
                 //if for some reason your speed is less than the minimum
-                if (_speed < minimumMoveSpeed)
-                    _speed = minimumMoveSpeed;
+                if (_velocity.magnitude < minimumMoveSpeed)
+                    _velocity = (value - transform.position).normalized * minimumMoveSpeed;
 
 				_lastSoundPos = value;
                 _targetPosition = value;
