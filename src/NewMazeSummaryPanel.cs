@@ -604,6 +604,8 @@ public class NewMazeSummaryPanel : UIContainer, IUIHandler {
             case 5:
                  HomePanel.GetInstance()._boastingsPane.FinishSlide(false);
                 
+                _totalGoldText.SetText("" + _totalGold);
+                _totalXPtext.SetText("" + _totalXP);
                 _goldInScoreText.SetText("" + _totalGold);
                 _timeInScoreText.SetText("" + (int) MazeSystem.GetInstance().mazeTime);
                 
