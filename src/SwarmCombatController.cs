@@ -208,6 +208,8 @@ public class SwarmCombatController : CharacterCombatController
 			if(swarmShape)
 				swarmShape.PositionSwarmObject(swarmController);
 			_swarmObjects.Insert(startIndex, swarmController);
+			if(_spawnAllAtOnce)
+				swarmController.Spawn();
 			
 		}
 		

@@ -270,6 +270,26 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void ACriticalSwarmerAddedToAWaveIsSpawnedWhenTheSwarmSpawnsAllAtOnce()
+	{
+		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))
+		{
+			GameObject swarm = EnterArena(game, "Scarabs");
+			game.Run("set Scarabs SwarmCombatController._spawnAllAtOnce true");
+			Engage(game, swarm);
+			PlayerCombatController player = GameManager.GetCurrentPlayer().GetComponent<PlayerCombatController>();
+			// A spree of 3 asks the next wave for a critical swarmer.
+			Assert.True(game.WaitFor(() =>
+			{
+				player.SetSpree(3);
+				return swarm.GetComponent<SwarmCombatController>().GetSwarmObjects().Any(s => s.IsCritical());
+			}, 300), "no critical swarmer");
+			game.Wait(30);
+			Assert.Equal(0, game.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void AfterAWinTheLootSpotsFlyToTheInventory()
 	{
 		using (GameHarness game = new GameHarness(null, GamePlayer.FIRST_SCENE, "--scenes=" + GameHarness.Data("Combat")))

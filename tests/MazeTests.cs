@@ -95,9 +95,12 @@ public class MazeTests
 			game.Run("tap RoomA/ExitPlate");
 			Assert.True(game.WaitFor(() => game.Shows("Would you like to leave?"), 300));
 			game.Run("click Yes");
-			Assert.True(game.WaitFor(() => game.Shows("Success!") && game.Shows("100"), 300));
+			Assert.True(game.WaitFor(() => game.Shows("Success!"), 300));
+			// OK while the totals still count up shows them at once.
+			game.Run("click OK");
+			Assert.True(game.Shows("100"), "the gold total is not shown in full");
 			Assert.Equal(110, Player.GetItemCount(ItemType.Gold));
-			game.Run("click OK", "wait 30", "click OK");
+			game.Run("wait 30", "click OK");
 			Assert.True(game.WaitFor(() => Application.loadedLevelName == "RegionMapScene", 300));
 			Assert.Equal(1, PlayerPrefs.GetInt("Egypt_Test Landmark_Egypt_02_01_hasBeenPlayed", 0));
 			Assert.True(PlayerPrefs.GetInt("score:Egypt_02_01", 0) > 0);
@@ -264,7 +267,11 @@ public class MazeTests
 		using (GameHarness game = NewGame())
 		{
 			EnterMaze(game);
+			// A low acceleration (the player console's field) still sets off from a standstill.
+			game.Run("set PlayerObject(Clone) CharacterMovement.accelerationRate 0.5");
 			TapAndWalk(game, "3 0 7");
+			Assert.True(Flat(Player.transform.position, new Vector3(3, 0, 7)) < 0.2f, "stopped at " + Player.transform.position);
+			game.Run("set PlayerObject(Clone) CharacterMovement.accelerationRate 4");
 			TapAndWalk(game, "3 0 3");
 			Assert.True(Flat(Player.transform.position, new Vector3(3, 0, 3)) < 0.2f);
 			TapAndWalk(game, "3 0 13");
